@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
+
+namespace Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects
+{
+	public class AgrupamentoParada : List<Parada>
+	{
+		#region Propriedades
+		public string Agrupador { get; set; }
+		#endregion
+	}
+}

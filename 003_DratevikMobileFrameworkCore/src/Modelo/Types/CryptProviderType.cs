@@ -1,0 +1,13 @@
+namespace Dratevik.MobileFramework.Core.Modelo.Types
+{
+    /// <summary>
+    /// Symmetric algorithms an encryption implementation may pick from.
+    /// </summary>
+    public enum CryptProviderType
+    {
+        Rijndael,
+        RC2,
+        DES,
+        TripleDES
+    }
+}
