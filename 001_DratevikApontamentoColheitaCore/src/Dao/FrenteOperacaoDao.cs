@@ -5,6 +5,7 @@ using Dratevik.ApontamentoColheita.Core.Dao.Converter;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.MobileFramework.Core.Dao;
+using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using SQLite;
 
 namespace Dratevik.ApontamentoColheita.Core.Dao
@@ -41,6 +42,16 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             }
 
             return listaFrenteOperacaos;
+        }
+
+        /// <summary>
+        /// Fronts of the supplier that the signed-in user's employee works for; empty when the
+        /// employee or its front is not found.
+        /// </summary>
+        public IList<FrenteOperacao> ListaFrentesOperacaoDoUsuarioLogado()
+        {
+            var usuarioLogado = SessaoUsuario<Usuario>.Usuario;
+            return Listar(new FuncionarioDao().BuscaCodigoFornecedor(usuarioLogado.CodigoFuncionario));
         }
     }
 }

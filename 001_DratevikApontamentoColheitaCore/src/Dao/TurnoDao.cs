@@ -2,6 +2,7 @@ using System;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.MobileFramework.Core.Dao;
+using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Dao.Converter;
 using System.Collections.Generic;
 
@@ -37,6 +38,16 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             }
 
             return retorno;
+        }
+
+        /// <summary>
+        /// Shifts of the supplier that the signed-in user's employee works for; empty when the
+        /// employee or its front is not found.
+        /// </summary>
+        public IList<Turno> ListaTurnosDoUsuarioLogado()
+        {
+            var usuarioLogado = SessaoUsuario<Usuario>.Usuario;
+            return Listar(new FuncionarioDao().BuscaCodigoFornecedor(usuarioLogado.CodigoFuncionario));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Dratevik.MobileFramework.Core.Resource;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using System.Collections.Generic;
 using System.Text;

@@ -2,7 +2,6 @@ using Dratevik.ApontamentoColheita.Core.Dao;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Util;
-using Dratevik.MobileFramework.Core.Exceptions;
 using Dratevik.MobileFramework.Core.Service;
 using System;
 using System.Collections.Generic;

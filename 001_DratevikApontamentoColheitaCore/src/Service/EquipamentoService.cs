@@ -1,5 +1,4 @@
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
-using Dratevik.MobileFramework.Core.Exceptions;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using System.Collections.Generic;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dratevik.MobileFramework.Core.Exceptions;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;

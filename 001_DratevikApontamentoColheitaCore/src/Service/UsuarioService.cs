@@ -8,7 +8,6 @@ using Dratevik.MobileFramework.Core.Service;
 using Dratevik.MobileFramework.Core.Util;
 using MvvmCross.Platform;
 using Dratevik.ApontamentoColheita.Core.Resources;
-using Dratevik.MobileFramework.Core.Exceptions;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 
 namespace Dratevik.ApontamentoColheita.Core.Service

@@ -289,7 +289,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 msg.Append(AppResource.mensagemPreenchaHorimetroFim + "\n");
             }
 
-            if (BoletimApontamento.ObjFrenteOperacao.FlagOperadorObrigatorio.Equals(SimNaoType.Sim) && !BoletimApontamento.CodigoFuncionarioOperador.HasValue)
+            if (BoletimApontamento.ObjFrenteOperacao.FlagOperadorObrigatorio.Equals("S") && !BoletimApontamento.CodigoFuncionarioOperador.HasValue)
             {
                 msg.Append(AppResource.mensagemSelecioneOperador + "\n");
             }

@@ -429,6 +429,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
 
                 Equipamento = _equipamentoService.BuscaPorCodigo(Boletim.CodigoAssocEquipamento);
+                Boletim.ObjEquipamento = Equipamento;
 
                 // Saved codes are restored first so that the single-option auto-selection below
                 // does not overwrite a choice already in the report.

@@ -1,7 +1,6 @@
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Service;
-using Dratevik.ApontamentoColheita.Core.UI.Extensions;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
@@ -218,16 +217,16 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             }
             if (BoletimParada != null)
             {
-                if (BoletimParada.HorimetroInicio.HasValue)
+                if (BoletimParada.NumHorimetroIni.HasValue)
                 {
-                    this.HorimetroInicio = BoletimParada.HorimetroInicio.Value;
+                    this.HorimetroInicio = BoletimParada.NumHorimetroIni.Value;
                 }
             }
             if (BoletimParada != null)
             {
-                if (BoletimParada.HorimetroFim.HasValue)
+                if (BoletimParada.NumHorimetroFim.HasValue)
                 {
-                    this.HorimetroFim = BoletimParada.HorimetroFim.Value;
+                    this.HorimetroFim = BoletimParada.NumHorimetroFim.Value;
                 }
             }
         }

@@ -30,12 +30,11 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         {
             get
             {
-                // Filtering writes back into the backing field, so each non-blank filter narrows
-                // the list already narrowed before. Clearing the filter does not bring back the
-                // full list; only PreenchePagina reloads it.
+                // Filtering starts from the full list kept in the backing field on every read, so
+                // clearing the filter brings the full list back.
                 if (!string.IsNullOrWhiteSpace(FiltroPesquisa))
                 {
-                    _listaParadasAgrupadas = _paradaService.FiltraAgrupamentos(_listaParadasAgrupadas, FiltroPesquisa);
+                    return _paradaService.FiltraAgrupamentos(_listaParadasAgrupadas, FiltroPesquisa);
                 }
                 return _listaParadasAgrupadas;
             }

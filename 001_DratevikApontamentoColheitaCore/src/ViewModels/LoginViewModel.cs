@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 
 namespace Dratevik.ApontamentoColheita.Core.ViewModels
 {
-    using Dratevik.ApontamentoColheita.Core.Interface;
-    using Dratevik.ApontamentoColheita.Core.Manager;
     using Dratevik.ApontamentoColheita.Core.Resources;
     using Dratevik.ApontamentoColheita.Core.Service;
     using Dratevik.MobileFramework.Core.Modelo.ValueObjects;

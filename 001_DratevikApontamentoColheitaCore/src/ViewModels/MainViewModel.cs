@@ -1,4 +1,3 @@
-using Dratevik.ApontamentoColheita.Core.Manager;
 using Dratevik.ApontamentoColheita.Core.Service;
 using MvvmCross.Core.ViewModels;
 using System;

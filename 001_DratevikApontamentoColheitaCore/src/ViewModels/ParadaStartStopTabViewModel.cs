@@ -1,7 +1,5 @@
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Service;
-using Dratevik.ApontamentoColheita.Core.UI.Extensions;
-using Dratevik.MobileFramework.Core.Comandos;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;

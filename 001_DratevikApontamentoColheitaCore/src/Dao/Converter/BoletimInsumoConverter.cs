@@ -1,6 +1,4 @@
-using Dratevik.ApontamentoColheita.Core.Common;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
-using Dratevik.ApontamentoColheita.Core.Facade;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.MobileFramework.Core.Dao.Converter;
 using System;

@@ -17,7 +17,7 @@ namespace Dratevik.ApontamentoColheita.Core.Modelo.Types
 		/// Only an exact, case-sensitive "S" is Sim; any other non-null text, including "s" or "",
 		/// is Nao. Null gives null.
 		/// </summary>
-		public static SimNaoType? GetEnumValue(string valor)
+		public static SimNaoType? GetEnumValue(this string valor)
 		{
 			if (valor != null)
 				if (valor.Equals("S"))

@@ -8,6 +8,7 @@ namespace Dratevik.ApontamentoColheita.Core.Modelo.Types
         Desconectado = 0,
         Aguardando = 1,
         Conectando = 2,
-        Conectado = 3
+        Conectado = 3,
+        EnviandoDados = 4
     }
 }

@@ -15,7 +15,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels.ValueConverters
     {
         protected override String Convert(DateTime? data, Type targetType, object parameter, CultureInfo culture)
         {
-            if (ControleIdioma.IdiomaAtual.Equals(IdiomaType.PT_BR))
+            if (ControleIdioma.IdiomaAtual.Equals(IdiomaType.Portugues))
             {
                 return data.Value.ToString("dd MMM");
             }

@@ -149,7 +149,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             {
                 await _bluetoothServidor.Conecta(bluetoothDevice);
                 _carregamento.Finaliza();
-                if (_bluetoothServidor.Status.Equals(StatusBluetoothType.conectado))
+                if (_bluetoothServidor.Status.Equals(StatusBluetoothType.Conectado))
                 {
                     AguardaRequisicao();
                 }
@@ -202,7 +202,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 _bluetoothServidor.CancelaConexao();
                 tokenSourceCancelamentoConexao.Cancel();
             };
-            while (!tokenCancelamentoConexao.IsCancellationRequested && _bluetoothServidor.Status.Equals(StatusBluetoothType.conectado))
+            while (!tokenCancelamentoConexao.IsCancellationRequested && _bluetoothServidor.Status.Equals(StatusBluetoothType.Conectado))
             {
                 try
                 {

@@ -16,6 +16,7 @@ using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using Dratevik.MobileFramework.Droid.Util;
 using Dratevik.MobileFramework.Droid.Views.Dialogs;
 using Android.Support.V7.Widget;
+using SearchView = Android.Support.V7.Widget.SearchView;
 
 namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 {

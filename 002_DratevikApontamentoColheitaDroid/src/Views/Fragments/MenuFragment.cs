@@ -14,7 +14,6 @@ using Dratevik.MobileFramework.Core.Dao;
 using Dratevik.MobileFramework.Droid.Service;
 using Dratevik.MobileFramework.Droid.Views.Dialogs;
 using Dratevik.MobileFramework.Droid.Util;
-using Dratevik.MobileFramework.Droid.Views.Activities;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Service;

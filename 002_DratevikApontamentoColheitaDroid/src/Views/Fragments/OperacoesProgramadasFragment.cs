@@ -196,7 +196,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             };
         }
 
-        public override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        public override void OnActivityResult(int requestCode, int resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
 

@@ -1,0 +1,90 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using Dratevik.ApontamentoColheita.Core.ViewModels;
+using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
+using Dratevik.MobileFramework.Droid.Util;
+using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Droid.Support.V7.AppCompat;
+using MvvmCross.Droid.Support.V7.RecyclerView;
+using Toolbar = Android.Support.V7.Widget.Toolbar;
+
+namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
+{
+    /// <summary>
+    /// Equipment filter of the scheduled operations, by operating front, started for a result;
+    /// answers the chosen equipment's association code in "CodigoAssociassaoFrenteOperacao", or
+    /// no data when closed without a choice.
+    /// </summary>
+    [Activity(Label = "@string/titulo_filtro_equipamento", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class FiltroEquipamentoActivity : MvxAppCompatActivity<FiltroEquipamentoViewModel>
+    {
+        protected override async void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_filtro_equipamento);
+
+            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            SetSupportActionBar(toolbar);
+            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            toolbar.NavigationClick += delegate { OnBackPressed(); };
+
+            var lista = FindViewById<MvxExpandableListView>(Resource.Id.list);
+            lista.SetAdapter(new FiltroEquipamentoAdapter(this, BindingContext as IMvxAndroidBindingContext));
+
+            FindViewById<Button>(Resource.Id.btn_agrupamento).Click += (sender, args) =>
+            {
+                AbreDialogFiltrosFrente();
+            };
+
+            ViewModel.Carregamento = new CarregamentoAndroid(this);
+            await ViewModel.PreenchePagina();
+        }
+
+        /// <summary>
+        /// Lists the user's operating fronts; the view model closes the dialog through
+        /// FecharDialogAgrupadorAction.
+        /// </summary>
+        private void AbreDialogFiltrosFrente()
+        {
+            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_filtros_agrupamento, null);
+            var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
+            var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
+            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(BindingContext as IMvxAndroidBindingContext);
+
+            var dialog = new AlertDialog.Builder(this).SetView(dialogView).Show();
+            dialog.FindViewById<TextView>(Resource.Id.dialogTitleFiltroAgrup).Text = GetText(Resource.String.frente_operacao_label).ToUpper();
+
+            this.CreateBinding(recyclerView).For("ItemsSource").To<FiltroEquipamentoViewModel>(vm => vm.FiltrosFrente).Apply();
+            this.CreateBinding(recyclerView).For("ItemClick").To<FiltroEquipamentoViewModel>(vm => vm.FiltroFrenteClickCommand).Apply();
+
+            btnCancelar.Click += (sender, args) =>
+            {
+                dialog.Dismiss();
+            };
+            ViewModel.FecharDialogAgrupadorAction = () =>
+            {
+                dialog.Dismiss();
+            };
+        }
+
+        /// <summary>
+        /// The view model closes this screen when an equipment is chosen.
+        /// </summary>
+        public override void Finish()
+        {
+            if (ViewModel.EquipamentoSelecionado != null)
+            {
+                var resultado = new Intent();
+                resultado.PutExtra("CodigoAssociassaoFrenteOperacao", ViewModel.EquipamentoSelecionado.CodigoAssocEquipFrenteOper);
+                SetResult(Result.Ok, resultado);
+            }
+
+            base.Finish();
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Support.Design.Widget;
+using Android.Support.V4.View;
+using Android.Views;
+using Dratevik.ApontamentoColheita.Core.ViewModels;
+using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using MvvmCross.Droid.Support.V4;
+using MvvmCross.Droid.Support.V7.AppCompat;
+using Toolbar = Android.Support.V7.Widget.Toolbar;
+
+namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
+{
+    /// <summary>
+    /// One stop of the manual record: the stop tab, and the supplies tab while the chosen stop
+    /// takes supplies (the stop tab calls AddInsumo / RemoverInsumo).
+    /// </summary>
+    [Activity(Label = "@string/titulo_parada", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class ParadaInsumoActivity : MvxAppCompatActivity<ParadaInsumoViewModel>
+    {
+        private ViewPager _viewPager;
+        private List<MvxFragmentPagerAdapter.FragmentInfo> _fragments;
+        private MvxFragmentPagerAdapter.FragmentInfo _abaInsumos;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_parada_insumo);
+
+            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            SetSupportActionBar(toolbar);
+            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            toolbar.NavigationClick += delegate { ViewModel.Close(); };
+
+            // The FAB is in the layout before the stop tab looks it up.
+            FindViewById<FloatingActionButton>(Resource.Id.fab_addInsumo).Click += (sender, args) =>
+            {
+                ViewModel.InsumoBtnClick();
+            };
+
+            _fragments = new List<MvxFragmentPagerAdapter.FragmentInfo>
+            {
+                new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_parada), typeof(BoletimParadaManualEditFragment), typeof(BoletimParadaManualEditViewModel))
+            };
+            _viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
+            _viewPager.Adapter = new MvxFragmentPagerAdapter(this, SupportFragmentManager, _fragments);
+            FindViewById<TabLayout>(Resource.Id.tabs).SetupWithViewPager(_viewPager);
+        }
+
+        public void AddInsumo()
+        {
+            if (_abaInsumos == null)
+            {
+                _abaInsumos = new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_insumos), typeof(BoletimInsumoManualFragment), typeof(BoletimInsumoManualViewModel));
+                _fragments.Add(_abaInsumos);
+                _viewPager.Adapter.NotifyDataSetChanged();
+            }
+        }
+
+        public void RemoverInsumo()
+        {
+            if (_abaInsumos != null)
+            {
+                _fragments.Remove(_abaInsumos);
+                _abaInsumos = null;
+                _viewPager.Adapter.NotifyDataSetChanged();
+            }
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            // A stop of a record already sent is only looked at.
+            if (!ApontamentoManualTabViewModel.BoletimApontamento.FoiEnviadoParaOServidor)
+            {
+                MenuInflater.Inflate(Resource.Menu.edicao_menu, menu);
+                menu.FindItem(Resource.Id.menu_excluir).SetVisible(false);
+                menu.FindItem(Resource.Id.menu_reenviar).SetVisible(false);
+            }
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.menu_salvar)
+            {
+                // The view models edit the stop in place but leave it out of the record's list:
+                // a new stop is added to it, an edited one (a copy made for this screen) takes
+                // its old place.
+                var boletinsParada = ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada;
+                if (ViewModel.PosicaoBoletimParada.HasValue && ViewModel.PosicaoBoletimParada.Value >= 0)
+                {
+                    boletinsParada[ViewModel.PosicaoBoletimParada.Value] = ViewModel.BoletimParada;
+                }
+                else
+                {
+                    boletinsParada.Add(ViewModel.BoletimParada);
+                }
+                ViewModel.Close();
+                return true;
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
+    }
+}

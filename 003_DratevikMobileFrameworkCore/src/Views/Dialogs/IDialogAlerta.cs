@@ -1,0 +1,9 @@
+namespace Dratevik.MobileFramework.Core.Views.Dialogs
+{
+    /// <summary>
+    /// Warning message dialog.
+    /// </summary>
+    public interface IDialogAlerta : IBaseDialog
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dratevik.MobileFramework.Core.Views.Dialogs
+{
+    /// <summary>
+    /// Error message dialog.
+    /// </summary>
+    public interface IDialogErro : IBaseDialog
+    {
+    }
+}

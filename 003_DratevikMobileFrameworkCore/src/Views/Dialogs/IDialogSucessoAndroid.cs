@@ -1,0 +1,9 @@
+namespace Dratevik.MobileFramework.Core.Views.Dialogs
+{
+    /// <summary>
+    /// Success message dialog.
+    /// </summary>
+    public interface IDialogSucessoAndroid : IBaseDialog
+    {
+    }
+}
