@@ -29,7 +29,7 @@ namespace Android.Content
         public virtual Context ApplicationContext => Application.Context;
         public virtual Java.IO.File FilesDir
         {
-            get { var d = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "files"); Directory.CreateDirectory(d); return new Java.IO.File(d); }
+            get { var d = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "files"); Directory.CreateDirectory(d); return new Java.IO.File(d); }
         }
         public virtual void StartActivity(Intent intent) => AndroidHost.StartActivity(this, intent, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
@@ -157,7 +157,7 @@ namespace Android.Content
 
         public static SharedPreferences Get(string name)
         {
-            var pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "shared_prefs");
+            var pasta = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "shared_prefs");
             var arquivo = Path.Combine(pasta, name + ".xml");
             lock (_abertas)
             {
@@ -254,7 +254,7 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-    public class Resources : Java.Lang.Object
+    public partial class Resources : Java.Lang.Object
     {
         internal static readonly Resources Instance = new Resources();
         public virtual Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 1f, WidthPixels = 720, HeightPixels = 1280 };
@@ -283,10 +283,13 @@ namespace Android.Content.Res
             get
             {
                 if (_app == null)
+                {
                     _app = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic && a.GetCustomAttribute<Android.Runtime.ResourceDesignerAttribute>()?.IsApplication == true);
+                    if (_app != null) Android.Runtime.ResourceIdManager.UpdateIdValues();
+                }
                 return _app;
             }
-            set { lock (_trava) { _app = value; _strings = null; _colors = null; } }
+            set { lock (_trava) { _app = value; _strings = null; _colors = null; } Android.Views.LayoutBuilder.Reset(); }
         }
 
         internal static Type ApplicationResourceType
@@ -449,7 +452,7 @@ namespace Android.OS
 
     public class Build : Java.Lang.Object
     {
-        public static string Serial => "STANDIN" + Environment.MachineName.ToUpperInvariant();
+        public static string Serial => "STANDIN" + System.Environment.MachineName.ToUpperInvariant();
         public static string Model => "Stand-in";
         public static string Manufacturer => "Stand-in";
         public class VERSION : Java.Lang.Object
@@ -563,6 +566,16 @@ namespace Android.Graphics
 
     public class Paint : Java.Lang.Object { public Color Color { get; set; } }
 
+    public class PorterDuff : Java.Lang.Object
+    {
+        public sealed class Mode : Java.Lang.Enum
+        {
+            public static Mode SrcIn { get; } = new Mode();
+            public static Mode SrcAtop { get; } = new Mode();
+            public static Mode Multiply { get; } = new Mode();
+        }
+    }
+
     public sealed class Rect : Java.Lang.Object
     {
         public Rect() { }
@@ -614,6 +627,8 @@ namespace Android.Graphics.Drawables
         public virtual int IntrinsicHeight => 24;
         public virtual void Draw(Canvas canvas) { }
         public virtual void SetTint(int tintColor) { }
+        public Color? ColorFilter { get; private set; }
+        public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
     }
 
     public class GradientDrawable : Drawable

@@ -41,7 +41,7 @@ namespace Android.Runtime
             if (_feito) return;
             var tipo = Android.Content.Res.AndroidResources.ApplicationResourceType;
             var metodo = tipo?.GetMethod("UpdateIdValues", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
-            if (metodo != null) { metodo.Invoke(null, null); _feito = true; }
+            if (metodo != null) { _feito = true; metodo.Invoke(null, null); }
         }
     }
 }

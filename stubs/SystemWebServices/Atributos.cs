@@ -14,18 +14,16 @@ namespace System.Web.Services
 
 namespace System.Web.Services.Description
 {
-    public enum SoapBindingUse { Default, Encoded, Literal }
+    public enum SoapBindingUse { Literal }
 }
 
 namespace System.Web.Services.Protocols
 {
-    public enum SoapParameterStyle { Default, Bare, Wrapped }
+    public enum SoapParameterStyle { Wrapped }
 
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class SoapDocumentMethodAttribute : Attribute
     {
-        public SoapDocumentMethodAttribute() { }
-
         public SoapDocumentMethodAttribute(string action)
         {
             Action = action;
@@ -34,8 +32,6 @@ namespace System.Web.Services.Protocols
         public string Action { get; set; }
         public string RequestNamespace { get; set; }
         public string ResponseNamespace { get; set; }
-        public string RequestElementName { get; set; }
-        public string ResponseElementName { get; set; }
         public System.Web.Services.Description.SoapBindingUse Use { get; set; }
         public SoapParameterStyle ParameterStyle { get; set; }
     }

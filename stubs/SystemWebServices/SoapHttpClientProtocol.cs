@@ -4,6 +4,7 @@
 // proxy method's signature. Failures come out as on the Framework: no answer -> WebException, HTTP error without
 // a fault -> WebException, SOAP fault -> SoapException, an answer that is not XML -> InvalidOperationException.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,7 +13,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using System.Web.Services.Description;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -23,32 +23,40 @@ namespace System.Web.Services.Protocols
         private const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly HttpClient _cliente = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
+        private static readonly ConcurrentDictionary<MethodInfo, XmlSerializer[]> _serializadores = new ConcurrentDictionary<MethodInfo, XmlSerializer[]>();
+
         public string Url { get; set; }
 
         /// <summary>Milliseconds; 100 s as on the Framework.</summary>
         public int Timeout { get; set; } = 100000;
 
-        protected object[] Invoke(string methodName, object[] parameters)
+        /// <summary>
+        /// The wrapped request (parameters by name) and response ({method}Result) of a proxy method; one FromMappings
+        /// call each, since one call with both mappings collides when they have the same member types.
+        /// </summary>
+        private static XmlSerializer[] Serializadores(MethodInfo metodo, SoapDocumentMethodAttribute soap, string ns)
         {
-            MethodInfo metodo = GetType().GetMethod(methodName);
-            var soap = metodo.GetCustomAttribute<SoapDocumentMethodAttribute>();
-            var binding = GetType().GetCustomAttribute<WebServiceBindingAttribute>();
-            string ns = binding?.Namespace ?? "http://tempuri.org/";
-
             var importador = new XmlReflectionImporter();
             var entrada = metodo.GetParameters()
                 .Select(p => new XmlReflectionMember { MemberName = p.Name, MemberType = p.ParameterType, XmlAttributes = new XmlAttributes(p) })
                 .ToArray();
             var saida = metodo.ReturnType == typeof(void) ? new XmlReflectionMember[0] : new[]
             {
-                new XmlReflectionMember { MemberName = methodName + "Result", MemberType = metodo.ReturnType, XmlAttributes = new XmlAttributes(metodo.ReturnParameter) }
+                new XmlReflectionMember { MemberName = metodo.Name + "Result", MemberType = metodo.ReturnType, XmlAttributes = new XmlAttributes(metodo.ReturnParameter) }
             };
-            var mapeamentos = new XmlMapping[]
+            return new[]
             {
-                importador.ImportMembersMapping(soap.RequestElementName ?? methodName, soap.RequestNamespace ?? ns, entrada, true),
-                importador.ImportMembersMapping(soap.ResponseElementName ?? methodName + "Response", soap.ResponseNamespace ?? ns, saida, true)
+                XmlSerializer.FromMappings(new XmlMapping[] { importador.ImportMembersMapping(metodo.Name, soap.RequestNamespace ?? ns, entrada, true) })[0],
+                XmlSerializer.FromMappings(new XmlMapping[] { importador.ImportMembersMapping(metodo.Name + "Response", soap.ResponseNamespace ?? ns, saida, true) })[0]
             };
-            XmlSerializer[] serializadores = XmlSerializer.FromMappings(mapeamentos);
+        }
+
+        protected object[] Invoke(string methodName, object[] parameters)
+        {
+            MethodInfo metodo = GetType().GetMethod(methodName);
+            var soap = metodo.GetCustomAttribute<SoapDocumentMethodAttribute>();
+            string ns = GetType().GetCustomAttribute<WebServiceBindingAttribute>()?.Namespace ?? "http://tempuri.org/";
+            XmlSerializer[] serializadores = _serializadores.GetOrAdd(metodo, m => Serializadores(m, soap, ns));
 
             var envelope = new MemoryStream();
             using (var escritor = XmlWriter.Create(envelope, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
@@ -113,9 +121,7 @@ namespace System.Web.Services.Protocols
                 {
                     var falha = new XmlDocument();
                     falha.Load(leitor.ReadSubtree());
-                    string codigo = falha.DocumentElement["faultcode"]?.InnerText ?? string.Empty;
-                    string nome = codigo.Contains(':') ? codigo.Substring(codigo.IndexOf(':') + 1) : codigo;
-                    throw new SoapException(falha.DocumentElement["faultstring"]?.InnerText, new XmlQualifiedName(nome, SoapNs));
+                    throw new SoapException(falha.DocumentElement["faultstring"]?.InnerText);
                 }
                 return (object[])serializadores[1].Deserialize(leitor);
             }

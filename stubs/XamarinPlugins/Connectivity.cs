@@ -17,13 +17,16 @@ namespace Plugin.Connectivity
 {
     public class ConnectivityImplementation : IConnectivity
     {
+        /// <summary>Stand-in: false plays the device without network; null (default) follows this machine.</summary>
+        public static bool? Conectado { get; set; }
+
         public bool IsConnected
         {
             get
             {
-                return NetworkInterface.GetIsNetworkAvailable()
+                return Conectado ?? (NetworkInterface.GetIsNetworkAvailable()
                     || NetworkInterface.GetAllNetworkInterfaces().Any(i => i.OperationalStatus == OperationalStatus.Up
-                        || (i.NetworkInterfaceType == NetworkInterfaceType.Loopback && i.OperationalStatus != OperationalStatus.Down));
+                        || (i.NetworkInterfaceType == NetworkInterfaceType.Loopback && i.OperationalStatus != OperationalStatus.Down)));
             }
         }
     }

@@ -76,8 +76,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
             Carregamento.Inicia(AppResource.tituloAguarde, AppResource.mensagemCarregando);
 
-            // Any exception leaves isValidado false, so the else branch below also runs and a
-            // second failure dialog opens after the first one.
+            // An exception shows its own message and ends here, so no second failure dialog covers it.
             try
             {
                 // Valida o device
@@ -97,6 +96,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 {
                     DialogAlerta.Abre(AppResource.mensagemErroFalhaAoValidarDispositivo);
                 }
+                Carregamento.Finaliza();
+                return;
             }
             catch (Exception ex)
             {
@@ -111,6 +112,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					DialogAlerta.Abre(AppResource.mensagemErroFalhaAoValidarDispositivo);
 				}
                 Carregamento.Finaliza();
+                return;
             }
 
 			if (isValidado)

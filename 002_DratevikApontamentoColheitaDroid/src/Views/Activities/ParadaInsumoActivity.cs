@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content.PM;
@@ -5,8 +6,11 @@ using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Support.V4.View;
 using Android.Views;
+using Dratevik.ApontamentoColheita.Core.Resources;
+using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Droid.Views.Dialogs;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -85,6 +89,20 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         {
             if (item.ItemId == Resource.Id.menu_salvar)
             {
+                // The stop tab keeps the typed times and hour meters apart from the stop; they go
+                // into it here, the times on the record's date as its fields tab does.
+                var abaParada = ViewModel.TabParadaViewModel;
+                if (!Validacao.IsHorarioValido(abaParada.HoraInicio) || !Validacao.IsHorarioValido(abaParada.HoraFim))
+                {
+                    new DialogAlertaAndroid().Abre(AppResource.tituloCamposObrigatorios, Validacao.IsHorarioValido(abaParada.HoraInicio) ? AppResource.mensagemInformeHoraFimValido : AppResource.mensagemInformeHoraInicioValido);
+                    return true;
+                }
+                var data = ApontamentoManualTabViewModel.BoletimApontamento.DataOperacao ?? DateTime.Now;
+                ViewModel.BoletimParada.DataHoraIniOperacao = data.Date + TimeSpan.Parse(abaParada.HoraInicio);
+                ViewModel.BoletimParada.DataHoraFimOperacao = data.Date + TimeSpan.Parse(abaParada.HoraFim);
+                ViewModel.BoletimParada.HorimetroInicio = abaParada.HorimetroInicio;
+                ViewModel.BoletimParada.HorimetroFim = abaParada.HorimetroFim;
+
                 // The view models edit the stop in place but leave it out of the record's list:
                 // a new stop is added to it, an edited one (a copy made for this screen) takes
                 // its old place.

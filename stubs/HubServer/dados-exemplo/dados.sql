@@ -1,0 +1,172 @@
+-- Tabelas que o app lê (as de 001/src/Dao/Entities) com as linhas de todas as ordens de serviço do hub.
+CREATE TABLE IF NOT EXISTS "CFG_ASSOC_FAM_EQUIP_OPER_PROG" (
+"CD_ASSOC_FAM_EQUIP_OPER_PROG" integer primary key not null ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"CD_FAMILIA_EQUIPAMENTO" integer );
+CREATE TABLE IF NOT EXISTS "CTL_BOLETIM_COLHEITA" (
+"REF_BOLETIM_DISPOSITIVO" varchar ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"CD_TURNO" integer ,
+"QTD_PRODUCAO" integer ,
+"VLR_VOLUME_APONTADO" float ,
+"VLR_PRODUCAO" float ,
+"CD_PRODUTO" integer ,
+"NRO_RECURSOS" integer ,
+"FLAG_CTO_OPERACAO" varchar ,
+"CD_OPERACAO_ANTERIOR" integer ,
+"CD_FORNECEDOR_ANTERIOR" integer ,
+"CD_PRODUTO_ANTERIOR" integer ,
+"CD_FRENTE_OPERACAO" integer ,
+"FLAG_TRANSFERIDO" varchar ,
+"DCR_OBSERVACAO" varchar ,
+"TIP_BOLETIM" varchar ,
+"QTD_TORAS" float ,
+"AUX_REF_BOLETIMDISPOSITIVO" varchar ,
+"CD_BOLETIM_COLHEITA" integer primary key autoincrement not null ,
+"CD_BOLETIM_COLHEITA_OPERACAO" integer ,
+"CD_UNIDADE_GESTAO" integer ,
+"CD_UNIDADE" integer ,
+"DATA_HORA_INI_OPERACAO" varchar ,
+"DATA_HORA_FIM_OPERACAO" varchar ,
+"FLAG_HORIMETRO_QUEBRADO" varchar ,
+"NUM_HORIMETRO_INI" float ,
+"NUM_HORIMETRO_FIM" float ,
+"CD_PARADA" integer ,
+"CD_ASSOC_PARADA" integer ,
+"QTD_DURACAO" float ,
+"CD_FUNCIONARIO_OPERADOR" integer ,
+"CD_FUNCIONARIO_DIGITADOR" integer ,
+"CD_EQUIPAMENTO" integer ,
+"CD_ASSOC_EQUIPAMENTO" integer ,
+"DATA_OPERACAO" varchar ,
+"FoiEnviadoParaOServidor" integer );
+CREATE TABLE IF NOT EXISTS "CTL_BOLETIM_INSUMO_COL" (
+"CD_BOLETIM_INSUMO_COL" integer primary key autoincrement not null ,
+"CD_BOLETIM_COLHEITA" integer ,
+"CD_MATERIAL" integer ,
+"CD_PARADA_MATERIAL" integer ,
+"QTD_UTILIZADA" float ,
+"DCR_OBSERVACAO" varchar ,
+"CD_UNIDADE_INSUMO" integer );
+CREATE TABLE IF NOT EXISTS "CFG_EQUIPAMENTO" (
+"CD_ASSOC_EQUIP_FRENTE_OPER" integer primary key not null ,
+"CD_EQUIPAMENTO" integer ,
+"CD_FRENTE_OPERACAO" integer ,
+"DCR_EQUIPAMENTO" varchar ,
+"DCR_FAMILIA_EQUIPAMENTO" varchar ,
+"CD_FAMILIA_EQUIPAMENTO" integer ,
+"CD_FORNECEDOR" integer ,
+"DATA_INICIO" varchar ,
+"DATA_FIM" varchar ,
+"VLR_CAPACIDADE" float );
+CREATE TABLE IF NOT EXISTS "CFG_FORNECEDOR_ANTERIOR" (
+"CD_FORNECEDOR" integer ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"DCR_FORNECEDOR" varchar );
+CREATE TABLE IF NOT EXISTS "PLA_FRENTE_OPERACAO" (
+"CD_FRENTE_OPERACAO" integer primary key not null ,
+"DCR_FRENTE_OPERACAO" varchar ,
+"CD_FORNECEDOR" integer ,
+"FLAG_IGNORAR_CONSISTENCIAS" varchar ,
+"FLAG_OPERADOR_OBRIGATORIO" varchar ,
+"TIP_REGRA_CALCULO_DURACAO" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_FUNCIONARIO" (
+"CD_FUNCIONARIO" integer primary key not null ,
+"CD_FRENTE_OPERACAO" integer ,
+"CD_ASSOC_FRENTE_OPER_FUNCIO" integer ,
+"DCR_NOME_FUNCIONARIO" varchar ,
+"DATA_INICIO" varchar ,
+"DATA_FIM" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_MATERIAL" (
+"CD_PARADA" integer ,
+"CD_MATERIAL" integer ,
+"DCR_MATERIAL" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_OPERACAO_ANTERIOR" (
+"CD_OPERACAO" integer ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"DCR_OPERACAO" varchar );
+CREATE TABLE IF NOT EXISTS "PLA_OPERACAO_PROGRAMADA_COL" (
+"CD_OPERACAO_PROGRAMADA_COL" integer primary key not null ,
+"CD_ORDEM_SERVICO" integer ,
+"DCR_ORDEM_SERVICO" varchar ,
+"DCR_ATIVIDADE" varchar ,
+"DCR_OPERACAO" varchar ,
+"ID_REGIAO" varchar ,
+"ID_PROJETO" varchar ,
+"CD_TALHAO" varchar ,
+"DATA_PREVISTA" varchar ,
+"VLR_PRODUCAO_PREVISTA" float ,
+"VLR_PRODUCAO_REALIZADA" float ,
+"CD_USUARIO_RESPONSAVEL" integer ,
+"DCR_USUARIO_RESPONSAVEL" varchar ,
+"CD_FORNECEDOR" integer ,
+"FLAG_MECANIZADO" varchar ,
+"TIP_ATIVIDADE" varchar ,
+"VLR_VOLUME_ARVORE" float ,
+"CD_UNIDADE" integer ,
+"CD_UNIDADE_GESTAO" integer ,
+"FLAG_CTO_OPERACAO" varchar ,
+"FLAG_APONTA_TORAS" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_PARADA" (
+"CD_ASSOC_PARADA_FAMILIA_EQUIP" integer primary key not null ,
+"CD_PARADA" integer ,
+"CD_FAMILIA_EQUIPAMENTO" integer ,
+"DCR_PARADA" varchar ,
+"DCR_CLASSE_PARADA" varchar ,
+"TIP_PARADA" varchar ,
+"FLAG_EQUIPAMENTO" varchar ,
+"FLAG_MAO_OBRA" varchar ,
+"FLAG_ADICIONAR_INSUMO" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_PRODUTO_ANTERIOR" (
+"CD_PRODUTO" integer ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"CD_FORNECEDOR" integer ,
+"CD_OPERACAO" integer ,
+"DCR_PRODUTO" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_PRODUTO" (
+"CD_PRODUTO" integer primary key not null ,
+"CD_OPERACAO_PROGRAMADA_COL" integer ,
+"DCR_PRODUTO" varchar );
+CREATE TABLE IF NOT EXISTS "SIS_PARAMETRO" (
+"CD_PARAMETRO" integer primary key not null ,
+"DCR_PARAMETRO" varchar ,
+"DCR_VLR_PARAMETRO" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_TURNO" (
+"CD_TURNO" integer primary key not null ,
+"DCR_TURNO" varchar ,
+"CD_FORNECEDOR" integer ,
+"HORA_INICIO_TURNO" varchar ,
+"HORA_FIM_TURNO" varchar ,
+"NUM_HORAS_TURNO" integer );
+CREATE TABLE IF NOT EXISTS "SEG_USUARIO" (
+"CD_USUARIO" integer primary key not null ,
+"CD_FUNCIONARIO" integer ,
+"DCR_USUARIO" varchar ,
+"DCR_LOGIN" varchar ,
+"DCR_SENHA" varchar ,
+"CD_LANGUAGE" varchar ,
+"FLAG_LIDER" varchar ,
+"FLAG_CONFIG" varchar );
+CREATE TABLE IF NOT EXISTS "CFG_ASSOC_USUARIO_UNID_GESTAO" (
+"CD_ASSOC_USUARIO_UNID_GESTAO" integer primary key not null ,
+"CD_USUARIO" integer ,
+"CD_UNIDADE_GESTAO" integer );
+INSERT INTO PLA_FRENTE_OPERACAO VALUES (5, 'Frente Boa Vista', 100, 'N', 'N', 'R');
+INSERT INTO CFG_FUNCIONARIO VALUES (50, 5, 500, 'Ana Souza', '2020-01-01 00:00:00', NULL);
+INSERT INTO CFG_FUNCIONARIO VALUES (51, 5, 501, 'Bruno Lima', '2020-01-01 00:00:00', NULL);
+INSERT INTO CFG_TURNO VALUES (1, 'Turno A', 100, '2020-01-01 06:00:00', '2020-01-01 14:00:00', 8);
+INSERT INTO CFG_TURNO VALUES (2, 'Turno B', 100, '2020-01-01 14:00:00', '2020-01-01 22:00:00', 8);
+INSERT INTO CFG_EQUIPAMENTO VALUES (1, 700, 5, 'Harvester 01', 'Harvester', 70, 100, '2020-01-01 00:00:00', NULL, 30);
+INSERT INTO CFG_PARADA VALUES (1, 10, 70, 'Abastecimento', 'Operacional', 'O', 'S', 'N', 'S');
+INSERT INTO CFG_PARADA VALUES (2, 11, 70, 'Manutenção corretiva', 'Mecânica', 'M', 'S', 'S', 'N');
+INSERT INTO CFG_MATERIAL VALUES (10, 900, 'Óleo diesel');
+INSERT INTO CFG_ASSOC_USUARIO_UNID_GESTAO VALUES (1, 1, 10);
+INSERT INTO CFG_ASSOC_USUARIO_UNID_GESTAO VALUES (2, 2, 10);
+INSERT INTO PLA_OPERACAO_PROGRAMADA_COL VALUES (1001, 101, 'Corte raso Boa Vista', 'Colheita', 'Corte', 'Sul', 'P01', 'T-01', '2026-12-01 00:00:00', 500, 0, 1, 'Ana Souza', 100, 'S', 'A', 0.35, 1, 10, 'N', 'S');
+INSERT INTO PLA_OPERACAO_PROGRAMADA_COL VALUES (1002, 101, 'Corte raso Boa Vista', 'Colheita', 'Corte', 'Sul', 'P01', 'T-02', '2026-12-02 00:00:00', 300, 0, 1, 'Ana Souza', 100, 'S', 'A', 0.35, 1, 10, 'N', 'S');
+INSERT INTO PLA_OPERACAO_PROGRAMADA_COL VALUES (1003, 102, 'Baldeio Santa Rita', 'Baldeio', 'Baldeio', 'Norte', 'P02', 'T-10', '2026-12-05 00:00:00', 800, 0, 1, 'Ana Souza', 100, 'S', 'V', 0.4, 1, 10, 'N', 'N');
+INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (1, 1001, 70);
+INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (2, 1002, 70);
+INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (3, 1003, 70);
+INSERT INTO CFG_PRODUTO VALUES (1, 1001, 'Tora 2,4 m');
+INSERT INTO CFG_PRODUTO VALUES (2, 1003, 'Tora 6 m');

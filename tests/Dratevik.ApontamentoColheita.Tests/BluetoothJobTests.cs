@@ -1,0 +1,150 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Support.Design.Widget;
+using Android.Widget;
+using Dratevik.ApontamentoColheita.Core.Dao.Entities;
+using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
+using Dratevik.ApontamentoColheita.Core.Modelo.Types;
+using Dratevik.ApontamentoColheita.Core.Service;
+using Dratevik.ApontamentoColheita.Droid;
+using Dratevik.ApontamentoColheita.Droid.Bluetooth;
+using Dratevik.ApontamentoColheita.Droid.Views.Activities;
+using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Core.Dao;
+using Plugin.Connectivity;
+using SQLite;
+using Xunit;
+
+namespace Dratevik.ApontamentoColheita.Tests
+{
+    /// <summary>
+    /// J11: this process is the fetching device (bruno, no network); a second process started from
+    /// this assembly's Main is the serving device (ana), each with its own data folder and screens.
+    /// </summary>
+    public class BluetoothJobTests
+    {
+        private const string Apk = "DRATEVIK_ApontamentoColheita.apk";
+
+        /// <summary>A new device registered on the settings screen and signed in.</summary>
+        private static void NovoDispositivoEntra(string urlHub, string usuario, string senha)
+        {
+            Aplicativo.Inicia();
+            var configuracoes = Aplicativo.Tela<ConfiguracoesActivity>();
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_nome_dispositivo).Text = "COLETOR-" + usuario;
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_url_hub).Text = urlHub;
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_codigo_empresa).Text = "1";
+            configuracoes.FindViewById<Button>(Resource.Id.btn_validar).PerformClick();
+            CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+            CampoFixture.Entra(usuario, senha);
+        }
+
+        private static NavigationView Menu() => Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view);
+
+        private static void Aguarda(Func<bool> condicao) => Assert.True(AndroidHost.WaitFor(condicao, 120000),
+            "tela: " + AndroidHost.TopActivity + " / " + string.Join(", ", AndroidHost.Dialogs.Select(d => d + " " + d.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text)));
+
+        /// <summary>
+        /// The serving device: ana downloads order 102 from the hub, keeps a package to hand on, opens
+        /// the Bluetooth server screen and, once the other device listens, connects to it and serves
+        /// until the link drops; then prints the screen's message.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            string urlHub = args[0], sinais = args[1];
+            NovoDispositivoEntra(urlHub, "ana", "1234");
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
+            Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas.Single(o => o.Codigo == 102).IsSelecionada = true;
+            AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any());
+            File.WriteAllBytes(Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, Apk), new byte[] { 9, 8, 7 });
+
+            Menu().SelectItem(Resource.Id.nav_dispositivos);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ServidorBluetoothFragment>().Any());
+            File.WriteAllText(Path.Combine(sinais, "pronto"), System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"));
+            Aguarda(() => File.Exists(Path.Combine(sinais, "escutando")));
+
+            var tela = Aplicativo.Fragmento<ServidorBluetoothFragment>().View;
+            tela.FindViewById<FloatingActionButton>(Resource.Id.fabBuscaDispositivos).PerformClick();
+            var pareados = tela.FindViewById<ListView>(Resource.Id.listViewDispositivosPareados);
+            Aguarda(() => pareados.Adapter?.Count == 1);
+            pareados.PerformItemClick(0);
+
+            Aguarda(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem) != null);
+            Console.WriteLine("MENSAGEM:" + AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            return 0;
+        }
+
+        [Fact]
+        public void J11_ServidorEntregaOrdensBancoEPacoteERecebeOsApontamentosDoOutro()
+        {
+            using (var hub = new HubDeTeste())
+            {
+                var sinais = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dratevik-j11-" + Guid.NewGuid().ToString("N"))).FullName;
+                System.Environment.SetEnvironmentVariable("ANDROID_BLUETOOTH_DIR", Path.Combine(sinais, "bluetooth"));
+                var inicio = new ProcessStartInfo(System.Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+                foreach (var argumento in new[] { typeof(BluetoothJobTests).Assembly.Location, hub.Url, sinais })
+                    inicio.ArgumentList.Add(argumento);
+                var servidor = Process.Start(inicio);
+                var saida = servidor.StandardOutput.ReadToEndAsync();
+                var erros = servidor.StandardError.ReadToEndAsync();
+                try
+                {
+                    NovoDispositivoEntra(hub.Url, "bruno", "4321");
+                    CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any());
+                    Aguarda(() => File.Exists(Path.Combine(sinais, "pronto")) || servidor.HasExited);
+                    Assert.False(servidor.HasExited, servidor.HasExited ? saida.Result + erros.Result : null);
+                    Busca(sinais);
+                    BluetoothCliente.Instance.CancelaConexao();
+
+                    // The link dropped: the serving screen ends with the app's message, its database holds the log.
+                    Assert.True(servidor.WaitForExit(60000));
+                    Assert.Contains("MENSAGEM:" + Application.Context.GetText(Resource.String.erro_comunicacao_bluetooth), saida.Result);
+                    var pastaServidor = File.ReadAllText(Path.Combine(sinais, "pronto"));
+                    using (var banco = new SQLiteConnection(Path.Combine(pastaServidor, ControleArquivoBanco.NomeArquivoSqlite)))
+                        Assert.Contains(banco.Table<BoletimColheitaEntity>().ToList(), b => b.QtdProducao == 7 && b.CodigoOperacaoProgramadaCol == 1002);
+                }
+                finally
+                {
+                    ConnectivityImplementation.Conectado = null;
+                    BluetoothCliente.Instance.CancelaConexao();
+                    if (!servidor.HasExited)
+                        servidor.Kill();
+                    servidor.Dispose();
+                }
+            }
+        }
+
+        /// <summary>The fetching device, bruno signed in: loses the network, and fetches and sends over Bluetooth.</summary>
+        private static void Busca(string sinais)
+        {
+            ConnectivityImplementation.Conectado = false;
+
+            // Without network the order selection fetches the other device's list.
+            Menu().SelectItem(Resource.Id.nav_pesquisa);
+            Aguarda(() => BluetoothCliente.Instance.Status == StatusBluetoothType.Conectando);
+            File.WriteAllText(Path.Combine(sinais, "escutando"), "");
+            Aguarda(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.TodasOrdensServico?.Count > 0));
+            var ordem = Assert.Single(Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.TodasOrdensServico);
+            Assert.Equal(102, ordem.Codigo);
+            ordem.IsSelecionada = true;
+            AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+            Aguarda(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any(f => f.ViewModel.OperacoesProgramadasAgrupadas?.Count > 0));
+            using (var banco = new SQLiteConnection(ControleArquivoBanco.Instance.Path))
+                Assert.Equal(1002, banco.Table<OperacaoProgramadaEntity>().Single().Codigo);
+
+            var pacote = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, Apk);
+            Assert.Equal(StatusBluetoothType.Conectado, BluetoothCliente.Instance.Status);
+            Menu().SelectItem(Resource.Id.nav_atualizacao);
+            Aguarda(() => File.Exists(pacote) && File.ReadAllBytes(pacote).SequenceEqual(new byte[] { 9, 8, 7 }));
+
+            var servico = new BoletimColheitaService();
+            servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1002, CodigoTurno = 1, CodigoFuncionarioDigitador = 51, CodigoFuncionarioOperador = 51,
+                CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today, DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(9), QtdProducao = 7 });
+            Menu().SelectItem(Resource.Id.nav_upload_boletins);
+            Aguarda(() => servico.ContaBoletinsParaUpload() == 0);
+        }
+    }
+}

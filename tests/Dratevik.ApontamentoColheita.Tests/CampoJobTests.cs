@@ -1,0 +1,311 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Support.Design.Widget;
+using Android.Widget;
+using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
+using Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects;
+using Dratevik.ApontamentoColheita.Core.Service;
+using Dratevik.ApontamentoColheita.Core.ViewModels;
+using Dratevik.ApontamentoColheita.Droid;
+using Dratevik.ApontamentoColheita.Droid.Views.Activities;
+using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
+using MvvmCross.Binding.Droid.Views;
+using Xunit;
+
+namespace Dratevik.ApontamentoColheita.Tests
+{
+    /// <summary>
+    /// Once for the field jobs: the hub (HubDeTeste) with the field rows below added to its orders' data,
+    /// the app started on a fresh data folder, the device registered on the settings screen, bruno signed
+    /// in and both orders downloaded on the order selection screen. Each test starts the app again on a
+    /// copy of that data folder.
+    /// </summary>
+    public sealed class CampoFixture : IDisposable
+    {
+        private const string DadosDeCampo = """
+
+            UPDATE PLA_OPERACAO_PROGRAMADA_COL SET DCR_ORDEM_SERVICO = CASE CD_ORDEM_SERVICO WHEN 101 THEN 'OS Corte' ELSE 'OS Baldeio' END,
+              DATA_PREVISTA = '2026-12-01 00:00:00', VLR_PRODUCAO_PREVISTA = 100, VLR_VOLUME_ARVORE = 0.5, CD_UNIDADE = 1;
+            INSERT INTO PLA_FRENTE_OPERACAO VALUES (5, 'Frente Boa Vista', 100, 'N', 'S', 'R');
+            INSERT INTO CFG_FUNCIONARIO VALUES (50, 5, 500, 'Ana', '2020-01-01 00:00:00', NULL), (51, 5, 501, 'Bruno', '2020-01-01 00:00:00', NULL);
+            INSERT INTO CFG_TURNO VALUES (1, 'Turno Integral', 100, '2020-01-01 00:00:00', '2020-01-01 23:59:59', 24);
+            INSERT INTO CFG_EQUIPAMENTO VALUES (1, 700, 5, 'Harvester 01', 'Harvester', 70, 100, '2020-01-01 00:00:00', NULL, 30);
+            INSERT INTO CFG_PARADA VALUES (1, 10, 70, 'Abastecimento', 'Operacional', 'O', 'S', 'N', 'S'), (2, 11, 70, 'Manutenção', 'Mecânica', 'M', 'S', 'S', 'N');
+            INSERT INTO CFG_MATERIAL VALUES (10, 900, 'Óleo diesel');
+            INSERT INTO CFG_ASSOC_USUARIO_UNID_GESTAO VALUES (2, 2, 10);
+            """;
+
+        public readonly HubDeTeste Hub = new HubDeTeste();
+        private readonly string _modelo;
+
+        public CampoFixture()
+        {
+            File.AppendAllText(Path.Combine(Hub.Pasta, "dados.sql"), DadosDeCampo);
+            _modelo = Aplicativo.Inicia();
+            var configuracoes = Aplicativo.Tela<ConfiguracoesActivity>();
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_nome_dispositivo).Text = "COLETOR-01";
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_url_hub).Text = Hub.Url;
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_codigo_empresa).Text = "1";
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_timeout_hub).Text = "30";
+            configuracoes.FindViewById<Button>(Resource.Id.btn_validar).PerformClick();
+            Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+
+            Entra("bruno", "4321");
+            Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
+            foreach (var ordem in Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas)
+                ordem.IsSelecionada = true;
+            AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+            Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any());
+        }
+
+        /// <summary>The app started on a copy of the downloaded data, on its login screen.</summary>
+        public void IniciaNoLogin()
+        {
+            var pasta = Path.Combine(Path.GetTempPath(), "dratevik-campo-" + Guid.NewGuid().ToString("N"));
+            foreach (var arquivo in Directory.GetFiles(_modelo, "*", SearchOption.AllDirectories))
+            {
+                var destino = Path.Combine(pasta, Path.GetRelativePath(_modelo, arquivo));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                File.Copy(arquivo, destino);
+            }
+            Aplicativo.Inicia(pasta);
+            Aplicativo.Tela<BaseLoginActivity>();
+        }
+
+        public static void Entra(string usuario, string senha)
+        {
+            Espera(() => AndroidHost.VisibleFragments.OfType<LoginFragment>().Any());
+            var login = Aplicativo.Fragmento<LoginFragment>().View;
+            login.FindViewById<EditText>(Resource.Id.edt_usuario).Text = usuario;
+            login.FindViewById<EditText>(Resource.Id.edt_senha).Text = senha;
+            login.FindViewById<Button>(Resource.Id.btn_login).PerformClick();
+            Espera(() => AndroidHost.TopActivity is MainActivity);
+        }
+
+        public static void Espera(Func<bool> condicao)
+        {
+            Assert.True(AndroidHost.WaitFor(condicao), "tela: " + AndroidHost.TopActivity + " / " + string.Join(", ", AndroidHost.ShowingDialogs.Select(d => d.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text ?? d.ToString())));
+        }
+
+        public void Dispose() => Hub.Dispose();
+    }
+
+    /// <summary>J6, J7, J8, J9, J13, J14 through the app's start and screens.</summary>
+    public class CampoJobTests : IClassFixture<CampoFixture>
+    {
+        private readonly CampoFixture _campo;
+
+        public CampoJobTests(CampoFixture campo)
+        {
+            _campo = campo;
+        }
+
+        /// <summary>bruno on the scheduled operations screen.</summary>
+        private OperacoesProgramadasFragment OperacoesDoOperador()
+        {
+            _campo.IniciaNoLogin();
+            CampoFixture.Entra("bruno", "4321");
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any(f => f.ViewModel.OperacoesProgramadasAgrupadas?.Count > 0));
+            return Aplicativo.Fragmento<OperacoesProgramadasFragment>();
+        }
+
+        /// <summary>Opens a filter screen from its button and clicks the first item of its list.</summary>
+        private static void Filtra(OperacoesProgramadasFragment operacoes, int botao, Action<Activity> escolhe)
+        {
+            var tela = AndroidHost.TopActivity;
+            operacoes.View.FindViewById<Clans.Fab.FloatingActionButton>(botao).PerformClick();
+            CampoFixture.Espera(() => AndroidHost.TopActivity != tela);
+            escolhe(AndroidHost.TopActivity);
+            CampoFixture.Espera(() => AndroidHost.TopActivity == tela);
+        }
+
+        private static System.Collections.Generic.IEnumerable<string> Textos(Android.Views.View vista)
+        {
+            if (vista is TextView texto) yield return texto.Text;
+            if (vista is Android.Views.ViewGroup grupo)
+                for (int i = 0; i < grupo.ChildCount; i++)
+                    foreach (var s in Textos(grupo.GetChildAt(i))) yield return s;
+        }
+
+        private static void PrimeiroTurno(Activity filtro)
+        {
+            var lista = filtro.FindViewById<MvxListView>(Resource.Id.list);
+            CampoFixture.Espera(() => lista.ItemsSource?.Cast<object>().Any() == true);
+            lista.PerformItemClick(0);
+        }
+
+        private static void PrimeiroDaLista(Activity filtro)
+        {
+            var lista = filtro.FindViewById<MvxExpandableListView>(Resource.Id.list);
+            CampoFixture.Espera(() => lista.ItemsSource?.Cast<object>().Any() == true);
+            lista.PerformChildClick(0, 0);
+        }
+
+        [Fact]
+        public void J6_FiltrosDeTalhaoEquipamentoETurnoEstreitamEAbremOStartStop()
+        {
+            var operacoes = OperacoesDoOperador();
+            var vm = operacoes.ViewModel;
+            Assert.Equal(new[] { "OS Baldeio", "OS Corte" }, vm.OperacoesProgramadasAgrupadas.Select(g => g.Agrupador));
+
+            Filtra(operacoes, Resource.Id.fab_filtro_talhao, PrimeiroDaLista);
+            Assert.Equal("T1", vm.FiltroTalhao.Codigo);
+            Assert.Equal(1001, vm.OperacoesProgramadasAgrupadas.Single().Single().Codigo);
+            Filtra(operacoes, Resource.Id.fab_filtro_equipamento, PrimeiroDaLista);
+            Assert.Equal("Harvester 01", vm.FiltroEquipamento.Descricao);
+            Filtra(operacoes, Resource.Id.fab_filtro_turnos, PrimeiroTurno);
+            Assert.Equal("Turno Integral", vm.FiltroTurno.Descricao);
+
+            operacoes.View.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(0, 0);
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoStartStopActivity);
+            var startStop = Aplicativo.ViewModel<ApontamentoStartStopViewModel>();
+            Assert.Equal(1001, startStop.OperacaoProgramada.Codigo);
+            Assert.Equal(1, startStop.Equipamento.CodigoAssocEquipFrenteOper);
+            Assert.Equal(1, startStop.Turno.Codigo);
+        }
+
+        /// <summary>Presses a start/stop button and answers its hour meter dialog.</summary>
+        private static void Horimetro(Activity tela, int botao, string leitura)
+        {
+            tela.FindViewById<ImageButton>(botao).PerformClick();
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<EditText>(Resource.Id.editNumeroInt) != null);
+            var dialogo = AndroidHost.TopDialog;
+            dialogo.FindViewById<EditText>(Resource.Id.editNumeroInt).Text = leitura;
+            dialogo.FindViewById<Button>(Resource.Id.btnDialogOk).PerformClick();
+        }
+
+        [Fact]
+        public void J7_PlayPausaComMotivoPlayStopGravaProducaoEParada()
+        {
+            var operacoes = OperacoesDoOperador();
+            Filtra(operacoes, Resource.Id.fab_filtro_equipamento, PrimeiroDaLista);
+            Filtra(operacoes, Resource.Id.fab_filtro_turnos, PrimeiroTurno);
+            var lista = operacoes.View.FindViewById<MvxExpandableListView>(Resource.Id.list);
+            lista.PerformChildClick(lista.ItemsSource.Cast<AgrupamentoOperacoesProgramadas>().ToList().FindIndex(g => g.Agrupador == "OS Corte"), 0);
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoStartStopActivity);
+            var tela = AndroidHost.TopActivity;
+            var vm = Aplicativo.ViewModel<ApontamentoStartStopViewModel>();
+
+            Horimetro(tela, Resource.Id.buttonPlay, "100");
+            tela.FindViewById<Button>(Resource.Id.btn_adicionar_producao).PerformClick();
+            tela.FindViewById<Button>(Resource.Id.btn_adicionar_producao).PerformClick();
+            Horimetro(tela, Resource.Id.buttonPause, "110");
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
+            var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas;
+            var mecanica = paradas.Single(g => g.Any(p => p.DescricaoParada == "Manutenção"));
+            AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.IndexOf(mecanica), 0);
+            CampoFixture.Espera(() => vm.StatusAtual == ApontamentoStartStopViewModel.StatusParada);
+            Horimetro(tela, Resource.Id.buttonPlay, "112");
+            Horimetro(tela, Resource.Id.buttonStop, "120");
+            CampoFixture.Espera(() => vm.StatusAtual == ApontamentoStartStopViewModel.StatusInativo);
+
+            var boletins = new BoletimColheitaService().BuscaPorOperacaoProgramada(1001).OrderBy(b => b.Codigo).ToList();
+            Assert.Equal(new decimal?[] { 100, 110, 112, 120 }, boletins.SelectMany(b => new[] { b.NumHorimetroIni, b.NumHorimetroFim }));
+            Assert.Equal(new int?[] { 2, 0 }, boletins.Select(b => b.QtdProducao));
+            Assert.Equal(1m, boletins[0].VlrVolumeApontado);
+            var parada = Assert.Single(new BoletimParadaService().ListaPorCodigoBoletimColheita(boletins[0].Codigo.Value));
+            Assert.Equal(11, parada.CodigoParada);
+            Assert.Equal(new decimal?[] { 110, 112 }, new[] { parada.NumHorimetroIni, parada.NumHorimetroFim });
+        }
+
+        [Fact]
+        public void J8_ApontamentoManualPedeOperadorEGrava()
+        {
+            _campo.IniciaNoLogin();
+            CampoFixture.Entra("ana", "1234");
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any(f => f.ViewModel.OperacoesProgramadasAgrupadas?.Count == 2));
+            var operacoes = Aplicativo.Fragmento<OperacoesProgramadasFragment>();
+            operacoes.View.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(0, 0);
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoManualTabActivity);
+            var tela = AndroidHost.TopActivity;
+            var edicao = Aplicativo.Fragmento<ApontamentoManualEditFragment>();
+            CampoFixture.Espera(() => edicao.ViewModel.SelectedEquipamento != null && edicao.ViewModel.HoraFim != null);
+            edicao.View.FindViewById<EditText>(Resource.Id.edt_qtd_producao).Text = "3";
+
+            tela.SelectOptionsItem(Resource.Id.menu_salvar);
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem) != null);
+            Assert.Contains(Core.Resources.AppResource.mensagemSelecioneOperador, AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+
+            edicao.View.FindViewById<EditText>(Resource.Id.text_caixa_combo_operador).PerformClick();
+            var operadores = edicao.ViewModel.Operadores;
+            var indice = operadores.IndexOf(operadores.Single(f => f.Nome == "Bruno"));
+            var lista = AndroidHost.TopDialog.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.list_dialog_selecao);
+            CampoFixture.Espera(() => lista.FindViewHolderForAdapterPosition(indice) != null);
+            lista.PerformItemClick(indice);
+            Assert.Equal("Bruno", edicao.ViewModel.SelectedOperador.Nome);
+            tela.SelectOptionsItem(Resource.Id.menu_salvar);
+            CampoFixture.Espera(() => !AndroidHost.Activities.Contains(tela));
+
+            var boletim = Assert.Single(new BoletimColheitaService().BuscaPorOperacaoProgramada(1002));
+            Assert.Equal(51, boletim.CodigoFuncionarioOperador);
+            Assert.Equal(50, boletim.CodigoFuncionarioDigitador);
+            Assert.Equal(3, boletim.QtdProducao);
+            Assert.Equal(90m, boletim.VlrVolumeApontado);
+            Assert.Equal("L", boletim.TipBoletim);
+        }
+
+        [Fact]
+        public void J9_ConsultaStartStopMostraDuracoesDescontandoParadas()
+        {
+            OperacoesDoOperador();
+            var producao = new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1, CodigoFuncionarioDigitador = 51,
+                CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
+                DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(10), QtdProducao = 4 };
+            new BoletimColheitaService().Salvar(producao);
+            new BoletimParadaService().Salvar(new BoletimParada(producao) { ObjParada = new ParadaService().BuscaPorCodigo(2), DataHoraIniOperacao = DateTime.Today.AddHours(8.5), DataHoraFimOperacao = DateTime.Today.AddHours(9.25) });
+
+            Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any(f => f.ViewModel.ListaBoletinsColheita?.Count == 2));
+            var lista = Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.mvxrv_consulta_apontamento_start_stop_recycler);
+            CampoFixture.Espera(() => lista.FindViewHolderForAdapterPosition(1) != null);
+            string Linha(int posicao, int id) => lista.FindViewHolderForAdapterPosition(posicao).ItemView.FindViewById<TextView>(id).Text;
+
+            Assert.Equal("01:15", Linha(0, Resource.Id.tv_adapter_duracao_total));
+            Assert.Equal("00:45", Linha(1, Resource.Id.tv_adapter_duracao_total));
+            Assert.Equal("Manutenção", Linha(1, Resource.Id.tv_adapter_info_parada));
+            Assert.Contains("01:15", Textos(Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View));
+        }
+
+        [Fact]
+        public void J13_SairVoltaAoLoginSemUsuarioNaSessao()
+        {
+            OperacoesDoOperador();
+            Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_logout);
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<Button>(Resource.Id.btnSim) != null);
+            AndroidHost.TopDialog.FindViewById<Button>(Resource.Id.btnSim).PerformClick();
+
+            CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+            Assert.Null(SessaoUsuario<Usuario>.Usuario);
+            Assert.DoesNotContain(AndroidHost.Activities, a => a is MainActivity);
+        }
+
+        [Fact]
+        public void J14_MudancaDeIdiomaChegaAosConversoresDeData()
+        {
+            var cultura = CultureInfo.CurrentCulture;
+            try
+            {
+                OperacoesDoOperador();
+                foreach (var (nome, formato) in new[] { ("pt-BR", "dd/MM/yyyy"), ("en-US", "MM/dd/yyyy") })
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo(nome);
+                    AndroidHost.SendBroadcast(new Intent(Intent.ActionLocaleChanged));
+                    Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
+                    CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any());
+                    Assert.Contains(DateTime.Today.ToString(formato, CultureInfo.InvariantCulture), Textos(Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View));
+                    AndroidHost.Back();
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
+        }
+    }
+}

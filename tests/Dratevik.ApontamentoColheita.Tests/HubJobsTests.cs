@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Support.Design.Widget;
+using Android.Widget;
+using Dratevik.ApontamentoColheita.Core.Dao.Entities;
+using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
+using Dratevik.ApontamentoColheita.Core.Resources;
+using Dratevik.ApontamentoColheita.Core.Service;
+using Dratevik.ApontamentoColheita.Droid;
+using Dratevik.ApontamentoColheita.Droid.Views.Activities;
+using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Core.Dao;
+using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
+using Dratevik.MobileFramework.Core.Util;
+using MvvmCross.Platform;
+using Plugin.Battery;
+using Plugin.Battery.Abstractions;
+using SQLite;
+using Xunit;
+
+namespace Dratevik.ApontamentoColheita.Tests
+{
+    /// <summary>J2, J3, J5 on a fresh device against their own hub; J10 and J12 on the field data (CampoFixture).</summary>
+    public class HubJobsTests : IClassFixture<CampoFixture>
+    {
+        private readonly CampoFixture _campo;
+
+        public HubJobsTests(CampoFixture campo)
+        {
+            _campo = campo;
+        }
+
+        /// <summary>The settings screen of a fresh device filled in and validated.</summary>
+        private static void Valida(string url, string empresa)
+        {
+            var configuracoes = Aplicativo.Tela<ConfiguracoesActivity>();
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_nome_dispositivo).Text = "COLETOR-02";
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_url_hub).Text = url;
+            configuracoes.FindViewById<EditText>(Resource.Id.edt_codigo_empresa).Text = empresa;
+            configuracoes.FindViewById<Button>(Resource.Id.btn_validar).PerformClick();
+        }
+
+        /// <summary>
+        /// Waits for the app's message dialog, presses Ok and gives its text. Looked up among all dialogs on screen:
+        /// the view models make theirs while the previous activity is still the current one.
+        /// </summary>
+        private static string Mensagem()
+        {
+            AlertDialog dialogo = null;
+            CampoFixture.Espera(() => (dialogo = AndroidHost.ShowingDialogs.OfType<AlertDialog>().LastOrDefault(d => d.FindViewById(Resource.Id.txtMensagem) != null)) != null);
+            var texto = dialogo.FindViewById<TextView>(Resource.Id.txtMensagem).Text;
+            dialogo.PressButton(DialogButtonType.Positive);
+            return texto;
+        }
+
+        private static void TentaEntrar(string usuario, string senha)
+        {
+            var login = Aplicativo.Fragmento<LoginFragment>().View;
+            login.FindViewById<EditText>(Resource.Id.edt_usuario).Text = usuario;
+            login.FindViewById<EditText>(Resource.Id.edt_senha).Text = senha;
+            login.FindViewById<Button>(Resource.Id.btn_login).PerformClick();
+        }
+
+        private static NavigationView Menu() => Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view);
+
+        [Fact]
+        public void J2_ValidarRegistraODispositivoGuardaAConfiguracaoEAbreOLogin()
+        {
+            using (var hub = new HubDeTeste())
+            {
+                Aplicativo.Inicia();
+                Valida(hub.Url + "/outro", "1");
+                Assert.Equal(AppResource.mensagemErroUrlNaoEncontrada, Mensagem());
+                Valida(hub.Url, "2");
+                Assert.Equal(AppResource.mensagemErroFalhaAoValidarDispositivo, Mensagem());
+
+                Valida(hub.Url, "1");
+                CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+                var configuracao = Mvx.Resolve<IArmazenamentoConfiguracao>().GetConfiguracao();
+                Assert.Equal("CHAVE-1", configuracao.ChaveRegistro);
+                Assert.Equal(hub.Url, configuracao.UrlHub);
+                var dispositivo = hub.Dados()["dispositivos"].AsArray().Single(d => (int)d["empresa"] == 1);
+                Assert.Equal(configuracao.IdDispositivo, (string)dispositivo["id"]);
+                Assert.Equal("COLETOR-02", (string)dispositivo["nome"]);
+            }
+        }
+
+        [Fact]
+        public void J3_EntrarConfereASenhaCriptografadaDaTabelaDoHub()
+        {
+            using (var hub = new HubDeTeste())
+            {
+                Aplicativo.Inicia();
+                Valida(hub.Url, "1");
+                CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+
+                TentaEntrar("", "4321");
+                Assert.Equal(AppResource.mensagemPreenchaUsuario, Mensagem());
+                TentaEntrar("bruno", "");
+                Assert.Equal(AppResource.mensagemPreenchaSenha, Mensagem());
+                TentaEntrar("bruno", "1234");
+                Assert.Equal(AppResource.mensagemErroLoginInvalido, Mensagem());
+                hub.AlteraDados(dados => dados["dispositivos"][0]["liberado"] = false);
+                TentaEntrar("bruno", "4321");
+                Assert.Equal(AppResource.mensagemFalhaConexaoServidor, Mensagem());
+
+                hub.AlteraDados(dados => dados["dispositivos"][0]["liberado"] = true);
+                TentaEntrar("bruno", "4321");
+                CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any());
+                Assert.Equal(2, SessaoUsuario<Usuario>.Usuario.Codigo);
+            }
+        }
+
+        [Fact]
+        public void J5_SelecaoListaAsOrdensDoHubEBaixaOBancoDaEscolhida()
+        {
+            using (var hub = new HubDeTeste())
+            {
+                Aplicativo.Inicia();
+                Valida(hub.Url, "1");
+                CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
+                CampoFixture.Entra("ana", "1234");
+                CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
+
+                var ordens = Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas;
+                Assert.Equal(new[] { 101, 102 }, ordens.Select(o => o.Codigo));
+                ordens[1].IsSelecionada = true;
+                AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+                CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any());
+
+                using (var banco = new SQLiteConnection(ControleArquivoBanco.Instance.Path))
+                {
+                    Assert.Equal(1002, banco.Table<OperacaoProgramadaEntity>().Single().Codigo);
+                    Assert.Equal(new[] { "ana", "bruno" }, banco.Table<UsuarioEntity>().OrderBy(u => u.Codigo).ToList().Select(u => u.Login));
+                }
+            }
+        }
+
+        [Fact]
+        public void J10_EnviarBoletinsPendentesEntregaAoHubEZeraAsPendencias()
+        {
+            _campo.IniciaNoLogin();
+            CampoFixture.Entra("bruno", "4321");
+            var servico = new BoletimColheitaService();
+            servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1, CodigoFuncionarioDigitador = 51,
+                CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
+                DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(9), QtdProducao = 7 });
+            int antes = _campo.Hub.Recebidos().Length;
+            Assert.Equal(1, servico.ContaBoletinsParaUpload());
+
+            Menu().SelectItem(Resource.Id.nav_upload_boletins);
+
+            CampoFixture.Espera(() => servico.ContaBoletinsParaUpload() == 0 && _campo.Hub.Recebidos().Length == antes + 1);
+            var recebido = _campo.Hub.Recebidos().Last();
+            Assert.Equal("7", (string)recebido.Element("QTD_PRODUCAO"));
+            Assert.Equal("2", (string)recebido.Attribute("usuario"));
+            CampoFixture.Espera(() => Menu().Menu.FindItem(Resource.Id.nav_upload_boletins).TitleFormatted.ToString().EndsWith("(0)"));
+        }
+
+        [Fact]
+        public void J12_AtualizarBaixaOPacoteMaisNovoEPedeAInstalacao()
+        {
+            var pacotes = Path.Combine(_campo.Hub.Pasta, "pacotes", HubDeTeste.NamespaceApp);
+            File.WriteAllBytes(Path.Combine(pacotes, "2.apk"), new byte[] { 2 });
+            File.WriteAllBytes(Path.Combine(pacotes, "10.apk"), new byte[] { 1, 0, 1, 0 });
+            var bateria = (BatteryImplementation)CrossBattery.Current;
+            _campo.IniciaNoLogin();
+            CampoFixture.Entra("bruno", "4321");
+            var baixado = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, "DRATEVIK_ApontamentoColheita.apk");
+            try
+            {
+                // 12 % is refused on battery (the service answers with its general download failure) and
+                // allowed while charging.
+                bateria.RemainingChargePercent = 12;
+                bateria.Status = BatteryStatus.Discharging;
+                Atualiza();
+                Assert.Equal(Application.Context.GetText(MobileFramework.Droid.Resource.String.mensagemErroDownloadApk), Mensagem());
+                Assert.False(File.Exists(baixado));
+
+                bateria.Status = BatteryStatus.Charging;
+                Atualiza();
+                CampoFixture.Espera(() => AndroidHost.Intents.Any(i => i.Action == Intent.ActionInstallPackage));
+                Assert.Equal(new byte[] { 1, 0, 1, 0 }, File.ReadAllBytes(baixado));
+            }
+            finally
+            {
+                bateria.RemainingChargePercent = 100;
+            }
+        }
+
+        private static void Atualiza()
+        {
+            Menu().SelectItem(Resource.Id.nav_atualizacao);
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<Button>(Resource.Id.btnSim) != null);
+            AndroidHost.TopDialog.FindViewById<Button>(Resource.Id.btnSim).PerformClick();
+        }
+    }
+}
