@@ -1,17 +1,22 @@
-// Stand-in for Mono.Android's Android.Bluetooth: RFCOMM sockets meet over loopback TCP on 127.0.0.1, so two
-// app processes on this machine (or two "devices" in one process) can talk.
+// Stand-in for Mono.Android's Android.Bluetooth: RFCOMM sockets meet over loopback TCP on 127.0.0.1, so
+// two app processes on this machine (or two "devices" in one process) can talk.
 //
 // The devices: a folder both processes see, ANDROID_BLUETOOTH_DIR (default "<temp>/android-bluetooth").
-// Each device is one file there, named after its address (':' written '-'), holding two lines: its name and
-// the TCP port it listens on (0 while it does not listen). This process's adapter is ANDROID_BLUETOOTH_ADDRESS /
-// ANDROID_BLUETOOTH_NAME (defaults: an address made from the process id, name "Dispositivo-<pid>"), or
-// BluetoothAdapter.UseIdentity(name, address) before first use; its file is written when the adapter is first
-// used. BondedDevices = every other device file (all are paired). ListenUsingRfcommWithServiceRecord opens a
-// TCP listener on 127.0.0.1 (free port) and writes that port to this device's file; device.CreateRfcomm-
-// SocketToServiceRecord(uuid).Connect() reads the device's file and connects to its port (IOException when it
-// does not listen); a port line "@ADDRESS" means "the port of device ADDRESS" (BluetoothAdapter.PairLoopback
-// pairs such a device, so both sides can run in one process). StartDiscovery broadcasts ACTION_FOUND for each other device and ACTION_DISCOVERY_FINISHED.
-// Bluetooth is on by default (Enabled = false plays it off; the enable request of AndroidHost turns it on).
+// Each device is one file there, named after its address (':' written '-'), holding three lines: its name,
+// the TCP port it listens on (0 while it does not listen; "@ADDRESS" = the port of device ADDRESS) and the
+// id of the process that wrote it (files of processes no longer running are dropped).
+// This process's adapter: ANDROID_BLUETOOTH_ADDRESS / ANDROID_BLUETOOTH_NAME (defaults: an address made
+// from the process id, name "Dispositivo-<pid>"), or BluetoothAdapter.UseIdentity(name, address) before
+// first use; its file is written when the adapter is first used and deleted when the process exits.
+// - BondedDevices = every other device file (all are paired).
+// - ListenUsingRfcommWithServiceRecord opens a TCP listener on 127.0.0.1 (free port) and writes the port
+//   to this device's file; device.CreateRfcommSocketToServiceRecord(uuid).Connect() reads the device's
+//   file and connects to that port (Java.IO.IOException when it does not listen).
+// - BluetoothAdapter.PairLoopback(name, address) pairs a device that reaches this process's own listener,
+//   so both sides can run in one process.
+// - StartDiscovery broadcasts ACTION_FOUND for each other device, then ACTION_DISCOVERY_FINISHED.
+// - Bluetooth is on by default (Enabled = false plays it off; AndroidHost grants the enable request).
+// - No ACL_DISCONNECTED broadcast is sent when a link drops: the app sees it as a stream error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +53,14 @@ namespace Android.Bluetooth
             Address = _endereco ?? System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_ADDRESS") ?? $"02:00:00:{(pid >> 16) & 0xFF:X2}:{(pid >> 8) & 0xFF:X2}:{pid & 0xFF:X2}";
             Name = _nome ?? System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_NAME") ?? "Dispositivo-" + pid;
             Publish();
+            var arquivo = FileOf(Address);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { File.Delete(arquivo); } catch { } };
+        }
+
+        /// <summary>Back to a fresh device's state (on, not discoverable), for AndroidHost.Reset.</summary>
+        internal static void ResetState()
+        {
+            lock (typeof(BluetoothAdapter)) if (_padrao != null) { _padrao.Enabled = true; _padrao.ScanModeAtual = ScanMode.Connectable; }
         }
 
         public static BluetoothAdapter DefaultAdapter { get { lock (typeof(BluetoothAdapter)) return _padrao ??= new BluetoothAdapter(); } }
@@ -64,7 +77,19 @@ namespace Android.Bluetooth
         }
         internal static string FileOf(string address) => Path.Combine(Folder, address.Replace(':', '-'));
 
-        void Publish() => File.WriteAllText(FileOf(Address), Name + "\n" + _porta + "\n");
+        void Publish() => File.WriteAllText(FileOf(Address), Name + "\n" + _porta + "\n" + System.Environment.ProcessId + "\n");
+
+        static bool Vivo(string arquivo)
+        {
+            try
+            {
+                if (!int.TryParse(File.ReadAllLines(arquivo).Skip(2).FirstOrDefault(), out var pid)) throw new ArgumentException(arquivo);
+                using var p = System.Diagnostics.Process.GetProcessById(pid);
+                return !p.HasExited;
+            }
+            catch (ArgumentException) { try { File.Delete(arquivo); } catch (IOException) { } return false; }
+            catch (IOException) { return false; }
+        }
 
         public string Name { get; }
         public string Address { get; }
@@ -78,7 +103,7 @@ namespace Android.Bluetooth
         public bool Disable() { Enabled = false; return true; }
 
         public ICollection<BluetoothDevice> BondedDevices
-            => Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => n != Address.Replace(':', '-'))
+            => Directory.GetFiles(Folder).Where(Vivo).Select(Path.GetFileName).Where(n => n != Address.Replace(':', '-'))
                         .Select(n => new BluetoothDevice(n.Replace('-', ':'))).ToList();
 
         public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
@@ -86,7 +111,7 @@ namespace Android.Bluetooth
         /// <summary>Stand-in: pairs a device NAME/ADDRESS that reaches this process's own listener (its file's port line is "@" + this address), so both sides can run in one process.</summary>
         public static BluetoothDevice PairLoopback(string name, string address)
         {
-            File.WriteAllText(FileOf(address), name + "\n@" + DefaultAdapter.Address + "\n");
+            File.WriteAllText(FileOf(address), name + "\n@" + DefaultAdapter.Address + "\n" + System.Environment.ProcessId + "\n");
             return new BluetoothDevice(address);
         }
 

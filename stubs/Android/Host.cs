@@ -21,7 +21,11 @@
 //                                                      the top activity's OnBackPressed
 //   AndroidHost.SendBroadcast(Intent)                 delivers to registered receivers and to the [BroadcastReceiver]
 //                                                      classes whose [IntentFilter] names the action
-//   AndroidHost.WaitFor(Func<bool> condition, int timeoutMs = 15000) : bool   waits (polling) until the condition holds
+//   AndroidHost.WaitFor(Func<bool> condition, int timeoutMs = 15000) : bool   waits (polling) until the condition holds,
+//                                                      then lets the UI work in flight finish
+// Threads: lifecycle calls, view model PropertyChanged (the Mvx main-thread dispatcher) and the user actions below run
+// one at a time under one lock, as on Android's UI thread; StartActivity/Finish asked inside a lifecycle call wait
+// until that call returns. Bluetooth: see Android.Bluetooth (Bluetooth.cs).
 // Views are worked through the views themselves: activity.FindViewById<T>(id).PerformClick(), editText.Text = "...",
 // listView.PerformItemClick(n), MvxRecyclerView.PerformItemClick(n), activity.SelectOptionsItem(id),
 // NavigationView.SelectItem(id), toolbar.PerformNavigationClick().
@@ -93,6 +97,7 @@ namespace Android.App
                 _dialogos.Clear(); _toasts.Clear(); _snackbars.Clear(); _intents.Clear(); _receptores.Clear(); _fila.Clear();
                 _profundidade = 0;
                 ImplicitResult = null;
+                Android.Bluetooth.BluetoothAdapter.ResetState();
                 Application.Current = null;
             }
         }

@@ -145,6 +145,8 @@ namespace MvvmCross.Droid.Views
                 foreach (var f in act.Fragments.Active().Where(f => (f as IMvxAndroidView)?.ViewModel == viewModel || MvxFragmentHelper.ViewModelOf(f) == viewModel))
                 {
                     if (f is Android.Support.V4.App.DialogFragment d) d.Dismiss();
+                    else if (f.GetType().GetCustomAttribute<MvvmCross.Droid.Shared.Attributes.MvxFragmentAttribute>() == null)
+                        Console.WriteLine("Mvx: ignoring Close of " + viewModel.GetType().Name + ": its fragment " + f.GetType().Name + " is not shown by the presenter");
                     else if (act.Fragments.BackStackCount > 0) act.Fragments.PopBackStack();
                     else act.Fragments.RemoveFragment(f);
                     return;

@@ -321,6 +321,7 @@ namespace Android.Support.V7.Widget
 
         internal void Rows()
         {
+            foreach (var h in _holders) (h as MvvmCross.Binding.BindingContext.IMvxBindingContextOwner)?.BindingContext?.ClearAllBindings();
             RemoveAllViews();
             _holders.Clear();
             if (_adapter == null) return;

@@ -142,6 +142,12 @@ namespace Android.Views
         }
         public virtual void RemoveView(View view) { if (_filhos.Remove(view)) view.Parent = null; }
         public virtual void RemoveAllViews() { foreach (var f in _filhos) f.Parent = null; _filhos.Clear(); }
+        /// <summary>Removes the rows of a list, ending the bindings of their templates.</summary>
+        internal void ReleaseRows()
+        {
+            foreach (var f in _filhos) (f as MvvmCross.Binding.BindingContext.IMvxBindingContextOwner)?.BindingContext?.ClearAllBindings();
+            RemoveAllViews();
+        }
         internal override View FindViewTraversal(int id)
         {
             if (Id == id) return this;
@@ -671,8 +677,7 @@ namespace Android.Widget
         /// <summary>Rebuilds the rows from the adapter (GetView of each position).</summary>
         protected internal virtual void Rows()
         {
-            var antigas = Enumerable.Range(0, ChildCount).Select(GetChildAt).ToList();
-            RemoveAllViews();
+            ReleaseRows();
             if (_adapter == null) return;
             for (int i = 0; i < _adapter.Count; i++) AddView(_adapter.GetView(i, null, this));
         }
@@ -739,7 +744,7 @@ namespace Android.Widget
         protected internal override void Rows()
         {
             if (_ea == null) { base.Rows(); return; }
-            RemoveAllViews();
+            ReleaseRows();
             for (int g = 0; g < _ea.GroupCount; g++)
             {
                 AddView(_ea.GetGroupView(g, true, null, this));

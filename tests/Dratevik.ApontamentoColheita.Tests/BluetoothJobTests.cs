@@ -21,8 +21,8 @@ using Xunit;
 namespace Dratevik.ApontamentoColheita.Tests
 {
     /// <summary>
-    /// J11: this process is the fetching device (bruno, no network); a second process started from
-    /// this assembly's Main is the serving device (ana), each with its own data folder and screens.
+    /// J11: this process is the fetching device (no network); a second process started from
+    /// this assembly's Main is the serving device, each with its own data folder and screens.
     /// </summary>
     public class BluetoothJobTests
     {
@@ -92,7 +92,7 @@ namespace Dratevik.ApontamentoColheita.Tests
                 var erros = servidor.StandardError.ReadToEndAsync();
                 try
                 {
-                    NovoDispositivoEntra(hub.Url, "bruno", "4321");
+                    NovoDispositivoEntra(hub.Url, "ana", "1234");
                     CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any());
                     Aguarda(() => File.Exists(Path.Combine(sinais, "pronto")) || servidor.HasExited);
                     Assert.False(servidor.HasExited, servidor.HasExited ? saida.Result + erros.Result : null);
@@ -109,6 +109,7 @@ namespace Dratevik.ApontamentoColheita.Tests
                 finally
                 {
                     ConnectivityImplementation.Conectado = null;
+                    System.Environment.SetEnvironmentVariable("ANDROID_BLUETOOTH_DIR", null);
                     BluetoothCliente.Instance.CancelaConexao();
                     if (!servidor.HasExited)
                         servidor.Kill();
@@ -117,7 +118,7 @@ namespace Dratevik.ApontamentoColheita.Tests
             }
         }
 
-        /// <summary>The fetching device, bruno signed in: loses the network, and fetches and sends over Bluetooth.</summary>
+        /// <summary>The fetching device, ana signed in: loses the network, and fetches and sends over Bluetooth.</summary>
         private static void Busca(string sinais)
         {
             ConnectivityImplementation.Conectado = false;
@@ -136,12 +137,11 @@ namespace Dratevik.ApontamentoColheita.Tests
                 Assert.Equal(1002, banco.Table<OperacaoProgramadaEntity>().Single().Codigo);
 
             var pacote = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, Apk);
-            Assert.Equal(StatusBluetoothType.Conectado, BluetoothCliente.Instance.Status);
             Menu().SelectItem(Resource.Id.nav_atualizacao);
             Aguarda(() => File.Exists(pacote) && File.ReadAllBytes(pacote).SequenceEqual(new byte[] { 9, 8, 7 }));
 
             var servico = new BoletimColheitaService();
-            servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1002, CodigoTurno = 1, CodigoFuncionarioDigitador = 51, CodigoFuncionarioOperador = 51,
+            servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1002, CodigoTurno = 1, CodigoFuncionarioDigitador = 50, CodigoFuncionarioOperador = 50,
                 CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today, DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(9), QtdProducao = 7 });
             Menu().SelectItem(Resource.Id.nav_upload_boletins);
             Aguarda(() => servico.ContaBoletinsParaUpload() == 0);

@@ -18,6 +18,7 @@ using Dratevik.MobileFramework.Core.Util;
 using MvvmCross.Platform;
 using Plugin.Battery;
 using Plugin.Battery.Abstractions;
+using Plugin.Connectivity;
 using SQLite;
 using Xunit;
 
@@ -93,6 +94,19 @@ namespace Dratevik.ApontamentoColheita.Tests
         {
             using (var hub = new HubDeTeste())
             {
+                // No user table yet and no network: the first sign-in must be online.
+                Aplicativo.IniciaNoLogin(hub.Url);
+                ConnectivityImplementation.Conectado = false;
+                try
+                {
+                    TentaEntrar("bruno", "4321");
+                    Assert.Equal(AppResource.mensagemAlertaFacaLoginOnline, Mensagem());
+                }
+                finally
+                {
+                    ConnectivityImplementation.Conectado = null;
+                }
+
                 Aplicativo.Inicia();
                 Valida(hub.Url, "1");
                 CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
@@ -105,7 +119,7 @@ namespace Dratevik.ApontamentoColheita.Tests
                 Assert.Equal(AppResource.mensagemErroLoginInvalido, Mensagem());
                 hub.AlteraDados(dados => dados["dispositivos"][0]["liberado"] = false);
                 TentaEntrar("bruno", "4321");
-                Assert.Equal(AppResource.mensagemFalhaConexaoServidor, Mensagem());
+                Assert.Equal(AppResource.mensagemErroDispositivoNaoEstaCadastrado, Mensagem());
 
                 hub.AlteraDados(dados => dados["dispositivos"][0]["liberado"] = true);
                 TentaEntrar("bruno", "4321");

@@ -94,12 +94,22 @@ namespace Dratevik.ApontamentoColheita.Tests
             var vm = Aplicativo.ViewModel<ApontamentoStartStopViewModel>();
             Horimetro(Resource.Id.buttonPlay, "100");
             startStop.FindViewById<Button>(Resource.Id.btn_adicionar_producao).PerformClick();
-            Horimetro(Resource.Id.buttonPause, "110");
-            CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
-            var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas.ToList();
+            void EscolheAbastecimento()
+            {
+                Horimetro(Resource.Id.buttonPause, "110");
+                CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
+                var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas.ToList();
+                AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.FindIndex(g => g.Any(p => p.DescricaoParada == "Abastecimento")), 0);
+            }
 
-            AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.FindIndex(g => g.Any(p => p.DescricaoParada == "Abastecimento")), 0);
+            // Leaving the material unchosen and the list by Back starts no stop.
+            EscolheAbastecimento();
+            AndroidHost.Back();
+            AndroidHost.Back();
+            CampoFixture.Espera(() => AndroidHost.TopActivity == startStop);
+            Assert.Equal(ApontamentoStartStopViewModel.StatusProducao, vm.StatusAtual);
 
+            EscolheAbastecimento();
             var dialogo = Aplicativo.Fragmento<ListaMaterialDialog>();
             Assert.IsType<ListaParadasActivity>(AndroidHost.TopActivity);
             dialogo.View.FindViewById<MvxListView>(Resource.Id.lvListaMaterial).PerformItemClick(0);

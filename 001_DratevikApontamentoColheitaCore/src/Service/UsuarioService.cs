@@ -53,8 +53,8 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 
 		/// <summary>
 		/// When connected, the user table is refreshed first; a web failure is tolerated only when
-		/// a local table already exists, and any other failure aborts. Offline, sign-in relies on
-		/// that stored table.
+		/// a local table already exists, and any other failure (a hub refusal) aborts with its own
+		/// message. Offline, sign-in relies on that stored table.
 		/// </summary>
 		public bool Autentica (string login, string senha)
 		{
@@ -65,8 +65,6 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 					if (!_controlePreferencias.GetInformacaoBooleana ("IsTabelaUsuariosCriada")) {
 						throw new Exception (AppResource.mensagemFalhaConexaoServidor);
 					}
-				}catch(Exception){
-					throw new Exception (AppResource.mensagemFalhaConexaoServidor);
 				}
 			}
 			var usuarioDao = ((UsuarioDao)_dao);

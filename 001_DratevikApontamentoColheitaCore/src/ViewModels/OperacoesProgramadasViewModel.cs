@@ -68,7 +68,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         public IList<AgrupamentoOperacoesProgramadas> OperacoesProgramadasAgrupadas
         {
             // Filters are applied each time the property is read: talhão first, then equipment,
-            // then free text. The stored list is never changed by them, so clearing a filter
+            // then free text, then shift. The stored list is never changed by them, so clearing a filter
             // restores the fuller list on the next read.
             get
             {
@@ -121,6 +121,10 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                         listaOperacoesAgrupadas = listaFiltradaPorPesquisa;
                     }
                 }
+                if (FiltroTurno != null)
+                {
+                    listaOperacoesAgrupadas = _service.FiltraAgrupamentosPorTurno(listaOperacoesAgrupadas, FiltroTurno);
+                }
 
                 return listaOperacoesAgrupadas;
             }
@@ -172,8 +176,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 RaisePropertyChanged(() => IsFiltroTalhaoVisivel);
                 RaisePropertyChanged(() => IsRegiaoFiltroVisivel);
                 // Changing any of the three filters re-notifies the list and the visibility flags
-                // that depend on it. FiltroTurno is part of this notification, but the list getter
-                // never filters by it.
+                // that depend on it.
                 RaisePropertyChanged(() => OperacoesProgramadasAgrupadas);
             }
         }

@@ -31,10 +31,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Service
 
         public string BaixaBancoDeDados(IList<OrdemServico> ordensServico)
         {
-            // The response's root carries the service namespace, which GerarBancoResponse's XmlRoot writes into the
-            // name itself; the serializer is given the root with its namespace apart.
-            var raiz = new XmlRootAttribute("gerarBancoOsColResponse") { Namespace = "http://webservice.example/" };
-            var resposta = Sincroniza<GerarBancoResponse>(new GerarBancoRequest { OrdensServico = ordensServico }, raiz);
+            var resposta = Sincroniza<GerarBancoResponse>(new GerarBancoRequest { OrdensServico = ordensServico });
 
             return resposta.BancoSqliteEmString;
         }
@@ -46,10 +43,10 @@ namespace Dratevik.ApontamentoColheita.Droid.Service
             EnviaRequisicao(requisicao);
         }
 
-        private T Sincroniza<T>(BaseRequest requisicao, XmlRootAttribute raiz = null)
+        private T Sincroniza<T>(BaseRequest requisicao)
         {
             var xmlResposta = EnviaRequisicao(requisicao);
-            var serializador = raiz == null ? new XmlSerializer(typeof(T)) : new XmlSerializer(typeof(T), raiz);
+            var serializador = new XmlSerializer(typeof(T));
 
             using (var leitor = new StringReader(xmlResposta))
             {

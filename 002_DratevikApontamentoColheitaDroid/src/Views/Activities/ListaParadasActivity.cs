@@ -38,6 +38,15 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         }
 
         /// <summary>
+        /// Back leaves without a stop, also after a stop whose material was not chosen.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            ViewModel.ParadaSelecionada = null;
+            base.OnBackPressed();
+        }
+
+        /// <summary>
         /// The view model closes this screen when a stop is chosen. A stop that has materials asks
         /// for one first; ListaMaterialDialog sets it and finishes again.
         /// </summary>

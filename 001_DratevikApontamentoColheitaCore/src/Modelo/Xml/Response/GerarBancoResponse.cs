@@ -4,11 +4,9 @@ using Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects;
 namespace Dratevik.ApontamentoColheita.Core.Modelo.Xml.Response
 {
 	/// <summary>
-	/// The root name carries the namespace declaration inside the element name string, so the
-	/// serializer matches it only as that literal name; changing the text breaks reading the
-	/// response.
+	/// The root element is in the hub's service namespace.
 	/// </summary>
-	[XmlRoot("gerarBancoOsColResponse xmlns='http://webservice.example/'")]
+	[XmlRoot("gerarBancoOsColResponse", Namespace = "http://webservice.example/")]
 	public class GerarBancoResponse
 	{
 		/// <summary>
