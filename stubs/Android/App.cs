@@ -145,7 +145,7 @@ namespace Android.App
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual void InvalidateOptionsMenu() { if (State >= Estado.Iniciado && State <= Estado.Retomado) BuildMenu(); }
+        public virtual void InvalidateOptionsMenu() { if (State >= Estado.Iniciado && State <= Estado.Retomado) BuildMenu(); else _menu = null; }
 
         internal void BuildMenu()
         {

@@ -732,7 +732,6 @@ namespace Android.Widget
         public ExpandableListView(Context context) : base(context) { }
         public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ChildClickEventArgs> ChildClick;
-        public event EventHandler<GroupClickEventArgs> GroupClick;
         public IExpandableListAdapter ExpandableListAdapter => _ea;
         public virtual void SetAdapter(IExpandableListAdapter adapter)
         {
@@ -774,7 +773,6 @@ namespace Android.Widget
             public ChildClickEventArgs(ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id) { Parent = parent; ClickedView = clickedView; GroupPosition = groupPosition; ChildPosition = childPosition; Id = id; }
             public bool Handled { get; set; } public ExpandableListView Parent { get; } public View ClickedView { get; } public int GroupPosition { get; } public int ChildPosition { get; } public long Id { get; }
         }
-        public class GroupClickEventArgs : EventArgs { public bool Handled { get; set; } public int GroupPosition { get; set; } }
     }
 
     public class Toast : Java.Lang.Object
