@@ -14,7 +14,7 @@ namespace Dratevik.MobileFramework.Droid.Util
 
         private void SetIV()
         {
-            if (_cryptProvider == Core.Modelo.Types.CryptProviderType.Rijndael)
+            if (_cryptProvider == Core.Modelo.Types.CryptProviderType.RijndaelManaged)
             {
                 _algorithm.IV = new byte[] { 0x0F, 0x6F, 0x13, 0x2E, 0x35, 0xC2, 0xCD, 0xF9, 0x05, 0x46, 0x9C, 0xEA, 0xA8, 0x4B, 0x73, 0xCC };
             }
@@ -50,9 +50,9 @@ namespace Dratevik.MobileFramework.Droid.Util
         {
             switch (cryptProvider)
             {
-                case CryptProviderType.Rijndael:
+                case CryptProviderType.RijndaelManaged:
                     _algorithm = new RijndaelManaged();
-                    _cryptProvider = CryptProviderType.Rijndael;
+                    _cryptProvider = CryptProviderType.RijndaelManaged;
                     break;
                 case CryptProviderType.RC2:
                     _algorithm = new RC2CryptoServiceProvider();

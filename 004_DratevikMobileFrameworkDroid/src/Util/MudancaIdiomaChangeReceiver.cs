@@ -11,7 +11,7 @@ namespace Dratevik.MobileFramework.Droid.Util
     {
         public override void OnReceive(Context context, Intent intent)
         {
-            ControleIdioma.IdiomaAtual = IdiomaTypeExtensions.GetEnumValue(Java.Util.Locale.Default.ToString());
+            ControleIdioma.IdiomaAtual = Java.Util.Locale.Default.ToString().GetEnumValue();
         }
     }
 }

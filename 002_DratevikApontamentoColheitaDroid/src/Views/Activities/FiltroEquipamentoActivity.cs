@@ -51,7 +51,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         /// </summary>
         private void AbreDialogFiltrosFrente()
         {
-            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_filtros_agrupamento, null);
+            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_filtro_frente, null);
             var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
             var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
             recyclerView.Adapter = new ListaSimplesSelecaoAdapter(BindingContext as IMvxAndroidBindingContext);

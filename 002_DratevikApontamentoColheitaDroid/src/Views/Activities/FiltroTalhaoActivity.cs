@@ -49,7 +49,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         /// </summary>
         private void AbreDialogFiltrosAgrupamento()
         {
-            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_filtros_agrupamento, null);
+            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_agrupamento_talhao, null);
             var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
             var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
             recyclerView.Adapter = new ListaSimplesSelecaoAdapter(BindingContext as IMvxAndroidBindingContext);

@@ -5,7 +5,7 @@ namespace Dratevik.MobileFramework.Core.Modelo.Types
     /// </summary>
     public enum CryptProviderType
     {
-        Rijndael,
+        RijndaelManaged,
         RC2,
         DES,
         TripleDES

@@ -19,7 +19,7 @@ namespace Dratevik.MobileFramework.Core.Modelo.Types
         /// Only pt-BR and pt-PT map to Portugues; bare "pt" and every other value fall back to
         /// Ingles. A null argument throws.
         /// </summary>
-        public static IdiomaType GetEnumValue(string linguaCultura)
+        public static IdiomaType GetEnumValue(this string linguaCultura)
         {
             // Accepts underscore forms such as "pt_BR", which becomes "pt-BR".
             linguaCultura = linguaCultura.Replace('_', '-');
