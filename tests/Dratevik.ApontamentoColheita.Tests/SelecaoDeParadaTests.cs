@@ -39,8 +39,8 @@ namespace Dratevik.ApontamentoColheita.Tests
             var dialogo = AndroidHost.TopDialog;
             var lista = dialogo.FindViewById<MvxExpandableListView>(Resource.Id.list_dialog_selecao_agrupada);
             Assert.Equal(2, lista.ItemsSource.Cast<object>().Count());
-            dialogo.FindViewById<SearchView>(Resource.Id.searchview_dialog_selecao).Query = "manut";
-            Assert.Equal("manut", parada.ViewModel.FiltroPesquisa);
+            dialogo.FindViewById<SearchView>(Resource.Id.searchview_dialog_selecao).Query = "Manut";
+            Assert.Equal("Manut", parada.ViewModel.FiltroPesquisa);
             Assert.Single(lista.ItemsSource.Cast<object>());
 
             lista.PerformChildClick(0, 0);

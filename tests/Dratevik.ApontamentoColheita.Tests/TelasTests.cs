@@ -12,8 +12,10 @@ using Dratevik.ApontamentoColheita.Droid;
 using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using Dratevik.ApontamentoColheita.Droid.Views.Dialogs;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Core.Util;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Droid.Support.V7.RecyclerView;
+using MvvmCross.Platform;
 using Xunit;
 using SearchView = Android.Support.V7.Widget.SearchView;
 
@@ -147,6 +149,7 @@ namespace Dratevik.ApontamentoColheita.Tests
             var parada = Assert.Single(ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada);
             Assert.Equal("Abastecimento", parada.ObjParada.DescricaoParada);
             Assert.Equal(new System.TimeSpan(0, 45, 0), parada.DataHoraFimOperacao - parada.DataHoraIniOperacao);
+            Assert.Equal(0.75m, parada.QtdDuracao);
             Assert.Equal(new decimal?[] { 100, 101 }, new[] { parada.NumHorimetroIni, parada.NumHorimetroFim });
         }
 
@@ -180,8 +183,8 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(10, new BoletimParadaService().ListaPorCodigoBoletimColheita(producao.Codigo.Value).Single().CodigoParada);
         }
 
-        [Fact]
-        public void ApontamentoManual_ExcluirSoNoGravadoEDepoisDeConfirmar()
+        /// <summary>ana saves a manual record of operation 1002 and opens it again from the look-up; returns its code.</summary>
+        private int? GravaEReabreApontamentoManual(bool enviado = false)
         {
             OperacoesDe("ana", "1234");
             Aplicativo.Fragmento<OperacoesProgramadasFragment>().View.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(0, 0);
@@ -194,12 +197,24 @@ namespace Dratevik.ApontamentoColheita.Tests
             edicao.ViewModel.OperadorClickCommand.Execute(edicao.ViewModel.Operadores.Single(f => f.Nome == "Bruno"));
             novo.SelectOptionsItem(Resource.Id.menu_salvar);
             CampoFixture.Espera(() => !AndroidHost.Activities.Contains(novo));
-            var codigo = new BoletimColheitaService().BuscaPorOperacaoProgramada(1002).Single().Codigo;
+            var boletim = new BoletimColheitaService().BuscaPorOperacaoProgramada(1002).Single();
+            if (enviado)
+            {
+                boletim.FoiEnviadoParaOServidor = true;
+                new BoletimColheitaService().Salvar(boletim);
+            }
 
             Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
             CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoManualFragment>().Any(f => f.ViewModel.ListaBoletinsAgrupados?.Count == 1));
             Aplicativo.Fragmento<ConsultaApontamentoManualFragment>().View.FindViewById<MvxExpandableListView>(Resource.Id.mvxelv_consulta_manual_layout).PerformChildClick(0, 0);
             CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoManualTabActivity);
+            return boletim.Codigo;
+        }
+
+        [Fact]
+        public void ApontamentoManual_ExcluirSoNoGravadoEDepoisDeConfirmar()
+        {
+            var codigo = GravaEReabreApontamentoManual();
             var gravado = AndroidHost.TopActivity;
             Assert.True(gravado.OptionsMenu.FindItem(Resource.Id.menu_excluir).IsVisible);
             Assert.False(gravado.OptionsMenu.FindItem(Resource.Id.menu_reenviar).IsVisible);
@@ -210,6 +225,29 @@ namespace Dratevik.ApontamentoColheita.Tests
 
             CampoFixture.Espera(() => !AndroidHost.Activities.Contains(gravado));
             Assert.Empty(new BoletimColheitaService().BuscaPorOperacaoProgramada(1002));
+        }
+
+        [Fact]
+        public void ApontamentoManual_ReenviarMandaDeNovoAoHub_SemHubAvisaEFechaOCarregamento()
+        {
+            GravaEReabreApontamentoManual(enviado: true);
+            var enviado = AndroidHost.TopActivity;
+            Assert.False(enviado.OptionsMenu.FindItem(Resource.Id.menu_salvar).IsVisible);
+            int antes = _campo.Hub.Recebidos().Length;
+
+            enviado.SelectOptionsItem(Resource.Id.menu_reenviar);
+            CampoFixture.Espera(() => _campo.Hub.Recebidos().Length == antes + 1);
+            Assert.Equal("3", (string)_campo.Hub.Recebidos().Last().Element("QTD_PRODUCAO"));
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text == AppResource.mensagemApontamentoEnviado);
+            AndroidHost.TopDialog.Dismiss();
+
+            var armazenamento = Mvx.Resolve<IArmazenamentoConfiguracao>();
+            var configuracao = armazenamento.GetConfiguracao();
+            configuracao.UrlHub = "http://127.0.0.1:1";
+            armazenamento.SalvaConfiguracao(configuracao);
+            enviado.SelectOptionsItem(Resource.Id.menu_reenviar);
+            CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text == AppResource.mensagemFalhaConexaoServidor);
+            Assert.DoesNotContain(AndroidHost.ShowingDialogs, d => d is ProgressDialog);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Dratevik.ApontamentoColheita.Core.Service
             foreach (AgrupamentoParada agrupamento in listaAgrupamento)
             {
                 string agrupador = agrupamento.Agrupador;
-                List<Parada> paradas = agrupamento.Where(p => p.DescricaoParada.ToLower().Contains(filtro)).ToList();
+                List<Parada> paradas = agrupamento.Where(p => p.DescricaoParada.ToLower().Contains(filtro.ToLower())).ToList();
                
                 if (paradas != null && paradas.Count > 0)
                 {

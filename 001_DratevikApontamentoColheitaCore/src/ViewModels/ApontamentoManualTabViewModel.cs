@@ -473,8 +473,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             }
         }
         /// <summary>
-        /// On a failed resend the alert is shown and the exception is rethrown, so the loading
-        /// indicator is not stopped on that path.
+        /// On a failed resend the alert is shown; the loading indicator stops on both paths.
         /// </summary>
         private async void ExecuteReenviarBoletimCommand()
         {
@@ -490,7 +489,6 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             catch (Exception)
             {
                 this.DialogAlerta.Abre(AppResource.tituloAtencao, AppResource.mensagemFalhaConexaoServidor);
-                throw;
             }
             this.Carregamento.Finaliza();
         }

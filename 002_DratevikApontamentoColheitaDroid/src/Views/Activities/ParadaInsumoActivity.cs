@@ -100,6 +100,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 var data = ApontamentoManualTabViewModel.BoletimApontamento.DataOperacao ?? DateTime.Now;
                 ViewModel.BoletimParada.DataHoraIniOperacao = data.Date + TimeSpan.Parse(abaParada.HoraInicio);
                 ViewModel.BoletimParada.DataHoraFimOperacao = data.Date + TimeSpan.Parse(abaParada.HoraFim);
+                // The record's hours worked subtract each stop's duration under the clock rule.
+                ViewModel.BoletimParada.QtdDuracao = CalculadoraTempo.CalculaQuantidadeDeHorasTotais(ViewModel.BoletimParada.DataHoraIniOperacao.Value, ViewModel.BoletimParada.DataHoraFimOperacao.Value);
                 ViewModel.BoletimParada.HorimetroInicio = abaParada.HorimetroInicio;
                 ViewModel.BoletimParada.HorimetroFim = abaParada.HorimetroFim;
 
