@@ -294,23 +294,6 @@ namespace MvvmCross.Droid.Support.V4
 {
     using MvvmCross.Droid.Views;
 
-    public class MvxFragmentActivity : Android.Support.V4.App.FragmentActivity, IMvxAndroidView
-    {
-        protected MvxFragmentActivity() { BindingContext = new MvxAndroidBindingContext(this, this); }
-        public IMvxBindingContext BindingContext { get; set; }
-        public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
-        public IMvxViewModel ViewModel { get => DataContext as IMvxViewModel; set { DataContext = value; OnViewModelSet(); } }
-        protected virtual void OnViewModelSet() { }
-        protected override void OnCreate(Bundle bundle) { base.OnCreate(bundle); MvxActivityHelper.OnCreate(this, this); }
-        protected override void OnPostCreate(Bundle savedInstanceState) { base.OnPostCreate(savedInstanceState); MvxActivityHelper.OnPostCreate(this); }
-        public override void SetContentView(int layoutResID) => SetContentView(this.BindingInflate(layoutResID, null));
-    }
-
-    public abstract class MvxFragmentActivity<TViewModel> : MvxFragmentActivity where TViewModel : class, IMvxViewModel
-    {
-        public new TViewModel ViewModel { get => (TViewModel)base.ViewModel; set => base.ViewModel = value; }
-    }
-
     /// <summary>ViewModel = the binding context's DataContext; when none is set by OnCreate, it is loaded for the declared view model type.</summary>
     public class MvxFragment : Android.Support.V4.App.Fragment, IMvxAndroidView
     {

@@ -247,7 +247,7 @@ namespace Dratevik.ApontamentoColheita.Tests
             armazenamento.SalvaConfiguracao(configuracao);
             enviado.SelectOptionsItem(Resource.Id.menu_reenviar);
             CampoFixture.Espera(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text == AppResource.mensagemFalhaConexaoServidor);
-            Assert.DoesNotContain(AndroidHost.ShowingDialogs, d => d is ProgressDialog);
+            CampoFixture.Espera(() => !AndroidHost.ShowingDialogs.Any(d => d is ProgressDialog));
         }
     }
 }

@@ -4,13 +4,12 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
+using Dratevik.ApontamentoColheita.Droid.Util;
 using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
 using Dratevik.MobileFramework.Droid.Util;
-using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using MvvmCross.Droid.Support.V7.RecyclerView;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
 namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
@@ -51,21 +50,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         /// </summary>
         private void AbreDialogFiltrosFrente()
         {
-            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_filtro_frente, null);
-            var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
-            var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
-            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(BindingContext as IMvxAndroidBindingContext);
-
-            var dialog = new AlertDialog.Builder(this).SetView(dialogView).Show();
-            dialog.FindViewById<TextView>(Resource.Id.dialogTitleFiltroAgrup).Text = GetText(Resource.String.frente_operacao_label).ToUpper();
-
-            this.CreateBinding(recyclerView).For("ItemsSource").To<FiltroEquipamentoViewModel>(vm => vm.FiltrosFrente).Apply();
-            this.CreateBinding(recyclerView).For("ItemClick").To<FiltroEquipamentoViewModel>(vm => vm.FiltroFrenteClickCommand).Apply();
-
-            btnCancelar.Click += (sender, args) =>
-            {
-                dialog.Dismiss();
-            };
+            var dialog = DialogSelecaoBuild.AbreDialogFiltroAgrupamento(this, Resource.Layout.dialog_filtro_frente, Resource.String.frente_operacao_label, "FiltrosFrente", "FiltroFrenteClickCommand");
             ViewModel.FecharDialogAgrupadorAction = () =>
             {
                 dialog.Dismiss();

@@ -1,18 +1,14 @@
 using System;
-using System.Collections.Generic;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Support.Design.Widget;
-using Android.Support.V4.View;
 using Android.Views;
 using Dratevik.ApontamentoColheita.Core.Resources;
 using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
 using Dratevik.MobileFramework.Droid.Views.Dialogs;
-using MvvmCross.Droid.Support.V4;
-using MvvmCross.Droid.Support.V7.AppCompat;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
 namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
@@ -22,12 +18,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
     /// takes supplies (the stop tab calls AddInsumo / RemoverInsumo).
     /// </summary>
     [Activity(Label = "@string/titulo_parada", ScreenOrientation = ScreenOrientation.Portrait)]
-    public class ParadaInsumoActivity : MvxAppCompatActivity<ParadaInsumoViewModel>
+    public class ParadaInsumoActivity : BaseParadaTabActivity<ParadaInsumoViewModel>
     {
-        private ViewPager _viewPager;
-        private List<MvxFragmentPagerAdapter.FragmentInfo> _fragments;
-        private MvxFragmentPagerAdapter.FragmentInfo _abaInsumos;
-
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -44,33 +36,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 ViewModel.InsumoBtnClick();
             };
 
-            _fragments = new List<MvxFragmentPagerAdapter.FragmentInfo>
-            {
-                new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_parada), typeof(BoletimParadaManualEditFragment), typeof(BoletimParadaManualEditViewModel))
-            };
-            _viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
-            _viewPager.Adapter = new MvxFragmentPagerAdapter(this, SupportFragmentManager, _fragments);
-            FindViewById<TabLayout>(Resource.Id.tabs).SetupWithViewPager(_viewPager);
-        }
-
-        public void AddInsumo()
-        {
-            if (_abaInsumos == null)
-            {
-                _abaInsumos = new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_insumos), typeof(BoletimInsumoManualFragment), typeof(BoletimInsumoManualViewModel));
-                _fragments.Add(_abaInsumos);
-                _viewPager.Adapter.NotifyDataSetChanged();
-            }
-        }
-
-        public void RemoverInsumo()
-        {
-            if (_abaInsumos != null)
-            {
-                _fragments.Remove(_abaInsumos);
-                _abaInsumos = null;
-                _viewPager.Adapter.NotifyDataSetChanged();
-            }
+            PreparaAbas(typeof(BoletimParadaManualEditFragment), typeof(BoletimParadaManualEditViewModel), typeof(BoletimInsumoManualFragment), typeof(BoletimInsumoManualViewModel));
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

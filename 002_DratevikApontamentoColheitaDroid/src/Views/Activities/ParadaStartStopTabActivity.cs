@@ -1,14 +1,10 @@
-using System.Collections.Generic;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Support.Design.Widget;
-using Android.Support.V4.View;
 using Android.Views;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
-using MvvmCross.Droid.Support.V4;
-using MvvmCross.Droid.Support.V7.AppCompat;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
 namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
@@ -18,12 +14,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
     /// takes supplies (the stop tab calls AddInsumo / RemoverInsumo).
     /// </summary>
     [Activity(Label = "@string/titulo_parada", ScreenOrientation = ScreenOrientation.Portrait)]
-    public class ParadaStartStopTabActivity : MvxAppCompatActivity<ParadaStartStopTabViewModel>
+    public class ParadaStartStopTabActivity : BaseParadaTabActivity<ParadaStartStopTabViewModel>
     {
-        private ViewPager _viewPager;
-        private List<MvxFragmentPagerAdapter.FragmentInfo> _fragments;
-        private MvxFragmentPagerAdapter.FragmentInfo _abaInsumos;
-
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -40,33 +32,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 ViewModel.AdicionarClickCommand.Execute(null);
             };
 
-            _fragments = new List<MvxFragmentPagerAdapter.FragmentInfo>
-            {
-                new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_parada), typeof(ParadaStartStopEditFragment), typeof(ParadaStartStopEditViewModel))
-            };
-            _viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
-            _viewPager.Adapter = new MvxFragmentPagerAdapter(this, SupportFragmentManager, _fragments);
-            FindViewById<TabLayout>(Resource.Id.tabs).SetupWithViewPager(_viewPager);
-        }
-
-        public void AddInsumo()
-        {
-            if (_abaInsumos == null)
-            {
-                _abaInsumos = new MvxFragmentPagerAdapter.FragmentInfo(GetText(Resource.String.aba_insumos), typeof(ListaInsumosStartStopFragment), typeof(ListaInsumosStartStopViewModel));
-                _fragments.Add(_abaInsumos);
-                _viewPager.Adapter.NotifyDataSetChanged();
-            }
-        }
-
-        public void RemoverInsumo()
-        {
-            if (_abaInsumos != null)
-            {
-                _fragments.Remove(_abaInsumos);
-                _abaInsumos = null;
-                _viewPager.Adapter.NotifyDataSetChanged();
-            }
+            PreparaAbas(typeof(ParadaStartStopEditFragment), typeof(ParadaStartStopEditViewModel), typeof(ListaInsumosStartStopFragment), typeof(ListaInsumosStartStopViewModel));
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

@@ -1,0 +1,63 @@
+namespace Dratevik.ApontamentoColheita.Droid.Util
+{
+    using System;
+    using Android.App;
+    using Android.Widget;
+    using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
+    using MvvmCross.Binding.BindingContext;
+    using MvvmCross.Binding.Droid.BindingContext;
+    using MvvmCross.Binding.Droid.Views;
+    using MvvmCross.Droid.Support.V4;
+    using MvvmCross.Droid.Support.V7.AppCompat;
+    using MvvmCross.Droid.Support.V7.RecyclerView;
+
+    public class DialogSelecaoBuild
+    {
+        /// <summary>
+        /// Grouping dialog of the filter screens, bound to the view model's list and click command by
+        /// name; Cancel closes it.
+        /// </summary>
+        public static AlertDialog AbreDialogFiltroAgrupamento(MvxAppCompatActivity activity, int layout, int titulo, string filtros, string filtroClickCommand)
+        {
+            var dialogView = activity.LayoutInflater.Inflate(layout, null);
+            var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
+            var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
+            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
+
+            var dialog = new AlertDialog.Builder(activity).SetView(dialogView).Show();
+            dialog.FindViewById<TextView>(Resource.Id.dialogTitleFiltroAgrup).Text = activity.GetText(titulo).ToUpper();
+
+            activity.CreateBinding(recyclerView).For("ItemsSource").To(filtros).Apply();
+            activity.CreateBinding(recyclerView).For("ItemClick").To(filtroClickCommand).Apply();
+
+            btnCancelar.Click += (sender, args) =>
+            {
+                dialog.Dismiss();
+            };
+            return dialog;
+        }
+
+        /// <summary>
+        /// Grouped stoppage list of the stop tabs with its search box; limpaFiltro runs however it closes.
+        /// </summary>
+        public static AlertDialog AbreDialogListaParadas(MvxFragment fragment, Action limpaFiltro)
+        {
+            var dialogView = fragment.Activity.LayoutInflater.Inflate(Resource.Layout.dialog_selecao_agrupada, null);
+
+            var lista = dialogView.FindViewById<MvxExpandableListView>(Resource.Id.list_dialog_selecao_agrupada);
+            lista.SetAdapter(new ListaParadaAdapter(fragment.Activity, fragment.BindingContext as IMvxAndroidBindingContext));
+            var textBusca = dialogView.FindViewById<Android.Support.V7.Widget.SearchView>(Resource.Id.searchview_dialog_selecao);
+
+            var dialog = new AlertDialog.Builder(fragment.Activity).SetView(dialogView).Show();
+            dialog.DismissEvent += (s, args) =>
+            {
+                limpaFiltro();
+            };
+
+            fragment.CreateBinding(lista).For("ItemsSource").To("ListaParadasAgrupadas").Apply();
+            fragment.CreateBinding(lista).For("ItemClick").To("ParadaClickCommand").Apply();
+            fragment.CreateBinding(textBusca).For("Query").To("FiltroPesquisa").Apply();
+            return dialog;
+        }
+    }
+}
