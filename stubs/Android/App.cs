@@ -2,7 +2,7 @@
 // FragmentManager, Dialog/AlertDialog/ProgressDialog/DatePickerDialog/TimePickerDialog, the manifest
 // attributes. Activities and fragments run the lifecycle Android runs (see AndroidHost for who drives it);
 // dialogs record what they show and let a run press their buttons (AlertDialog.GetButton(which).PerformClick(),
-// PressButton, ClickItem).
+// PressButton).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,9 +14,9 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
     public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public enum DialogButtonType { Positive = -1, Negative = -2 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ActivityAttribute : Attribute
@@ -24,24 +24,15 @@ namespace Android.App
         public string Label { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public string Name { get; set; }
-        public bool Exported { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
-        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ApplicationAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
         public string Name { get; set; }
     }
 
@@ -50,17 +41,6 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
@@ -120,8 +100,6 @@ namespace Android.App
         public bool IsDestroyed => State == Estado.Destruido;
         public string Title { get; set; }
         public void SetTitle(int titleId) => Title = GetText(titleId);
-        /// <summary>Stand-in: the root view set by SetContentView.</summary>
-        public View ContentView => _conteudo;
         /// <summary>Stand-in: the options menu built by OnCreateOptionsMenu (null before the activity is shown).</summary>
         public IMenu OptionsMenu => _menu;
 
@@ -136,7 +114,6 @@ namespace Android.App
         protected virtual void OnDestroy() => Application.Current.Notify(c => c.OnActivityDestroyed(this));
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnBackPressed()
         {
             if (Fragments.PopBackStack()) return;
@@ -176,8 +153,6 @@ namespace Android.App
         public void SetResult(Result resultCode) { ResultCode = resultCode; ResultData = null; }
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public virtual void Finish() => AndroidHost.Finish(this);
-        public void RunOnUiThread(Action action) => action();
-        public void Recreate() { }
 
         internal void PerformCreate(Bundle b) { State = Estado.Criando; OnCreate(b); State = Estado.Criado; Fragments.DispatchActivityCreated(); OnPostCreate(b); }
         internal void PerformStart() { if (State == Estado.Parado) OnRestart(); OnStart(); State = Estado.Iniciado; Fragments.MoveTo(Fragment.Estado.Iniciado); }
@@ -194,8 +169,6 @@ namespace Android.App
         }
         public override string ToString() => GetType().Name;
     }
-
-    public class ListActivity : Activity { }
 
     /// <summary>The framework fragment; the support Fragment derives from it here, so one FragmentHost runs both.</summary>
     public class Fragment : Java.Lang.Object
@@ -219,11 +192,7 @@ namespace Android.App
         public bool IsAdded => _activity != null && Host != null;
         public bool IsVisible => IsAdded && !IsHidden && View != null;
         public bool IsHidden { get; internal set; }
-        public bool IsResumed => State == Estado.Retomado;
         public bool HasOptionsMenu { get; set; }
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
-        public bool RetainInstance { get; set; }
-        public bool UserVisibleHint { get; set; } = true;
         public Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public FragmentManager FragmentManager => Host == null ? null : new FragmentManager(Host);
         public string GetText(int resId) => Resources.GetString(resId);
@@ -258,11 +227,8 @@ namespace Android.App
         internal FragmentManager(FragmentHost host) { Host = host; }
         public virtual FragmentTransaction BeginTransaction() => new FragmentTransaction(Host);
         public virtual Fragment FindFragmentByTag(string tag) => Host.ByTag(tag);
-        public virtual Fragment FindFragmentById(int id) => Host.ById(id);
         public int BackStackEntryCount => Host.BackStackCount;
         public virtual void PopBackStack() => Host.PopBackStack();
-        public virtual bool PopBackStackImmediate() => Host.PopBackStack();
-        public virtual bool ExecutePendingTransactions() => true;
         public IList<Fragment> Fragments => Host.Active().ToList();
     }
 
@@ -280,14 +246,9 @@ namespace Android.App
         public virtual FragmentTransaction Remove(Fragment fragment) => Op('x', 0, fragment, null);
         public virtual FragmentTransaction Show(Fragment fragment) => Op('s', 0, fragment, null);
         public virtual FragmentTransaction Hide(Fragment fragment) => Op('h', 0, fragment, null);
-        public virtual FragmentTransaction Detach(Fragment fragment) => Op('x', 0, fragment, null);
         public virtual FragmentTransaction AddToBackStack(string name) { BackStack = true; return this; }
-        public virtual FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public virtual FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public virtual FragmentTransaction SetTransition(int transit) => this;
         public virtual int Commit() { Host.Execute(this); return 0; }
         public virtual int CommitAllowingStateLoss() => Commit();
-        public virtual void CommitNow() => Commit();
         internal FragmentTransaction Op(char op, int c, Fragment f, string tag) { Ops.Add((op, c, f, tag)); return this; }
     }
 
@@ -302,7 +263,6 @@ namespace Android.App
         public IEnumerable<Fragment> Active() => _ativos.ToList();
         public int BackStackCount => _pilha.Count;
         public Fragment ByTag(string tag) => _ativos.LastOrDefault(f => f.Tag == tag);
-        public Fragment ById(int id) => _ativos.LastOrDefault(f => f.ContainerId == id);
 
         public void Execute(FragmentTransaction t)
         {
@@ -403,7 +363,6 @@ namespace Android.App
         }
 
         public void RemoveFragment(Fragment f) => Remove(f, false);
-        public void AddFragment(Fragment f) => Add(f);
         public void DestroyAll() { foreach (var f in _ativos.ToList()) Remove(f, false); }
     }
 
@@ -417,20 +376,16 @@ namespace Android.App
         /// <summary>Stand-in: what the dialog shows and whether it is on screen.</summary>
         public string Title { get; protected set; }
         public bool IsShowing { get; private set; }
-        public bool WasShown { get; private set; }
         public bool Cancelable { get; private set; } = true;
-        public View ContentView => _conteudo;
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
-        public event EventHandler ShowEvent;
 
         /// <summary>Shows the dialog and records it in AndroidHost.Dialogs.</summary>
         public virtual void Show()
         {
             if (IsShowing) return;
-            IsShowing = WasShown = true;
+            IsShowing = true;
             AndroidHost.Record(this);
-            ShowEvent?.Invoke(this, EventArgs.Empty);
         }
         public virtual void Dismiss()
         {
@@ -443,7 +398,6 @@ namespace Android.App
         public virtual void SetTitle(string title) => Title = title;
         public virtual void SetTitle(int titleId) => Title = Context.GetText(titleId);
         public virtual void SetCancelable(bool flag) => Cancelable = flag;
-        public virtual void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetContentView(View view) => _conteudo = view;
         public virtual void SetContentView(int layoutResID) => _conteudo = LayoutInflater.From(Context).Inflate(layoutResID, null);
         public virtual T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
@@ -461,11 +415,8 @@ namespace Android.App
 
         public virtual void SetMessage(string message) => Message = message;
         public void SetView(View view) => SetContentView(view);
-        public void SetIcon(int iconId) { }
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Positive, text, handler);
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => _botoes[whichButton] = (text, handler, null);
-        public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Negative, text, handler);
-        public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Neutral, text, handler);
         internal void SetItems(IList<string> items, EventHandler<DialogClickEventArgs> handler) { Items = items; _acaoItens = handler; }
 
         /// <summary>The button WHICH (DialogButtonType value) as a Button: PerformClick runs its handler and closes the dialog. Null when the dialog has none.</summary>
@@ -481,16 +432,12 @@ namespace Android.App
             }
             return b.botao;
         }
-        /// <summary>Stand-in: the texts of the buttons it has, by DialogButtonType.</summary>
-        public IDictionary<DialogButtonType, string> Buttons => _botoes.ToDictionary(k => (DialogButtonType)k.Key, k => k.Value.texto);
         /// <summary>Stand-in: as the user presses that button.</summary>
         public void PressButton(DialogButtonType which)
         {
             var b = GetButton((int)which) ?? throw new InvalidOperationException(this + " has no " + which + " button");
             b.PerformClick();
         }
-        /// <summary>Stand-in: as the user picks item N of the list.</summary>
-        public void ClickItem(int position) => AndroidHost.OnUi(() => { _acaoItens?.Invoke(this, new DialogClickEventArgs(position)); Dismiss(); });
         public override string ToString() => base.ToString() + (Message != null ? ": " + Message : "");
 
         public class Builder : Java.Lang.Object
@@ -502,7 +449,6 @@ namespace Android.App
             readonly List<(int, string, EventHandler<DialogClickEventArgs>)> _botoes = new List<(int, string, EventHandler<DialogClickEventArgs>)>();
             string[] _itens;
             EventHandler<DialogClickEventArgs> _acaoItens;
-            EventHandler _aoFechar, _aoCancelar;
 
             public Builder(Context context) { _context = context; }
             public Builder(Context context, int themeResId) : this(context) { }
@@ -512,17 +458,12 @@ namespace Android.App
             public virtual Builder SetMessage(int messageId) { _mensagem = _context.GetText(messageId); return this; }
             public virtual Builder SetView(View view) { _view = view; return this; }
             public virtual Builder SetView(int layoutResId) { _view = LayoutInflater.From(_context).Inflate(layoutResId, null); return this; }
-            public virtual Builder SetIcon(int iconId) => this;
             public virtual Builder SetCancelable(bool cancelable) { _cancelavel = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _botoes.Add(((int)DialogButtonType.Positive, text, handler)); return this; }
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(_context.GetText(textId), handler);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _botoes.Add(((int)DialogButtonType.Negative, text, handler)); return this; }
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(_context.GetText(textId), handler);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _botoes.Add(((int)DialogButtonType.Neutral, text, handler)); return this; }
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(_context.GetText(textId), handler);
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _itens = items; _acaoItens = handler; return this; }
-            public Builder SetOnDismissListener(EventHandler handler) { _aoFechar = handler; return this; }
-            public Builder SetOnCancelListener(EventHandler handler) { _aoCancelar = handler; return this; }
 
             public virtual AlertDialog Create()
             {
@@ -533,8 +474,6 @@ namespace Android.App
                 d.SetCancelable(_cancelavel);
                 foreach (var (w, t, h) in _botoes) d.SetButton(w, t, h);
                 if (_itens != null) d.SetItems(_itens, _acaoItens);
-                if (_aoFechar != null) d.DismissEvent += _aoFechar;
-                if (_aoCancelar != null) d.CancelEvent += _aoCancelar;
                 return d;
             }
             public virtual AlertDialog Show() { var d = Create(); d.Show(); return d; }
@@ -545,21 +484,18 @@ namespace Android.App
     {
         public ProgressDialog(Context context) : base(context) { }
         public ProgressDialog(Context context, int theme) : base(context) { }
-        public ProgressDialogStyle Style { get; private set; }
         public virtual int Progress { get; set; }
         public virtual int Max { get; set; } = 100;
-        public bool Indeterminate { get; set; }
-        public string ProgressNumberFormat { get; private set; }
-        public virtual void SetProgressStyle(ProgressDialogStyle style) => Style = style;
+        public virtual void SetProgressStyle(ProgressDialogStyle style) { }
         public virtual void IncrementProgressBy(int diff) => Progress += diff;
-        public virtual void SetProgressNumberFormat(string format) => ProgressNumberFormat = format;
+        public virtual void SetProgressNumberFormat(string format) { }
         public static ProgressDialog Show(Context context, string title, string message)
         {
             var d = new ProgressDialog(context); d.SetTitle(title); d.SetMessage(message); d.Show(); return d;
         }
     }
 
-    /// <summary>A run sets the date with UpdateDate and presses Positive, which calls the handler.</summary>
+    /// <summary>A run presses Positive, which calls the handler with the dialog's date.</summary>
     public class DatePickerDialog : AlertDialog
     {
         public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context)
@@ -569,15 +505,11 @@ namespace Android.App
             SetButton((int)DialogButtonType.Negative, "Cancelar", (s, e) => Cancel());
         }
         public DatePicker DatePicker { get; }
-        public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.DateTime = new DateTime(year, month + 1, dayOfMonth);
-        public void UpdateDate(DateTime date) => DatePicker.DateTime = date.Date;
         public class DateSetEventArgs : EventArgs
         {
             public DateSetEventArgs(DateTime date) { Date = date; }
             public DateTime Date { get; }
             public int Year => Date.Year;
-            public int MonthOfYear => Date.Month - 1;
-            public int DayOfMonth => Date.Day;
         }
     }
 
@@ -590,7 +522,6 @@ namespace Android.App
             SetButton((int)DialogButtonType.Positive, "OK", (s, e) => callBack?.Invoke(this, new TimeSetEventArgs(_h, _m)));
             SetButton((int)DialogButtonType.Negative, "Cancelar", (s, e) => Cancel());
         }
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { _h = hourOfDay; _m = minuteOfHour; }
         public class TimeSetEventArgs : EventArgs
         {
             public TimeSetEventArgs(int hourOfDay, int minute) { HourOfDay = hourOfDay; Minute = minute; }
@@ -598,9 +529,4 @@ namespace Android.App
             public int Minute { get; }
         }
     }
-}
-
-namespace Android.Content.PM
-{
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 }

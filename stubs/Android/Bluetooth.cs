@@ -6,14 +6,12 @@
 // the TCP port it listens on (0 while it does not listen; "@ADDRESS" = the port of device ADDRESS) and the
 // id of the process that wrote it (files of processes no longer running are dropped).
 // This process's adapter: ANDROID_BLUETOOTH_ADDRESS / ANDROID_BLUETOOTH_NAME (defaults: an address made
-// from the process id, name "Dispositivo-<pid>"), or BluetoothAdapter.UseIdentity(name, address) before
-// first use; its file is written when the adapter is first used and deleted when the process exits.
+// from the process id, name "Dispositivo-<pid>"); its file is written when the adapter is first used and
+// deleted when the process exits.
 // - BondedDevices = every other device file (all are paired).
 // - ListenUsingRfcommWithServiceRecord opens a TCP listener on 127.0.0.1 (free port) and writes the port
 //   to this device's file; device.CreateRfcommSocketToServiceRecord(uuid).Connect() reads the device's
 //   file and connects to that port (Java.IO.IOException when it does not listen).
-// - BluetoothAdapter.PairLoopback(name, address) pairs a device that reaches this process's own listener,
-//   so both sides can run in one process.
 // - StartDiscovery broadcasts ACTION_FOUND for each other device, then ACTION_DISCOVERY_FINISHED.
 // - Bluetooth is on by default (Enabled = false plays it off; AndroidHost grants the enable request).
 // - No ACL_DISCONNECTED broadcast is sent when a link drops: the app sees it as a stream error.
@@ -30,7 +28,7 @@ using Android.OS;
 
 namespace Android.Bluetooth
 {
-    public enum Bond { None = 10, Bonding = 11, Bonded = 12 }
+    public enum Bond { None = 10, Bonded = 12 }
     public enum ScanMode { None = 20, Connectable = 21, ConnectableDiscoverable = 23 }
     public enum State { Off = 10, On = 12 }
 
@@ -40,18 +38,16 @@ namespace Android.Bluetooth
         public const string ActionRequestDiscoverable = "android.bluetooth.adapter.action.REQUEST_DISCOVERABLE";
         public const string ActionDiscoveryStarted = "android.bluetooth.adapter.action.DISCOVERY_STARTED";
         public const string ActionDiscoveryFinished = "android.bluetooth.adapter.action.DISCOVERY_FINISHED";
-        public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
         public const string ExtraDiscoverableDuration = "android.bluetooth.adapter.extra.DISCOVERABLE_DURATION";
 
         static BluetoothAdapter _padrao;
-        static string _nome, _endereco;
         int _porta;
 
         BluetoothAdapter()
         {
             var pid = System.Environment.ProcessId;
-            Address = _endereco ?? System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_ADDRESS") ?? $"02:00:00:{(pid >> 16) & 0xFF:X2}:{(pid >> 8) & 0xFF:X2}:{pid & 0xFF:X2}";
-            Name = _nome ?? System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_NAME") ?? "Dispositivo-" + pid;
+            Address = System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_ADDRESS") ?? $"02:00:00:{(pid >> 16) & 0xFF:X2}:{(pid >> 8) & 0xFF:X2}:{pid & 0xFF:X2}";
+            Name = System.Environment.GetEnvironmentVariable("ANDROID_BLUETOOTH_NAME") ?? "Dispositivo-" + pid;
             Publish();
             var arquivo = FileOf(Address);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { File.Delete(arquivo); } catch { } };
@@ -64,12 +60,6 @@ namespace Android.Bluetooth
         }
 
         public static BluetoothAdapter DefaultAdapter { get { lock (typeof(BluetoothAdapter)) return _padrao ??= new BluetoothAdapter(); } }
-
-        /// <summary>Stand-in: this process's device name and address (call before the adapter is used, or it is re-created).</summary>
-        public static void UseIdentity(string name, string address)
-        {
-            lock (typeof(BluetoothAdapter)) { _nome = name; _endereco = address; _padrao = null; }
-        }
 
         internal static string Folder
         {
@@ -99,21 +89,12 @@ namespace Android.Bluetooth
         internal ScanMode ScanModeAtual = ScanMode.Connectable;
         public ScanMode ScanMode => ScanModeAtual;
         public State State => Enabled ? State.On : State.Off;
-        public bool Enable() { Enabled = true; return true; }
-        public bool Disable() { Enabled = false; return true; }
 
         public ICollection<BluetoothDevice> BondedDevices
             => Directory.GetFiles(Folder).Where(Vivo).Select(Path.GetFileName).Where(n => n != Address.Replace(':', '-'))
                         .Select(n => new BluetoothDevice(n.Replace('-', ':'))).ToList();
 
         public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
-
-        /// <summary>Stand-in: pairs a device NAME/ADDRESS that reaches this process's own listener (its file's port line is "@" + this address), so both sides can run in one process.</summary>
-        public static BluetoothDevice PairLoopback(string name, string address)
-        {
-            File.WriteAllText(FileOf(address), name + "\n@" + DefaultAdapter.Address + "\n" + System.Environment.ProcessId + "\n");
-            return new BluetoothDevice(address);
-        }
 
         public bool StartDiscovery()
         {
@@ -138,16 +119,13 @@ namespace Android.Bluetooth
             Publish();
             return new BluetoothServerSocket(l, () => { _porta = 0; Publish(); });
         }
-        public BluetoothServerSocket ListenUsingInsecureRfcommWithServiceRecord(string name, Java.Util.UUID uuid) => ListenUsingRfcommWithServiceRecord(name, uuid);
     }
 
     public sealed class BluetoothDevice : Java.Lang.Object, IParcelable
     {
         public const string ActionFound = "android.bluetooth.device.action.FOUND";
-        public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
         public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
         public const string ActionAclDisconnectRequested = "android.bluetooth.device.action.ACL_DISCONNECT_REQUESTED";
-        public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
         internal BluetoothDevice(string address) { Address = address; }
@@ -165,7 +143,6 @@ namespace Android.Bluetooth
             }
         }
         public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
-        public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
         public override bool Equals(object obj) => obj is BluetoothDevice d && d.Address == Address;
         public override int GetHashCode() => Address.GetHashCode();
         public override string ToString() => Address;
@@ -176,8 +153,6 @@ namespace Android.Bluetooth
         readonly TcpListener _listener;
         readonly Action _aoFechar;
         internal BluetoothServerSocket(TcpListener l, Action aoFechar) { _listener = l; _aoFechar = aoFechar; }
-        public BluetoothSocket Accept() => new BluetoothSocket(_listener.AcceptTcpClient());
-        public BluetoothSocket Accept(int timeout) => AcceptAsync(timeout).GetAwaiter().GetResult();
         public Task<BluetoothSocket> AcceptAsync() => AcceptAsync(-1);
         /// <summary>Waits TIMEOUT ms for the other device to connect (IOException when none does or the socket is closed).</summary>
         public async Task<BluetoothSocket> AcceptAsync(int timeout)
@@ -200,7 +175,6 @@ namespace Android.Bluetooth
         readonly BluetoothDevice _remoto;
         internal BluetoothSocket(BluetoothDevice remoto) { _remoto = remoto; }
         internal BluetoothSocket(TcpClient cliente) { _cliente = cliente; }
-        public BluetoothDevice RemoteDevice => _remoto;
         public bool IsConnected => _cliente?.Connected == true;
         public void Connect()
         {

@@ -27,10 +27,6 @@ namespace Android.Content
         public virtual string PackageName => AndroidResources.PackageName;
         public virtual PackageManager PackageManager { get; } = new PackageManager();
         public virtual Context ApplicationContext => Application.Context;
-        public virtual Java.IO.File FilesDir
-        {
-            get { var d = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "files"); Directory.CreateDirectory(d); return new Java.IO.File(d); }
-        }
         public virtual void StartActivity(Intent intent) => AndroidHost.StartActivity(this, intent, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
@@ -41,10 +37,10 @@ namespace Android.Content
 
     public class ContextWrapper : Context { }
 
-    public enum FileCreationMode { Private = 0, Append = 32768, WorldReadable = 1, WorldWriteable = 2 }
+    public enum FileCreationMode { Private = 0, Append = 32768 }
 
     [Flags]
-    public enum ActivityFlags { NoHistory = 1073741824, NewTask = 268435456, ClearTop = 67108864, ClearTask = 32768, GrantReadUriPermission = 1, SingleTop = 536870912 }
+    public enum ActivityFlags { NoHistory = 1073741824, NewTask = 268435456, ClearTask = 32768, GrantReadUriPermission = 1 }
 
     public interface IDialogInterface : Android.Runtime.IJavaObject { void Cancel(); void Dismiss(); }
 
@@ -75,11 +71,9 @@ namespace Android.Content
 
         public virtual Intent SetAction(string action) { Action = action; return this; }
         public virtual Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public virtual Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public string Type { get; set; }
         public virtual Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public virtual Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public virtual Intent SetClass(Context context, Type type) { Component = type; return this; }
 
         public virtual Intent PutExtra(string name, int value) { Extras.Put(name, value); return this; }
         public virtual Intent PutExtra(string name, long value) { Extras.Put(name, value); return this; }
@@ -88,14 +82,8 @@ namespace Android.Content
         public virtual Intent PutExtra(string name, string value) { Extras.Put(name, value); return this; }
         public virtual Intent PutExtra(string name, string[] value) { Extras.Put(name, value); return this; }
         public virtual Intent PutExtra(string name, IParcelable value) { Extras.Put(name, value); return this; }
-        public virtual Intent PutExtras(Bundle extras) { Extras.PutAll(extras); return this; }
-        public bool HasExtra(string name) => Extras.ContainsKey(name);
         public virtual int GetIntExtra(string name, int defaultValue) => Extras.GetInt(name, defaultValue);
-        public virtual long GetLongExtra(string name, long defaultValue) => Extras.Get<long>(name, defaultValue);
-        public virtual bool GetBooleanExtra(string name, bool defaultValue) => Extras.GetBoolean(name, defaultValue);
-        public virtual double GetDoubleExtra(string name, double defaultValue) => Extras.Get<double>(name, defaultValue);
         public virtual string GetStringExtra(string name) => Extras.GetString(name);
-        public virtual string[] GetStringArrayExtra(string name) => Extras.Get<string[]>(name, null);
         public virtual IParcelable GetParcelableExtra(string name) => Extras.Get<IParcelable>(name, null);
     }
 
@@ -104,7 +92,6 @@ namespace Android.Content
         readonly List<string> _actions = new List<string>();
         public IntentFilter() { }
         public IntentFilter(string action) { _actions.Add(action); }
-        public void AddAction(string action) => _actions.Add(action);
         public bool HasAction(string action) => _actions.Contains(action);
     }
 
@@ -117,7 +104,6 @@ namespace Android.Content
     public class BroadcastReceiverAttribute : Attribute
     {
         public bool Enabled { get; set; }
-        public bool Exported { get; set; }
         public string Name { get; set; }
     }
 
@@ -128,8 +114,6 @@ namespace Android.Content
         bool GetBoolean(string key, bool defValue);
         string GetString(string key, string defValue);
         int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         bool Contains(string key);
         IDictionary<string, object> All { get; }
         ISharedPreferencesEditor Edit();
@@ -140,8 +124,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         bool Commit();
@@ -189,8 +171,6 @@ namespace Android.Content
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
         public string GetString(string key, string defValue) => Get(key, defValue);
         public int GetInt(string key, int defValue) => Get(key, defValue);
-        public long GetLong(string key, long defValue) => Get(key, defValue);
-        public float GetFloat(string key, float defValue) => Get(key, defValue);
         public bool Contains(string key) { lock (_valores) return _valores.ContainsKey(key); }
         public IDictionary<string, object> All { get { lock (_valores) return new Dictionary<string, object>(_valores); } }
         public ISharedPreferencesEditor Edit() => new Editor(this);
@@ -221,8 +201,6 @@ namespace Android.Content
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);
             public ISharedPreferencesEditor Clear() { _limpa = true; return this; }
             public bool Commit() { _p.Grava(_limpa, _mudancas); _mudancas = new Dictionary<string, object>(); _limpa = false; return true; }
@@ -234,8 +212,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     [Flags] public enum PackageInfoFlags { Activities = 1 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4 }
-    [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public class PackageInfo : Java.Lang.Object
     {
@@ -257,7 +234,7 @@ namespace Android.Content.Res
     public partial class Resources : Java.Lang.Object
     {
         internal static readonly Resources Instance = new Resources();
-        public virtual Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 1f, WidthPixels = 720, HeightPixels = 1280 };
+        public virtual Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 1f };
         public virtual string GetString(int id) => AndroidResources.String(id);
         public virtual string GetText(int id) => AndroidResources.String(id);
         public virtual int GetColor(int id) => AndroidResources.Color(id);
@@ -432,29 +409,24 @@ namespace Android.OS
         internal void Put(string k, object v) => _v[k] = v;
         internal T Get<T>(string k, T def) => _v.TryGetValue(k, out var v) && v is T t ? t : def;
         public bool ContainsKey(string key) => _v.ContainsKey(key);
-        public ICollection<string> KeySet() => _v.Keys;
         public void PutAll(Bundle b) { foreach (var kv in b._v) _v[kv.Key] = kv.Value; }
         public void PutString(string key, string value) => Put(key, value);
         public void PutInt(string key, int value) => Put(key, value);
         public void PutBoolean(string key, bool value) => Put(key, value);
-        public void PutLong(string key, long value) => Put(key, value);
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public int GetInt(string key) => Get(key, 0);
         public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
         public bool GetBoolean(string key) => Get(key, false);
         public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
-        public long GetLong(string key) => Get(key, 0L);
         public object Get(string key) => _v.TryGetValue(key, out var v) ? v : null;
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
+    public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28 }
 
     public class Build : Java.Lang.Object
     {
         public static string Serial => "STANDIN" + System.Environment.MachineName.ToUpperInvariant();
-        public static string Model => "Stand-in";
-        public static string Manufacturer => "Stand-in";
         public class VERSION : Java.Lang.Object
         {
             /// <summary>The Android version the stand-in plays (Nougat, API 24).</summary>
@@ -488,7 +460,6 @@ namespace Android.Net
 {
     public abstract class Uri : Java.Lang.Object
     {
-        public abstract string Scheme { get; }
         public abstract string Path { get; }
         public static Uri Parse(string uriString) => new StringUri(uriString);
         public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);
@@ -498,7 +469,6 @@ namespace Android.Net
         {
             readonly string _s;
             public StringUri(string s) { _s = s; }
-            public override string Scheme => _s.Contains(':') ? _s.Substring(0, _s.IndexOf(':')) : null;
             public override string Path => System.Uri.TryCreate(_s, UriKind.Absolute, out var u) ? System.Uri.UnescapeDataString(u.AbsolutePath) : _s;
             public override string ToString() => _s;
         }
@@ -517,21 +487,12 @@ namespace Android.Util
 {
     public interface IAttributeSet : Android.Runtime.IJavaObject
     {
-        int AttributeCount { get; }
         string GetAttributeValue(string namespaceUri, string name);
     }
 
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density { get; set; }
-        public int WidthPixels { get; set; }
-        public int HeightPixels { get; set; }
-    }
-
-    public static class Log
-    {
-        public static int Debug(string tag, string msg) { Console.WriteLine(tag + ": " + msg); return 0; }
-        public static int Error(string tag, string msg) { Console.WriteLine(tag + ": " + msg); return 0; }
     }
 }
 
@@ -543,16 +504,10 @@ namespace Android.Graphics
         public Color(int argb) { _argb = argb; }
         public Color(int r, int g, int b) : this(255, r, g, b) { }
         public Color(int a, int r, int g, int b) { _argb = (a << 24) | (r << 16) | (g << 8) | b; }
-        public int ToArgb() => _argb;
         public byte A => (byte)(_argb >> 24);
         public byte R => (byte)(_argb >> 16);
-        public byte G => (byte)(_argb >> 8);
         public byte B => (byte)_argb;
         public static implicit operator int(Color c) => c._argb;
-        public static Color Transparent => new Color(0);
-        public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Black => new Color(unchecked((int)0xFF000000));
-        public static Color Red => new Color(255, 0, 0);
         public static Color ParseColor(string colorString)
         {
             var s = colorString.TrimStart('#');
@@ -571,8 +526,6 @@ namespace Android.Graphics
         public sealed class Mode : Java.Lang.Enum
         {
             public static Mode SrcIn { get; } = new Mode();
-            public static Mode SrcAtop { get; } = new Mode();
-            public static Mode Multiply { get; } = new Mode();
         }
     }
 
@@ -586,8 +539,7 @@ namespace Android.Graphics
 
     public class RectF : Java.Lang.Object
     {
-        public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        public float Left, Top, Right, Bottom;
+        public RectF(float left, float top, float right, float bottom) { }
     }
 
     public sealed class Bitmap : Java.Lang.Object
@@ -623,21 +575,14 @@ namespace Android.Graphics.Drawables
         public Rect Bounds { get; set; } = new Rect();
         public virtual Drawable Mutate() => this;
         public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
-        public virtual int IntrinsicWidth => 24;
-        public virtual int IntrinsicHeight => 24;
         public virtual void Draw(Canvas canvas) { }
-        public virtual void SetTint(int tintColor) { }
-        public Color? ColorFilter { get; private set; }
-        public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+        public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     }
 
     public class GradientDrawable : Drawable
     {
-        public Color StrokeColor { get; private set; }
-        public int StrokeWidth { get; private set; }
         public Color Color { get; private set; }
-        public virtual void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
-        public virtual void SetColor(int argb) => Color = new Color(argb);
+        public virtual void SetStroke(int width, Color color) { }
     }
 
     public class ColorDrawable : Drawable
@@ -681,7 +626,6 @@ namespace Android.Text
         readonly string _s;
         public Editable(string s) { _s = s ?? ""; }
         public int Length() => _s.Length;
-        public char CharAt(int index) => _s[index];
         public IEnumerator<char> GetEnumerator() => _s.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => _s.GetEnumerator();
         public override string ToString() => _s;

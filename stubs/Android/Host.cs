@@ -7,12 +7,11 @@
 //                                                      creates the [Application] class (OnCreate), launches the
 //                                                      [Activity(MainLauncher = true)] activity (OnCreate, OnStart, OnResume)
 //   AndroidHost.Launch(Type activity, Intent = null)  launches one activity as the launcher would
-//   AndroidHost.Reset()                               forgets activities, dialogs, toasts, receivers (a fresh device)
+//   AndroidHost.Reset()                               forgets activities, dialogs, receivers (a fresh device)
 //   AndroidHost.TopActivity : Activity                the activity in front;  Activities: the stack, bottom to top
 //   AndroidHost.VisibleFragments : IList<Fragment>   fragments of the top activity that are shown
 //   AndroidHost.Dialogs : IList<Dialog>               every dialog shown, in order;  ShowingDialogs: those still on screen
-//   AndroidHost.TopDialog : Dialog                    the last dialog still on screen (AlertDialog: PressButton(DialogButtonType.Positive), ClickItem(n))
-//   AndroidHost.Toasts : IList<Toast>;  Snackbars : IList<Snackbar>
+//   AndroidHost.TopDialog : Dialog                    the last dialog still on screen (AlertDialog: PressButton(DialogButtonType.Positive))
 //   AndroidHost.Intents : IList<Intent>               every intent started (explicit and implicit, e.g. the ACTION_VIEW /
 //                                                      INSTALL_PACKAGE install request)
 //   AndroidHost.ImplicitResult : Func<Intent, Result> answer for implicit StartActivityForResult (default: Ok for the
@@ -28,7 +27,7 @@
 // until that call returns. Bluetooth: see Android.Bluetooth (Bluetooth.cs).
 // Views are worked through the views themselves: activity.FindViewById<T>(id).PerformClick(), editText.Text = "...",
 // listView.PerformItemClick(n), MvxRecyclerView.PerformItemClick(n), activity.SelectOptionsItem(id),
-// NavigationView.SelectItem(id), toolbar.PerformNavigationClick().
+// NavigationView.SelectItem(id).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,8 +45,6 @@ namespace Android.App
         static readonly object _trava = new object();
         static readonly List<Activity> _pilha = new List<Activity>();
         static readonly List<Dialog> _dialogos = new List<Dialog>();
-        static readonly List<Toast> _toasts = new List<Toast>();
-        static readonly List<object> _snackbars = new List<object>();
         static readonly List<Intent> _intents = new List<Intent>();
         static readonly List<(Context ctx, BroadcastReceiver r, IntentFilter f)> _receptores = new List<(Context, BroadcastReceiver, IntentFilter)>();
         static readonly Queue<Action> _fila = new Queue<Action>();
@@ -94,7 +91,7 @@ namespace Android.App
             {
                 foreach (var a in Activities) try { a.IsFinishing = true; a.PerformDestroy(); } catch { }
                 lock (_trava) _pilha.Clear();
-                _dialogos.Clear(); _toasts.Clear(); _snackbars.Clear(); _intents.Clear(); _receptores.Clear(); _fila.Clear();
+                _dialogos.Clear(); _intents.Clear(); _receptores.Clear(); _fila.Clear();
                 _profundidade = 0;
                 ImplicitResult = null;
                 Android.Bluetooth.BluetoothAdapter.ResetState();
@@ -110,8 +107,6 @@ namespace Android.App
         public static IList<Dialog> ShowingDialogs => Dialogs.Where(d => d.IsShowing).ToList();
         /// <summary>The last dialog on screen that belongs to the top activity (or to no activity).</summary>
         public static Dialog TopDialog => ShowingDialogs.LastOrDefault(d => !(d.Context is Activity a) || a == TopActivity);
-        public static IList<Toast> Toasts { get { lock (_dialogos) return _toasts.ToList(); } }
-        public static IList<Android.Support.Design.Widget.Snackbar> Snackbars { get { lock (_dialogos) return _snackbars.Cast<Android.Support.Design.Widget.Snackbar>().ToList(); } }
         public static IList<Intent> Intents { get { lock (_dialogos) return _intents.ToList(); } }
 
         internal static void Record(object o)
@@ -119,8 +114,6 @@ namespace Android.App
             lock (_dialogos)
             {
                 if (o is Dialog d) { _dialogos.Remove(d); _dialogos.Add(d); }
-                else if (o is Toast t) _toasts.Add(t);
-                else _snackbars.Add(o);
             }
         }
 

@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 
     public interface IJavaObject : IDisposable { IntPtr Handle { get; } }
 
@@ -17,11 +17,7 @@ namespace Android.Runtime
     {
         public RegisterAttribute(string name) { Name = name; }
         public string Name { get; }
-        public bool DoNotGenerateAcw { get; set; }
     }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
 
     /// <summary>Marks the generated Resource class of an assembly (Resource.designer.cs).</summary>
     [AttributeUsage(AttributeTargets.Assembly)]
@@ -65,7 +61,6 @@ namespace Java.Lang
         public String(string s) { _s = s ?? ""; }
         public override string ToString() => _s;
         public int Length() => _s.Length;
-        public char CharAt(int index) => _s[index];
         public IEnumerator<char> GetEnumerator() => _s.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => _s.GetEnumerator();
     }
@@ -73,7 +68,6 @@ namespace Java.Lang
     public interface ICharSequence : Android.Runtime.IJavaObject, IEnumerable<char>
     {
         int Length();
-        char CharAt(int index);
     }
 
     public abstract class Enum : Object { }
@@ -112,7 +106,6 @@ namespace Java.IO
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public static string Separator => "/";
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
-        public bool Mkdirs() { System.IO.Directory.CreateDirectory(Path); return true; }
         public override string ToString() => Path;
     }
 }

@@ -2,7 +2,7 @@
 // MvvmCross.Binding.Droid.BindingContext, MvvmCross.Binding.Droid.Views) and the Visibility plugin
 // (MvvmCross.Plugins.Visibility): a small binding engine. Bindings come from layout XML
 // (local:MvxBind="Target Path, Converter=Name, ConverterParameter=x, Mode=TwoWay; ...") and from the fluent
-// API (CreateBinding(view).For(...).To(...).WithConversion(...).Apply(), CreateBindingSet). Source = the
+// API (CreateBinding(view).For(...).To(...).Apply(), CreateBindingSet). Source = the
 // binding context's DataContext (the view model, or the item for list templates), followed through
 // INotifyPropertyChanged along the path. Targets: Click/LongClick (ICommand, Enabled follows CanExecute),
 // Visibility/Visible/Hidden, Text (two-way on EditText), Checked (two-way), Query (two-way on SearchView),
@@ -42,7 +42,6 @@ namespace MvvmCross.Binding.BindingContext
         event EventHandler DataContextChanged;
         void RegisterBinding(object target, IDisposable binding);
         void ClearAllBindings();
-        void DelayBind(Action action);
     }
 
     public interface IMvxBindingContextOwner { IMvxBindingContext BindingContext { get; set; } }
@@ -69,7 +68,6 @@ namespace MvvmCross.Binding.BindingContext
             (binding as MvvmCross.Binding.Droid.Vinculo)?.SetSource(_dataContext);
         }
         public void ClearAllBindings() { foreach (var b in _bindings) b.binding.Dispose(); _bindings.Clear(); }
-        public void DelayBind(Action action) => action();
     }
 
     public static class MvxBindingContextOwnerExtensions
@@ -112,9 +110,6 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFluentBindingDescription<TTarget> For(Expression<Func<TTarget, object>> targetPropertyPath) { TargetName = Path(targetPropertyPath); return this; }
         public MvxFluentBindingDescription<TTarget> To(string sourcePropertyPath) { SourcePath = sourcePropertyPath; return this; }
         public MvxFluentBindingDescription<TTarget> To<TSource>(Expression<Func<TSource, object>> sourceProperty) { SourcePath = Path(sourceProperty); return this; }
-        public MvxFluentBindingDescription<TTarget> WithConversion(string converterName, object converterParameter = null) { ConverterName = converterName; Converter = null; ConverterParameter = converterParameter; return this; }
-        public MvxFluentBindingDescription<TTarget> WithConversion(IMvxValueConverter converter, object converterParameter = null) { Converter = converter; ConverterParameter = converterParameter; return this; }
-        public MvxFluentBindingDescription<TTarget> WithFallback(object fallback) { Fallback = fallback; return this; }
         public MvxFluentBindingDescription<TTarget> Mode(MvxBindingMode mode) { BindingMode = mode; return this; }
         public MvxFluentBindingDescription<TTarget> TwoWay() => Mode(MvxBindingMode.TwoWay);
         public MvxFluentBindingDescription<TTarget> OneWay() => Mode(MvxBindingMode.OneWay);
@@ -489,7 +484,6 @@ namespace MvvmCross.Binding.Droid.Views
         int ItemTemplateId { get; set; }
         IEnumerable ItemsSource { get; set; }
         object GetRawItem(int position);
-        int GetPosition(object value);
     }
 
     /// <summary>A row: the template inflated with its own binding context whose DataContext is the item.</summary>
@@ -514,7 +508,6 @@ namespace MvvmCross.Binding.Droid.Views
         protected Context Context { get; }
         protected IMvxAndroidBindingContext BindingContext { get; }
         public virtual int ItemTemplateId { get; set; }
-        public virtual int DropDownItemTemplateId { get; set; }
         public virtual IEnumerable ItemsSource
         {
             get => _itens;
@@ -530,7 +523,6 @@ namespace MvvmCross.Binding.Droid.Views
         internal List<object> Lista => _itens?.Cast<object>().ToList() ?? new List<object>();
         public override int Count => Lista.Count;
         public virtual object GetRawItem(int position) { var l = Lista; return position >= 0 && position < l.Count ? l[position] : null; }
-        public int GetPosition(object value) => Lista.IndexOf(value);
         public override Java.Lang.Object GetItem(int position) => null;
         public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => GetBindableView(convertView, GetRawItem(position), ItemTemplateId);
@@ -604,8 +596,7 @@ namespace MvvmCross.Binding.Droid.Views
         }
         public IEnumerable ItemsSource { get => ((MvxAdapter)base.Adapter).ItemsSource; set => ((MvxAdapter)base.Adapter).ItemsSource = value; }
         public event EventHandler SelectedItemChanged;
-        public object SelectedItem { get => _selecionado; set { if (Equals(_selecionado, value)) return; _selecionado = value; SelectedItemChanged?.Invoke(this, EventArgs.Empty); HandleSelected?.Execute(value); } }
-        public ICommand HandleSelected { get; set; }
+        public object SelectedItem { get => _selecionado; set { if (Equals(_selecionado, value)) return; _selecionado = value; SelectedItemChanged?.Invoke(this, EventArgs.Empty); } }
     }
 
     /// <summary>All groups expanded; a run clicks child c of group g with PerformChildClick(g, c), which runs ItemClick with that child.</summary>
@@ -638,21 +629,6 @@ namespace MvvmCross.Binding.Droid.Views
         }
         public virtual IEnumerable ItemsSource { get => ThisAdapter?.ItemsSource; set => ThisAdapter.ItemsSource = value; }
         public new ICommand ItemClick { get; set; }
-        public ICommand GroupClick { get; set; }
-    }
-
-    public class MvxLinearLayout : LinearLayout
-    {
-        MvxAdapter _adapter;
-        public MvxLinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-            _adapter = new MvxAdapter(context) { ItemTemplateId = LayoutInflaterBinding.TemplateId(attrs, "MvxItemTemplate") ?? 0 };
-        }
-        public IEnumerable ItemsSource
-        {
-            get => _adapter.ItemsSource;
-            set { _adapter.ItemsSource = value; RemoveAllViews(); for (int i = 0; i < _adapter.Count; i++) AddView(_adapter.GetView(i, null, this)); }
-        }
     }
 }
 

@@ -176,7 +176,6 @@ namespace MvvmCross.Droid.Shared.Attributes
         public Type ParentActivityViewModelType { get; }
         public int FragmentContentId { get; }
         public bool AddToBackStack { get; }
-        public bool IsCacheableFragment { get; set; } = true;
     }
 }
 
@@ -276,7 +275,6 @@ namespace MvvmCross.Droid.Platform
         protected virtual IEnumerable<Assembly> GetViewAssemblies() => new[] { GetType().Assembly };
         protected virtual IEnumerable<Assembly> GetBootstrapOwningAssemblies() => GetViewAssemblies();
         protected virtual IEnumerable<Assembly> AndroidViewAssemblies => GetViewAssemblies().Concat(new[] { typeof(MvxAndroidSetup).Assembly });
-        protected virtual IEnumerable<Assembly> ValueConverterAssemblies => GetViewAssemblies();
     }
 }
 
@@ -303,7 +301,6 @@ namespace MvvmCross.Droid.Support.V4
         public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
         public virtual IMvxViewModel ViewModel { get => DataContext as IMvxViewModel; set { DataContext = value; OnViewModelSet(); } }
         public virtual void OnViewModelSet() { }
-        public string UniqueImmutableCacheTag => Tag;
         public LayoutInflater LayoutInflater => base.Activity?.LayoutInflater;
         public View BindingInflate(int resourceId, ViewGroup viewGroup) => ((IMvxAndroidBindingContext)BindingContext).BindingInflate(resourceId, viewGroup);
         public override void OnCreate(Bundle savedInstanceState)

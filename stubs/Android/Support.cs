@@ -22,7 +22,6 @@ namespace Android.Support.V4.App
         protected Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public new FragmentActivity Activity => (FragmentActivity)base.Activity;
         public new FragmentManager FragmentManager => Host == null ? null : new FragmentManager(Host);
-        public FragmentManager ChildFragmentManager => FragmentManager;
         /// <summary>The support library's form; the framework form (Result) is kept too and is what this one calls by default.</summary>
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) => base.OnActivityResult(requestCode, (Result)resultCode, data);
     }
@@ -30,7 +29,6 @@ namespace Android.Support.V4.App
     public class DialogFragment : Fragment
     {
         public Dialog Dialog { get; private set; }
-        public bool ShowsDialog { get; set; } = true;
         public bool Cancelable { get; set; } = true;
         public virtual Dialog OnCreateDialog(Android.OS.Bundle savedInstanceState) => new Dialog(base.Activity);
         internal void CreateDialog()
@@ -41,7 +39,6 @@ namespace Android.Support.V4.App
         }
         public virtual void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
         public virtual void Dismiss() { if (Host != null) Host.RemoveFragment(this); }
-        public virtual void DismissAllowingStateLoss() => Dismiss();
     }
 
     public class FragmentActivity : Android.App.Activity
@@ -54,7 +51,6 @@ namespace Android.Support.V4.App
         internal FragmentManager(FragmentHost host) : base(host) { }
         public new virtual FragmentTransaction BeginTransaction() => new FragmentTransaction(Host);
         public new virtual Fragment FindFragmentByTag(string tag) => Host.ByTag(tag) as Fragment;
-        public new virtual Fragment FindFragmentById(int id) => Host.ById(id) as Fragment;
         public new IList<Fragment> Fragments => Host.Active().OfType<Fragment>().ToList();
     }
 
@@ -70,8 +66,6 @@ namespace Android.Support.V4.App
         public virtual FragmentTransaction Show(Fragment fragment) => (FragmentTransaction)Op('s', 0, fragment, null);
         public virtual FragmentTransaction Hide(Fragment fragment) => (FragmentTransaction)Op('h', 0, fragment, null);
         public new virtual FragmentTransaction AddToBackStack(string name) { base.AddToBackStack(name); return this; }
-        public new virtual FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public new virtual FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
     }
 
     /// <summary>Adds every page's fragment (GetItem) into the ViewPager when it gets this adapter; on NotifyDataSetChanged adds new pages and removes gone ones.</summary>
@@ -90,11 +84,6 @@ namespace Android.Support.V4.App
             _paginas = atuais;
             if (pager.CurrentItem >= atuais.Count && atuais.Count > 0) pager.SetCurrentItem(atuais.Count - 1, false);
         }
-    }
-
-    public abstract class FragmentStatePagerAdapter : FragmentPagerAdapter
-    {
-        protected FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
     }
 }
 
@@ -117,11 +106,8 @@ namespace Android.Support.V4.Content
 
 namespace Android.Support.V4.Graphics.Drawable
 {
-    public class DrawableCompat : Java.Lang.Object
-    {
-        public static Android.Graphics.Drawables.Drawable Wrap(Android.Graphics.Drawables.Drawable drawable) => drawable;
-        public static void SetTint(Android.Graphics.Drawables.Drawable drawable, int tint) { }
-    }
+    /// <summary>Imported by the app, nothing of it is called.</summary>
+    public class DrawableCompat : Java.Lang.Object { }
 }
 
 namespace Android.Support.V4.View
@@ -143,7 +129,6 @@ namespace Android.Support.V4.View
         int _atual;
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public event EventHandler<PageSelectedEventArgs> PageSelected;
         internal event Action AdapterChanged;
         public virtual PagerAdapter Adapter
         {
@@ -156,14 +141,11 @@ namespace Android.Support.V4.View
             }
         }
         public virtual int CurrentItem { get => _atual; set => SetCurrentItem(value, true); }
-        public int OffscreenPageLimit { get; set; }
         public virtual void SetCurrentItem(int item, bool smoothScroll)
         {
             if (item == _atual) return;
             _atual = item;
-            PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
         }
-        public class PageSelectedEventArgs : EventArgs { public PageSelectedEventArgs(int position) { Position = position; } public int Position { get; } }
     }
 }
 
@@ -176,8 +158,6 @@ namespace Android.Support.V4.Widget
         public bool IsOpen { get; private set; }
         public virtual void OpenDrawer(int gravity) => IsOpen = true;
         public virtual void CloseDrawers() => IsOpen = false;
-        public virtual void CloseDrawer(int gravity) => IsOpen = false;
-        public virtual bool IsDrawerOpen(int gravity) => IsOpen;
     }
 
     public class SwipeRefreshLayout : ViewGroup
@@ -187,8 +167,6 @@ namespace Android.Support.V4.Widget
         public event EventHandler Refresh;
         public virtual bool Refreshing { get; set; }
         public virtual void SetColorSchemeResources(params int[] colorResIds) { }
-        /// <summary>Stand-in: as the user pulls to refresh.</summary>
-        public virtual void PerformRefresh() => AndroidHost.OnUi(() => { Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); });
     }
 }
 
@@ -197,19 +175,15 @@ namespace Android.Support.V7.App
     public abstract class ActionBar : Java.Lang.Object
     {
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public bool DisplayHomeAsUp { get; private set; }
         public abstract void SetDisplayHomeAsUpEnabled(bool showHomeAsUp);
         public virtual void SetHomeButtonEnabled(bool enabled) { }
-        public virtual void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public virtual void SetHomeAsUpIndicator(int resId) { }
         public virtual void Hide() { }
         public virtual void Show() { }
         internal class Padrao : ActionBar
         {
             readonly Android.Support.V7.Widget.Toolbar _toolbar;
             public Padrao(Android.Support.V7.Widget.Toolbar t) { _toolbar = t; }
-            public override void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUp = showHomeAsUp;
+            public override void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
         }
     }
 
@@ -234,14 +208,6 @@ namespace Android.Support.V7.Widget
         internal Android.Support.V7.App.AppCompatActivity Activity;
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public void SetNavigationIcon(int resId) { }
-        /// <summary>Stand-in: as the user taps the navigation (home/up) button: NavigationClick, else the activity's home menu item.</summary>
-        public void PerformNavigationClick() => AndroidHost.OnUi(() =>
-        {
-            if (NavigationClick != null) NavigationClick(this, new NavigationClickEventArgs());
-            else Activity?.SelectOptionsItem(Android.Resource.Id.Home);
-        });
         public class NavigationClickEventArgs : EventArgs { }
     }
 
@@ -251,20 +217,14 @@ namespace Android.Support.V7.Widget
         public SearchView(Context context) : base(context) { }
         public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
-        public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
         /// <summary>Setting it (as typing does) raises QueryTextChange.</summary>
         public string Query { get => _query; set => SetQuery(value, false); }
-        public string QueryHint { get; set; }
-        public bool Iconified { get; set; }
-        public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
         public void SetQuery(string query, bool submit) => AndroidHost.OnUi(() =>
         {
             query ??= "";
             if (query != _query) { _query = query; QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, query)); }
-            if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, query));
         });
         public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; } public bool Handled { get; set; } public string NewText { get; } }
-        public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; } public bool Handled { get; set; } public string Query { get; } }
     }
 
     public class AppCompatEditText : EditText
@@ -281,18 +241,11 @@ namespace Android.Support.V7.Widget
         public AppCompatTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class AppCompatButton : Button
-    {
-        public AppCompatButton(Context context) : base(context) { }
-        public AppCompatButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class CardView : FrameLayout
     {
         public CardView(Context context) : base(context) { }
         public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int CardBackgroundColor { get; private set; }
-        public virtual void SetCardBackgroundColor(int color) => CardBackgroundColor = color;
+        public virtual void SetCardBackgroundColor(int color) { }
     }
 
     /// <summary>Shows one child view per adapter position (OnCreateViewHolder + OnBindViewHolder), rebuilt when the adapter notifies.</summary>
@@ -305,7 +258,6 @@ namespace Android.Support.V7.Widget
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public virtual bool HasFixedSize { get; set; }
-        public LayoutManager GetLayoutManager() => _lm;
         LayoutManager _lm;
         public virtual void SetLayoutManager(LayoutManager layout) => _lm = layout;
         public virtual Adapter GetAdapter() => _adapter;
@@ -317,7 +269,6 @@ namespace Android.Support.V7.Widget
             Rows();
         }
         public virtual void SetItemAnimator(ItemAnimator animator) { }
-        public void AddItemDecoration(ItemDecoration decor) { }
 
         internal void Rows()
         {
@@ -335,9 +286,6 @@ namespace Android.Support.V7.Widget
             }
         }
         public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < _holders.Count ? _holders[position] : null;
-        /// <summary>Stand-in: as the user swipes row POSITION away (ItemTouchHelper attached): the callback's OnSwiped.</summary>
-        public void PerformSwipe(int position, int direction = Android.Support.V7.Widget.Helper.ItemTouchHelper.Left)
-            => AndroidHost.OnUi(() => TouchCallback?.OnSwiped(FindViewHolderForAdapterPosition(position), direction));
 
         public abstract class Adapter : Java.Lang.Object
         {
@@ -349,9 +297,6 @@ namespace Android.Support.V7.Widget
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public void NotifyDataSetChanged() { foreach (var o in Observers.ToList()) o.Rows(); }
             public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
-            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-            public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyDataSetChanged();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -359,7 +304,6 @@ namespace Android.Support.V7.Widget
             protected ViewHolder(View itemView) { ItemView = itemView; }
             public View ItemView { get; }
             public int AdapterPosition { get; internal set; } = -1;
-            public int LayoutPosition => AdapterPosition;
         }
 
         public abstract class LayoutManager : Java.Lang.Object { }
@@ -381,8 +325,8 @@ namespace Android.Support.V7.Widget.Helper
 {
     public class ItemTouchHelper : RecyclerView.ItemDecoration
     {
-        public const int Up = 1, Down = 2, Left = 4, Right = 8, Start = 16, End = 32;
-        public const int ActionStateIdle = 0, ActionStateSwipe = 1, ActionStateDrag = 2;
+        public const int Up = 1, Down = 2, Left = 4;
+        public const int ActionStateSwipe = 1;
         readonly Callback _callback;
         public ItemTouchHelper(Callback callback) { _callback = callback; }
         public virtual void AttachToRecyclerView(RecyclerView recyclerView) { if (recyclerView != null) recyclerView.TouchCallback = _callback; }
@@ -394,7 +338,6 @@ namespace Android.Support.V7.Widget.Helper
             public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
             public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
             public virtual void OnChildDraw(Canvas c, RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, float dX, float dY, int actionState, bool isCurrentlyActive) { }
-            public virtual void ClearView(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) { }
             public static int MakeMovementFlags(int dragFlags, int swipeFlags) => (swipeFlags << 8) | dragFlags;
         }
     }
@@ -402,18 +345,6 @@ namespace Android.Support.V7.Widget.Helper
 
 namespace Android.Support.Design.Widget
 {
-    public class CoordinatorLayout : ViewGroup
-    {
-        public CoordinatorLayout(Context context) : base(context) { }
-        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class AppBarLayout : LinearLayout
-    {
-        public AppBarLayout(Context context) : base(context) { }
-        public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class CollapsingToolbarLayout : FrameLayout
     {
         public CollapsingToolbarLayout(Context context) : base(context) { }
@@ -436,7 +367,6 @@ namespace Android.Support.Design.Widget
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Hint { get; set; }
         public string Error { get; set; }
-        public bool ErrorEnabled { get; set; }
     }
 
     public class NavigationView : FrameLayout
@@ -444,18 +374,15 @@ namespace Android.Support.Design.Widget
         public NavigationView(Context context) : base(context) { }
         public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         IOnNavigationItemSelectedListener _ouvinte;
-        public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
         public virtual IMenu Menu { get; } = new Menu();
         public virtual void SetNavigationItemSelectedListener(IOnNavigationItemSelectedListener listener) => _ouvinte = listener;
         /// <summary>Stand-in: as the user taps menu item ID in the drawer.</summary>
         public bool SelectItem(int id) => AndroidHost.OnUi(() =>
         {
             var item = Menu.FindItem(id) ?? throw new ArgumentException("No menu item " + id);
-            NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(true, item));
             return _ouvinte?.OnNavigationItemSelected(item) ?? true;
         });
         public interface IOnNavigationItemSelectedListener : IJavaObject { bool OnNavigationItemSelected(IMenuItem menuItem); }
-        public class NavigationItemSelectedEventArgs : EventArgs { public NavigationItemSelectedEventArgs(bool handled, IMenuItem item) { Handled = handled; MenuItem = item; } public bool Handled { get; set; } public IMenuItem MenuItem { get; } }
     }
 
     public class TabLayout : LinearLayout
@@ -464,13 +391,8 @@ namespace Android.Support.Design.Widget
         Android.Support.V4.View.ViewPager _pager;
         public TabLayout(Context context) : base(context) { }
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public event EventHandler<TabSelectedEventArgs> TabSelected;
-        public int TabCount => _abas.Count;
-        public Tab GetTabAt(int index) => index >= 0 && index < _abas.Count ? _abas[index] : null;
         public Tab NewTab() => new Tab(this);
         public void AddTab(Tab tab) { tab.Position = _abas.Count; _abas.Add(tab); }
-        public void RemoveAllTabs() => _abas.Clear();
-        public int SelectedTabPosition => _pager?.CurrentItem ?? 0;
         public void SetupWithViewPager(Android.Support.V4.View.ViewPager viewPager)
         {
             _pager = viewPager;
@@ -487,7 +409,6 @@ namespace Android.Support.Design.Widget
         internal void Select(Tab t)
         {
             if (_pager != null) _pager.CurrentItem = t.Position;
-            TabSelected?.Invoke(this, new TabSelectedEventArgs(t));
         }
         public sealed class Tab : Java.Lang.Object
         {
@@ -497,28 +418,9 @@ namespace Android.Support.Design.Widget
             public string Text { get; private set; }
             public Tab SetText(string text) { Text = text; return this; }
             public Tab SetText(int resId) { Text = Android.Content.Res.AndroidResources.String(resId); return this; }
-            public Tab SetIcon(int resId) => this;
             /// <summary>As the user taps the tab.</summary>
             public void Select() => AndroidHost.OnUi(() => _pai.Select(this));
         }
-        public class TabSelectedEventArgs : EventArgs { public TabSelectedEventArgs(Tab tab) { Tab = tab; } public Tab Tab { get; } }
-    }
-
-    /// <summary>Recorded in AndroidHost.Snackbars when shown; a run presses its action with PerformAction().</summary>
-    public sealed class Snackbar : Java.Lang.Object
-    {
-        public const int LengthShort = -1, LengthLong = 0, LengthIndefinite = -2;
-        Action<View> _acao;
-        public string Text { get; private set; }
-        public string ActionText { get; private set; }
-        public bool IsShown { get; private set; }
-        public static Snackbar Make(View view, string text, int duration) => new Snackbar { Text = text };
-        public static Snackbar Make(View view, int resId, int duration) => new Snackbar { Text = Android.Content.Res.AndroidResources.String(resId) };
-        public Snackbar SetAction(string text, Action<View> listener) { ActionText = text; _acao = listener; return this; }
-        public void Show() { IsShown = true; AndroidHost.Record(this); }
-        public void Dismiss() => IsShown = false;
-        public void PerformAction() => AndroidHost.OnUi(() => { _acao?.Invoke(null); Dismiss(); });
-        public override string ToString() => "Snackbar \"" + Text + "\"";
     }
 }
 
@@ -528,7 +430,6 @@ namespace Clans.Fab
     {
         public FloatingActionButton(Context context) : base(context) { }
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string LabelText { get; set; }
     }
 
     public class FloatingActionMenu : ViewGroup
@@ -538,7 +439,6 @@ namespace Clans.Fab
         public bool IsOpened { get; private set; }
         public void Open(bool animate) => IsOpened = true;
         public void Close(bool animate) => IsOpened = false;
-        public void Toggle(bool animate) => IsOpened = !IsOpened;
     }
 }
 
@@ -549,10 +449,8 @@ namespace Com.Github.Vipulasri.Timelineview
         public TimelineView(Context context) : base(context) { }
         public TimelineView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Drawable Marker { get; private set; }
-        public int MarkerColor { get; private set; }
         public void SetMarker(Drawable marker) => Marker = marker;
-        public void SetMarker(Drawable marker, int color) { Marker = marker; MarkerColor = color; }
-        public void InitLine(int viewType) { }
+        public void SetMarker(Drawable marker, int color) => Marker = marker;
     }
 }
 
@@ -569,7 +467,6 @@ namespace Akamud.Numericedittext
         }
         public int MaxDigitsBeforeDecimal { get; set; }
         public int MaxDigitsAfterDecimal { get; set; }
-        public double GetNumericValue() => double.TryParse(Text, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out var v) ? v : double.NaN;
     }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Views and Android.Widget: the views 002/004 use. Views keep what
-// is set on them and raise their events when a run performs them (PerformClick, PerformLongClick,
+// is set on them and raise their events when a run performs them (PerformClick,
 // ListView.PerformItemClick, setting Text/Checked). FindViewById searches the view tree. LayoutInflater
 // builds the tree from the app's layout XML (see LayoutBuilder at the end of this file).
 using System;
@@ -21,7 +21,6 @@ namespace Android
     public static class Resource
     {
         public static class Id { public const int Home = 16908332; public const int Content = 16908290; public const int List = 16908298; }
-        public static class Layout { public const int SimpleListItem1 = 17367043; }
     }
 }
 
@@ -30,7 +29,7 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
     [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, DrawsSystemBarBackgrounds = -2147483648, TranslucentStatus = 67108864, Fullscreen = 1024 }
     [Flags] public enum SoftInput { AdjustNothing = 48, AdjustResize = 16, AdjustPan = 32, StateHidden = 2, StateAlwaysHidden = 3 }
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+    public enum MotionEventActions { Down = 0, Up = 1, Cancel = 3 }
     [Flags] public enum GravityFlags { Start = 8388611, End = 8388613, Center = 17, Left = 3, Right = 5 }
     [Flags] public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, CollapseActionView = 8 }
 
@@ -44,18 +43,13 @@ namespace Android.Views
         public MotionEventActions Action { get; set; }
         public float GetX() => _x;
         public float GetY() => _y;
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
-            => new MotionEvent { Action = action, _x = x, _y = y };
     }
 
     public abstract class Window : Java.Lang.Object
     {
         public WindowManagerFlags Flags { get; private set; }
-        public Color StatusBarColor { get; private set; }
         public virtual void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-        public virtual void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-        public virtual void SetStatusBarColor(Color color) => StatusBarColor = color;
-        public virtual void SetSoftInputMode(SoftInput mode) { }
+        public virtual void SetStatusBarColor(Color color) { }
     }
     class JanelaPadrao : Window { }
 
@@ -73,13 +67,7 @@ namespace Android.Views
         public ViewGroup Parent { get; internal set; }
         public virtual ViewStates Visibility { get; set; }
         public virtual bool Enabled { get; set; } = true;
-        public virtual bool Clickable { get; set; } = true;
-        public virtual bool Focusable { get; set; } = true;
-        public virtual bool Selected { get; set; }
-        public virtual bool Activated { get; set; }
-        public virtual float Alpha { get; set; } = 1f;
         public virtual Drawable Background { get; set; }
-        public Color BackgroundColor { get; private set; }
         public int Width => 0;
         public int Height => 0;
         public int Top => 0;
@@ -91,36 +79,24 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
-        public event EventHandler<TouchEventArgs> Touch;
-        public event EventHandler<FocusChangeEventArgs> FocusChange;
 
         /// <summary>As the user taps the view: raises Click (returns false when no one handles it).</summary>
         public virtual bool PerformClick() => Android.App.AndroidHost.OnUi(() => { if (Click == null) return false; Click(this, EventArgs.Empty); return true; });
-        public virtual bool PerformLongClick() => Android.App.AndroidHost.OnUi(() => { if (LongClick == null) return false; LongClick(this, new LongClickEventArgs(true)); return true; });
-        public bool DispatchTouchEvent(MotionEvent e) { Touch?.Invoke(this, new TouchEventArgs(false, e)); return OnTouchEvent(e); }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
-        public virtual bool RequestFocus() { FocusChange?.Invoke(this, new FocusChangeEventArgs(true)); return true; }
-        public void ClearFocus() => FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public View FindViewById(int id) => FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
-        public View FindViewWithTag(object tag) => Descendants().FirstOrDefault(v => Equals(v.Tag, tag));
         /// <summary>This view and every view below it, in layout order.</summary>
         public virtual IEnumerable<View> Descendants() { yield return this; }
 
-        public virtual void SetBackgroundColor(Color color) { BackgroundColor = color; Background = new ColorDrawable(color); }
+        public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
         public virtual void SetBackgroundDrawable(Drawable d) => Background = d;
         public virtual void SetBackgroundResource(int resid) => Background = new GradientDrawable { ResourceId = resid };
-        public virtual void SetPadding(int left, int top, int right, int bottom) { }
         public void Invalidate() { }
-        public void RequestLayout() { }
         public bool Post(Action action) { action(); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => action()); return true; }
 
         public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
-        public class TouchEventArgs : EventArgs { public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; } public bool Handled { get; set; } public MotionEvent Event { get; } }
-        public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
         public override string ToString() => GetType().Name + (Id != 0 ? "#" + (AndroidResources.NameOf("Id", Id) ?? Id.ToString()) : "");
     }
 
@@ -177,26 +153,19 @@ namespace Android.Views
         bool IsEnabled { get; }
         View ActionView { get; }
         ISubMenu SubMenu { get; }
-        bool HasSubMenu { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetTitle(int title);
         IMenuItem SetVisible(bool visible);
         IMenuItem SetChecked(bool @checked);
         IMenuItem SetCheckable(bool checkable);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetIcon(int iconRes);
-        IMenuItem SetShowAsActionFlags(ShowAsAction actionEnum);
-        IMenuItem SetActionView(View view);
     }
 
     public interface IMenu : IJavaObject
     {
-        int Size();
         IMenuItem GetItem(int index);
         IMenuItem FindItem(int id);
         IMenuItem Add(int groupId, int itemId, int order, string title);
         IMenuItem Add(string title);
-        void RemoveItem(int id);
         void Clear();
     }
 
@@ -207,7 +176,6 @@ namespace Android.Views
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
         internal Context Context;
-        public int Size() => Items.Count;
         public IMenuItem GetItem(int index) => Items[index];
         public IMenuItem FindItem(int id)
         {
@@ -216,7 +184,6 @@ namespace Android.Views
         }
         public IMenuItem Add(int groupId, int itemId, int order, string title) { var i = new MenuItem { ItemId = itemId, GroupId = groupId, TitleFormatted = title }; Items.Add(i); return i; }
         public IMenuItem Add(string title) => Add(0, 0, 0, title);
-        public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
         public void Clear() => Items.Clear();
         public override string ToString() => string.Join(", ", Items.Select(i => i.TitleFormatted));
     }
@@ -230,19 +197,13 @@ namespace Android.Views
         public bool IsChecked { get; private set; }
         public bool IsCheckable { get; private set; }
         public bool IsEnabled { get; private set; } = true;
-        public int IconResource { get; private set; }
         public View ActionView { get; internal set; }
         public ISubMenu SubMenu { get; internal set; }
-        public bool HasSubMenu => SubMenu != null;
         public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
         public IMenuItem SetTitle(int title) { TitleFormatted = AndroidResources.String(title); return this; }
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
         public IMenuItem SetChecked(bool @checked) { IsChecked = @checked; return this; }
         public IMenuItem SetCheckable(bool checkable) { IsCheckable = checkable; return this; }
-        public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
-        public IMenuItem SetIcon(int iconRes) { IconResource = iconRes; return this; }
-        public IMenuItem SetShowAsActionFlags(ShowAsAction actionEnum) => this;
-        public IMenuItem SetActionView(View view) { ActionView = view; return this; }
         public override string ToString() => TitleFormatted;
     }
 
@@ -397,7 +358,6 @@ namespace Android.Views
         {
             readonly Dictionary<string, string> _a;
             public AttributeSet(Dictionary<string, string> a) { _a = a; }
-            public int AttributeCount => _a.Count;
             public string GetAttributeValue(string namespaceUri, string name) => _a.TryGetValue(name, out var v) ? v : null;
         }
     }
@@ -408,7 +368,7 @@ namespace Android.Widget
     using Android.Views;
 
     public enum ToastLength { Short = 0, Long = 1 }
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
+    public enum Orientation { Horizontal = 0 }
 
     public class TextView : View
     {
@@ -420,10 +380,9 @@ namespace Android.Widget
         protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
-        public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
-        /// <summary>Setting it raises BeforeTextChanged/TextChanged/AfterTextChanged and the text watchers, as typing does.</summary>
+        /// <summary>Setting it raises BeforeTextChanged/AfterTextChanged and the text watchers, as typing does.</summary>
         public string Text
         {
             get => _text;
@@ -441,25 +400,17 @@ namespace Android.Widget
             _text = novo;
             var n = new Java.Lang.String(novo);
             foreach (var w in _watchers.ToList()) w.OnTextChanged(n, 0, antigo.Length, novo.Length);
-            TextChanged?.Invoke(this, new TextChangedEventArgs(novo, 0, antigo.Length, novo.Length));
             var ed = new Editable(_text);
             foreach (var w in _watchers.ToList()) w.AfterTextChanged(ed);
             AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(ed));
         }
-        public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(_text); set => Text = value?.ToString(); }
         public void SetText(int resid) => Text = AndroidResources.String(resid);
         public void SetText(string text, BufferType type) => Text = text;
         public string Hint { get; set; }
         public string Error { get; set; }
-        public Color TextColor { get; private set; }
-        public virtual float TextSize { get; set; }
-        public virtual InputTypes InputType { get; set; }
         internal string InputTypeName { get; set; }
-        public virtual void SetTextColor(Color color) => TextColor = color;
         public void AddTextChangedListener(ITextWatcher watcher) => _watchers.Add(watcher);
-        public void RemoveTextChangedListener(ITextWatcher watcher) => _watchers.Remove(watcher);
-        public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
-        public virtual void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => CompoundDrawables = new[] { left, top, right, bottom };
+        public virtual void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
         public override string ToString() => base.ToString() + " \"" + _text + "\"";
         public enum BufferType { Normal, Editable }
     }
@@ -470,14 +421,7 @@ namespace Android.Widget
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public int SelectionStart { get; private set; }
-        public void SetSelection(int index) => SelectionStart = index;
-    }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public void SetSelection(int index) { }
     }
 
     public class Button : TextView
@@ -509,27 +453,12 @@ namespace Android.Widget
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class RadioButton : CompoundButton
-    {
-        public RadioButton(Context context) : base(context) { }
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int ImageResource { get; private set; }
         public Drawable Drawable { get; private set; }
-        public virtual void SetImageResource(int resId) { ImageResource = resId; Drawable = new GradientDrawable { ResourceId = resId }; }
-        public virtual void SetImageDrawable(Drawable drawable) => Drawable = drawable;
-        public virtual void SetImageBitmap(Bitmap bm) { }
+        public virtual void SetImageResource(int resId) => Drawable = new GradientDrawable { ResourceId = resId };
     }
 
     public class ImageButton : ImageView
@@ -554,7 +483,6 @@ namespace Android.Widget
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public virtual int Progress { get; set; }
         public virtual int Max { get; set; } = 100;
-        public virtual bool Indeterminate { get; set; }
     }
 
     public class LinearLayout : ViewGroup
@@ -582,32 +510,10 @@ namespace Android.Widget
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context) : base(context) { }
-        public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class DatePicker : FrameLayout
     {
         public DatePicker(Context context) : base(context) { }
         public DateTime DateTime { get; set; } = DateTime.Today;
-    }
-
-    public class TimePicker : FrameLayout
-    {
-        public TimePicker(Context context) : base(context) { }
-        public int Hour { get; set; }
-        public int Minute { get; set; }
-    }
-
-    public class NumberPicker : LinearLayout
-    {
-        public NumberPicker(Context context) : base(context) { }
-        public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int Value { get; set; }
-        public int MinValue { get; set; }
-        public int MaxValue { get; set; }
     }
 
     public interface IAdapter : IJavaObject
@@ -682,7 +588,6 @@ namespace Android.Widget
             for (int i = 0; i < _adapter.Count; i++) AddView(_adapter.GetView(i, null, this));
         }
         public int Count => _adapter?.Count ?? 0;
-        public int SelectedItemPosition { get; private set; } = -1;
         public bool PerformItemClick(View view, int position, long id) => Android.App.AndroidHost.OnUi(() =>
         {
             if (ItemClick == null) return false;
@@ -691,13 +596,7 @@ namespace Android.Widget
         });
         /// <summary>Stand-in: as the user taps row POSITION (false when the list has no such row).</summary>
         public bool PerformItemClick(int position) => position >= 0 && position < Count && PerformItemClick(GetChildAt(position), position, position);
-        public bool PerformItemLongClick(int position)
-        {
-            if (ItemLongClick == null) return false;
-            ItemLongClick(this, new ItemLongClickEventArgs(true, this, GetChildAt(position), position, position));
-            return true;
-        }
-        public void SetSelection(int position) { SelectedItemPosition = position; ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, position)); }
+        public void SetSelection(int position) { ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, position)); }
     }
 
     public abstract class AbsListView : AdapterView<IListAdapter>
@@ -711,12 +610,6 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public override IListAdapter Adapter { get => base.Adapter; set => base.Adapter = value; }
-    }
-
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Spinner : AdapterView<ISpinnerAdapter>
@@ -765,8 +658,6 @@ namespace Android.Widget
             ChildClick?.Invoke(this, args);
             return args.Handled;
         });
-        public bool ExpandGroup(int groupPos) => true;
-        public bool CollapseGroup(int groupPos) => true;
         public class ChildClickEventArgs : EventArgs
         {
             public ChildClickEventArgs(bool handled, ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id) : this(parent, clickedView, groupPosition, childPosition, id) { Handled = handled; }
@@ -781,8 +672,8 @@ namespace Android.Widget
         public ToastLength Duration { get; private set; }
         public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast { Text = AndroidResources.String(resId), Duration = duration };
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { Text = text, Duration = duration };
-        /// <summary>Recorded in AndroidHost.Toasts.</summary>
-        public virtual void Show() => Android.App.AndroidHost.Record(this);
+        /// <summary>Shows nothing: the stand-in has no screen.</summary>
+        public virtual void Show() { }
         public override string ToString() => "Toast \"" + Text + "\"";
     }
 }

@@ -29,19 +29,9 @@ namespace MvvmCross.Platform
             return MvxSimpleIoCContainer.Instance.Resolve<TService>();
         }
 
-        public static object Resolve(Type serviceType)
-        {
-            return MvxSimpleIoCContainer.Instance.Resolve(serviceType);
-        }
-
         public static bool CanResolve<TService>() where TService : class
         {
             return MvxSimpleIoCContainer.Instance.CanResolve(typeof(TService));
-        }
-
-        public static bool CanResolve(Type serviceType)
-        {
-            return MvxSimpleIoCContainer.Instance.CanResolve(serviceType);
         }
 
         public static bool TryResolve<TService>(out TService service) where TService : class
@@ -62,29 +52,9 @@ namespace MvvmCross.Platform
             MvxSimpleIoCContainer.Instance.RegisterType(typeof(TInterface), typeof(TType));
         }
 
-        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-        {
-            MvxSimpleIoCContainer.Instance.RegisterFactory(typeof(TInterface), () => constructor(), false);
-        }
-
-        public static void RegisterType(Type interfaceType, Type implementationType)
-        {
-            MvxSimpleIoCContainer.Instance.RegisterType(interfaceType, implementationType);
-        }
-
         public static void RegisterSingleton<TInterface>(TInterface service) where TInterface : class
         {
             MvxSimpleIoCContainer.Instance.RegisterSingleton(typeof(TInterface), service);
-        }
-
-        public static void RegisterSingleton<TInterface>(Func<TInterface> serviceConstructor) where TInterface : class
-        {
-            MvxSimpleIoCContainer.Instance.RegisterFactory(typeof(TInterface), () => serviceConstructor(), true);
-        }
-
-        public static void RegisterSingleton(Type interfaceType, object service)
-        {
-            MvxSimpleIoCContainer.Instance.RegisterSingleton(interfaceType, service);
         }
 
         public static TInterface ConstructAndRegisterSingleton<TInterface, TType>()
@@ -94,11 +64,6 @@ namespace MvvmCross.Platform
             var instance = (TInterface)IocConstruct(typeof(TType));
             RegisterSingleton<TInterface>(instance);
             return instance;
-        }
-
-        public static T IocConstruct<T>() where T : class
-        {
-            return (T)IocConstruct(typeof(T));
         }
 
         public static object IocConstruct(Type type)

@@ -7,10 +7,7 @@ namespace Plugin.Battery.Abstractions
     public enum BatteryStatus
     {
         Charging,
-        Discharging,
-        Full,
-        NotCharging,
-        Unknown
+        Discharging
     }
 
     public interface IBattery

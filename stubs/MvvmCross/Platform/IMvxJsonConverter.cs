@@ -1,6 +1,5 @@
 // Stand-in for MvvmCross 4 (MvvmCross.Platform.Platform.IMvxJsonConverter): the JSON service the Json
 // plugin registers (implemented on Newtonsoft.Json in MvvmCross.Plugins.Json).
-using System;
 
 namespace MvvmCross.Platform.Platform
 {
@@ -9,7 +8,5 @@ namespace MvvmCross.Platform.Platform
         string SerializeObject(object toSerialise);
 
         T DeserializeObject<T>(string inputText);
-
-        object DeserializeObject(Type type, string inputText);
     }
 }

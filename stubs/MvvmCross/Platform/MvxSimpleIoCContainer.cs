@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 4 (MvvmCross.Platform.IoC.MvxSimpleIoCContainer): the container behind Mvx.
-// Registrations are types (a new instance per Resolve), singletons (one instance, given or built
-// lazily by a factory) and factories; constructors are injected with registered services.
+// Registrations are types (a new instance per Resolve) and singletons (one given instance);
+// constructors are injected with registered services.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,17 +70,6 @@ namespace MvvmCross.Platform.IoC
         public void RegisterSingleton(Type interfaceType, object service)
         {
             Set(interfaceType, () => service);
-        }
-
-        public void RegisterFactory(Type interfaceType, Func<object> factory, bool singleton)
-        {
-            if (!singleton)
-            {
-                Set(interfaceType, factory);
-                return;
-            }
-            var lazy = new Lazy<object>(factory);
-            Set(interfaceType, () => lazy.Value);
         }
 
         private void Set(Type interfaceType, Func<object> resolver)

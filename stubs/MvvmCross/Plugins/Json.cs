@@ -1,6 +1,5 @@
 // Stand-in for the MvvmCross 4 Json plugin (MvvmCross.Plugins.Json): IMvxJsonConverter on
 // Newtonsoft.Json, registered in Mvx by PluginLoader.EnsureLoaded().
-using System;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using MvvmCross.Platform.Plugins;
@@ -18,11 +17,6 @@ namespace MvvmCross.Plugins.Json
         public T DeserializeObject<T>(string inputText)
         {
             return JsonConvert.DeserializeObject<T>(inputText);
-        }
-
-        public object DeserializeObject(Type type, string inputText)
-        {
-            return JsonConvert.DeserializeObject(inputText, type);
         }
     }
 

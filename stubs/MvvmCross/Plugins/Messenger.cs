@@ -52,11 +52,7 @@ namespace MvvmCross.Plugins.Messenger
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
             where TMessage : MvxMessage;
 
-        void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionToken) where TMessage : MvxMessage;
-
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
-
-        bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
     }
 
     public class MvxMessengerHub : IMvxMessenger
@@ -108,11 +104,6 @@ namespace MvvmCross.Plugins.Messenger
             return new MvxSubscriptionToken(subscription.Id, () => Unsubscribe(subscription.Id), deliveryAction);
         }
 
-        public void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionToken) where TMessage : MvxMessage
-        {
-            Unsubscribe(subscriptionToken.Id);
-        }
-
         private void Unsubscribe(Guid id)
         {
             lock (_lock)
@@ -136,14 +127,6 @@ namespace MvvmCross.Plugins.Messenger
             }
             foreach (var delivery in deliveries)
                 delivery.Key.Invoke(delivery.Value, message);
-        }
-
-        public bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage
-        {
-            lock (_lock)
-            {
-                return _subscriptions.Any(s => s.MessageType == typeof(TMessage) && s.Action != null);
-            }
         }
     }
 

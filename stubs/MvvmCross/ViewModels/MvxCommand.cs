@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 4 (MvvmCross.Core.ViewModels): ICommand implementations with an optional
-// canExecute and RaiseCanExecuteChanged.
+// canExecute.
 using System;
 using System.Windows.Input;
 
@@ -7,8 +7,6 @@ namespace MvvmCross.Core.ViewModels
 {
     public interface IMvxCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
-
         void Execute();
 
         bool CanExecute();
@@ -47,13 +45,6 @@ namespace MvvmCross.Core.ViewModels
         {
             Execute(null);
         }
-
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler != null)
-                handler(this, EventArgs.Empty);
-        }
     }
 
     public class MvxCommand<T> : IMvxCommand
@@ -88,13 +79,6 @@ namespace MvvmCross.Core.ViewModels
         public void Execute()
         {
             Execute(null);
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler != null)
-                handler(this, EventArgs.Empty);
         }
 
         private static T Parametro(object parameter)
