@@ -79,9 +79,9 @@ namespace Android.Support.V4.App
         {
             var atuais = Enumerable.Range(0, Count).Select(GetItem).ToList();
             foreach (var velho in _paginas.Except(atuais).Where(f => f.IsAdded)) _fm.BeginTransaction().Remove(velho).Commit();
+            _paginas = atuais;
             for (int i = 0; i < atuais.Count; i++)
                 if (!atuais[i].IsAdded) _fm.BeginTransaction().Add(pager.Id, atuais[i], "android:switcher:" + pager.Id + ":" + i).Commit();
-            _paginas = atuais;
             if (pager.CurrentItem >= atuais.Count && atuais.Count > 0) pager.SetCurrentItem(atuais.Count - 1, false);
         }
     }
@@ -135,8 +135,9 @@ namespace Android.Support.V4.View
             get => _adapter;
             set
             {
-                _adapter = value; _atual = 0; _adapter?.Attach(this);
+                _adapter = value; _atual = 0;
                 if (_adapter != null) _adapter.Changed = () => { _adapter.Attach(this); AdapterChanged?.Invoke(); };
+                _adapter?.Attach(this);
                 AdapterChanged?.Invoke();
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Support.Design.Widget;
@@ -15,6 +16,7 @@ using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Droid.Support.V7.RecyclerView;
 using Xunit;
 
 namespace Dratevik.ApontamentoColheita.Tests
@@ -179,8 +181,44 @@ namespace Dratevik.ApontamentoColheita.Tests
             dialogo.FindViewById<Button>(Resource.Id.btnDialogOk).PerformClick();
         }
 
+        /// <summary>
+        /// On a supply edit screen (opened by abre): the first material of its dialog when escolheMaterial, the
+        /// quantity, Save; the screen is left behind once saved.
+        /// </summary>
+        private static void EditaInsumo(Action abre, string quantidade, bool escolheMaterial = true)
+        {
+            var anterior = AndroidHost.TopActivity;
+            abre();
+            CampoFixture.Espera(() => AndroidHost.TopActivity != anterior && AndroidHost.TopActivity.FindViewById(Resource.Id.edt_qtd_utilizada) != null);
+            var edicao = AndroidHost.TopActivity;
+            if (escolheMaterial)
+            {
+                edicao.FindViewById<EditText>(Resource.Id.edt_material).PerformClick();
+                var materiais = AndroidHost.TopDialog.FindViewById<MvxRecyclerView>(Resource.Id.list_dialog_selecao);
+                CampoFixture.Espera(() => materiais.FindViewHolderForAdapterPosition(0) != null);
+                materiais.PerformItemClick(0);
+                Assert.Equal("Óleo diesel", edicao.FindViewById<EditText>(Resource.Id.edt_material).Text);
+            }
+            edicao.FindViewById<EditText>(Resource.Id.edt_qtd_utilizada).Text = quantidade;
+            edicao.SelectOptionsItem(Resource.Id.menu_salvar);
+            if (quantidade == "0")
+            {
+                Assert.Contains(Core.Resources.AppResource.mensagemQuantidadeMenorQueZero, AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+                AndroidHost.TopDialog.Dismiss();
+                edicao.FindViewById<EditText>(Resource.Id.edt_qtd_utilizada).Text = "20";
+                edicao.SelectOptionsItem(Resource.Id.menu_salvar);
+            }
+            CampoFixture.Espera(() => AndroidHost.TopActivity == anterior);
+        }
+
+        private static void ClicaNaLinha(MvxRecyclerView lista, int posicao)
+        {
+            CampoFixture.Espera(() => lista.FindViewHolderForAdapterPosition(posicao) != null);
+            lista.PerformItemClick(posicao);
+        }
+
         [Fact]
-        public void J7_PlayPausaComMotivoPlayStopGravaProducaoEParada()
+        public void J7_PlayPausaComMotivoEInsumosPlayStopGravaProducaoParadaEInsumos()
         {
             var operacoes = OperacoesDoOperador();
             Filtra(operacoes, Resource.Id.fab_filtro_equipamento, PrimeiroDaLista);
@@ -197,9 +235,23 @@ namespace Dratevik.ApontamentoColheita.Tests
             Horimetro(tela, Resource.Id.buttonPause, "110");
             CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
             var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas;
-            var mecanica = paradas.Single(g => g.Any(p => p.DescricaoParada == "Manutenção"));
-            AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.IndexOf(mecanica), 0);
-            CampoFixture.Espera(() => vm.StatusAtual == ApontamentoStartStopViewModel.StatusParada);
+            var abastecimento = paradas.Single(g => g.Any(p => p.DescricaoParada == "Abastecimento"));
+            AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.IndexOf(abastecimento), 0);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<Droid.Views.Dialogs.ListaMaterialDialog>().Any());
+            Aplicativo.Fragmento<Droid.Views.Dialogs.ListaMaterialDialog>().View.FindViewById<MvxListView>(Resource.Id.lvListaMaterial).PerformItemClick(0);
+            CampoFixture.Espera(() => AndroidHost.TopActivity == tela && vm.StatusAtual == ApontamentoStartStopViewModel.StatusParada);
+
+            // The stop's supplies from the Insumos button: one added (a quantity of 0 refused), then edited.
+            tela.FindViewById<Button>(Resource.Id.btn_insumos).PerformClick();
+            CampoFixture.Espera(() => AndroidHost.TopActivity is InsumoStartStopActivity);
+            var insumos = AndroidHost.TopActivity;
+            EditaInsumo(() => insumos.FindViewById<FloatingActionButton>(Resource.Id.fab_addInsumo).PerformClick(), "0");
+            var listaInsumos = insumos.FindViewById<MvxRecyclerView>(Resource.Id.mvxrv_insumos_start_stop_recycler);
+            EditaInsumo(() => ClicaNaLinha(listaInsumos, 0), "25", escolheMaterial: false);
+            Assert.Equal(25m, Assert.Single(Aplicativo.ViewModel<InsumoStartStopViewModel>().ListaBoletinsInsumo).QtdUtilizada);
+            AndroidHost.Back();
+            CampoFixture.Espera(() => AndroidHost.TopActivity == tela);
+
             Horimetro(tela, Resource.Id.buttonPlay, "112");
             Horimetro(tela, Resource.Id.buttonStop, "120");
             CampoFixture.Espera(() => vm.StatusAtual == ApontamentoStartStopViewModel.StatusInativo);
@@ -209,8 +261,33 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(new int?[] { 2, 0 }, boletins.Select(b => b.QtdProducao));
             Assert.Equal(1m, boletins[0].VlrVolumeApontado);
             var parada = Assert.Single(new BoletimParadaService().ListaPorCodigoBoletimColheita(boletins[0].Codigo.Value));
-            Assert.Equal(11, parada.CodigoParada);
+            Assert.Equal(10, parada.CodigoParada);
             Assert.Equal(new decimal?[] { 110, 112 }, new[] { parada.NumHorimetroIni, parada.NumHorimetroFim });
+            var insumo = Assert.Single(new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value));
+            Assert.Equal((900, 25m), (insumo.CodigoMaterial.Value, insumo.QtdUtilizada.Value));
+
+            // The stop opened again from the look-up: its supplies tab, where the stop tab screen adds one.
+            AndroidHost.Back();
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<MenuFragment>().Any());
+            Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any(f => f.ViewModel.ListaBoletinsColheita?.Any(b => b.Codigo == parada.Codigo) == true));
+            var consulta = Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>();
+            ClicaNaLinha(consulta.View.FindViewById<MvxRecyclerView>(Resource.Id.mvxrv_consulta_apontamento_start_stop_recycler), consulta.ViewModel.ListaBoletinsColheita.ToList().FindIndex(b => b.Codigo == parada.Codigo));
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ParadaStartStopTabActivity);
+            var abaParada = AndroidHost.TopActivity;
+            var abaInsumos = Aplicativo.Fragmento<ListaInsumosStartStopFragment>();
+            Assert.Single(abaInsumos.ViewModel.BoletinsInsumo);
+            EditaInsumo(() => abaParada.FindViewById<FloatingActionButton>(Resource.Id.fab_addInsumo).PerformClick(), "5");
+            Assert.Equal(2, abaInsumos.ViewModel.BoletinsInsumo.Count);
+            abaParada.SelectOptionsItem(Resource.Id.menu_salvar);
+            CampoFixture.Espera(() => !AndroidHost.Activities.Contains(abaParada));
+            Assert.Equal(new decimal?[] { 25, 5 }, new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value).Select(i => i.QtdUtilizada));
+
+            AndroidHost.Back();
+            int antes = _campo.Hub.Recebidos().Length;
+            Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_upload_boletins);
+            CampoFixture.Espera(() => new BoletimColheitaService().ContaBoletinsParaUpload() == 0);
+            Assert.Equal(new[] { "25", "5" }, _campo.Hub.Recebidos().Skip(antes).Descendants("CTL_IMPORT_INSUMO_COL").Select(i => (string)i.Element("QTD_UTILIZADA")));
         }
 
         [Fact]

@@ -74,7 +74,7 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public void ListaParadas_ParadaComMaterialPedeOMaterialAntesDeVoltar()
+        public void ListaParadas_ParadaComMaterialSemMaterialEscolhidoNaoIniciaParada()
         {
             OperacoesDe("bruno", "4321");
             Filtra(Resource.Id.fab_filtro_equipamento, filtro =>
@@ -96,27 +96,17 @@ namespace Dratevik.ApontamentoColheita.Tests
             var vm = Aplicativo.ViewModel<ApontamentoStartStopViewModel>();
             Horimetro(Resource.Id.buttonPlay, "100");
             startStop.FindViewById<Button>(Resource.Id.btn_adicionar_producao).PerformClick();
-            void EscolheAbastecimento()
-            {
-                Horimetro(Resource.Id.buttonPause, "110");
-                CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
-                var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas.ToList();
-                AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.FindIndex(g => g.Any(p => p.DescricaoParada == "Abastecimento")), 0);
-            }
-
-            // Leaving the material unchosen and the list by Back starts no stop.
-            EscolheAbastecimento();
+            // Leaving the material unchosen and the list by Back starts no stop (J7 chooses it).
+            Horimetro(Resource.Id.buttonPause, "110");
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ListaParadasActivity);
+            var paradas = Aplicativo.ViewModel<ListaParadaViewModel>().ListaParadasAgrupadas.ToList();
+            AndroidHost.TopActivity.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(paradas.FindIndex(g => g.Any(p => p.DescricaoParada == "Abastecimento")), 0);
+            Assert.IsType<ListaParadasActivity>(AndroidHost.TopActivity);
+            Assert.Single(AndroidHost.VisibleFragments.OfType<ListaMaterialDialog>());
             AndroidHost.Back();
             AndroidHost.Back();
             CampoFixture.Espera(() => AndroidHost.TopActivity == startStop);
             Assert.Equal(ApontamentoStartStopViewModel.StatusProducao, vm.StatusAtual);
-
-            EscolheAbastecimento();
-            var dialogo = Aplicativo.Fragmento<ListaMaterialDialog>();
-            Assert.IsType<ListaParadasActivity>(AndroidHost.TopActivity);
-            dialogo.View.FindViewById<MvxListView>(Resource.Id.lvListaMaterial).PerformItemClick(0);
-            CampoFixture.Espera(() => AndroidHost.TopActivity == startStop && vm.StatusAtual == ApontamentoStartStopViewModel.StatusParada);
-            Assert.Equal(10, vm.BoletimParadaAtual.ObjParada.CodigoParada);
         }
 
         [Fact]

@@ -356,6 +356,9 @@ namespace Dratevik.ApontamentoColheita.Droid
 			// aapt resource value: 0x7F090022
 			public const int edt_horimetro_inicio = 2131296290;
 			
+			// aapt resource value: 0x7F09009A
+			public const int edt_material = 2131296410;
+			
 			// aapt resource value: 0x7F090004
 			public const int edt_nome_dispositivo = 2131296260;
 			
@@ -376,6 +379,9 @@ namespace Dratevik.ApontamentoColheita.Droid
 			
 			// aapt resource value: 0x7F090026
 			public const int edt_qtd_toras = 2131296294;
+			
+			// aapt resource value: 0x7F09009B
+			public const int edt_qtd_utilizada = 2131296411;
 			
 			// aapt resource value: 0x7F090021
 			public const int edt_quantidade_duracao = 2131296289;
@@ -653,6 +659,12 @@ namespace Dratevik.ApontamentoColheita.Droid
 			
 			// aapt resource value: 0x7F040004
 			public const int activity_filtro_turno = 2130968580;
+			
+			// aapt resource value: 0x7F04003D
+			public const int activity_insumo_edit = 2130968637;
+			
+			// aapt resource value: 0x7F04003E
+			public const int activity_insumo_start_stop = 2130968638;
 			
 			// aapt resource value: 0x7F040005
 			public const int activity_lista_paradas = 2130968581;

@@ -59,5 +59,30 @@ namespace Dratevik.ApontamentoColheita.Droid.Util
             fragment.CreateBinding(textBusca).For("Query").To("FiltroPesquisa").Apply();
             return dialog;
         }
+
+        /// <summary>
+        /// Material list of the supply screens with its search box (the view model's property of that
+        /// name), bound to Materiais and MaterialClickCommand; the search is cleared however it closes.
+        /// </summary>
+        public static AlertDialog AbreDialogListaMateriais(MvxAppCompatActivity activity, string filtroPesquisa)
+        {
+            var dialogView = activity.LayoutInflater.Inflate(Resource.Layout.dialog_selecao, null);
+            dialogView.FindViewById<TextView>(Resource.Id.texto_titulo_principal).Text = activity.GetText(Resource.String.titulo_lista_material).ToUpper();
+
+            var lista = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.list_dialog_selecao);
+            lista.Adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
+            var textBusca = dialogView.FindViewById<Android.Support.V7.Widget.SearchView>(Resource.Id.searchview_dialog_selecao);
+
+            var dialog = new AlertDialog.Builder(activity).SetView(dialogView).Show();
+            dialog.DismissEvent += (s, args) =>
+            {
+                textBusca.SetQuery(string.Empty, false);
+            };
+
+            activity.CreateBinding(lista).For("ItemsSource").To("Materiais").Apply();
+            activity.CreateBinding(lista).For("ItemClick").To("MaterialClickCommand").Apply();
+            activity.CreateBinding(textBusca).For("Query").To(filtroPesquisa).Apply();
+            return dialog;
+        }
     }
 }

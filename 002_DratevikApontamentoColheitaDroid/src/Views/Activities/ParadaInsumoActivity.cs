@@ -70,6 +70,12 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 ViewModel.BoletimParada.QtdDuracao = CalculadoraTempo.CalculaQuantidadeDeHorasTotais(ViewModel.BoletimParada.DataHoraIniOperacao.Value, ViewModel.BoletimParada.DataHoraFimOperacao.Value);
                 ViewModel.BoletimParada.HorimetroInicio = abaParada.HorimetroInicio;
                 ViewModel.BoletimParada.HorimetroFim = abaParada.HorimetroFim;
+                // A stop without supplies gets a list of its own on the supplies tab; as on the
+                // start/stop stop, that list becomes the stop's.
+                if (ViewModel.TabInsumoViewModel != null && ViewModel.TabInsumoViewModel.BoletinsInsumo != null && ViewModel.TabInsumoViewModel.BoletinsInsumo.Count > 0)
+                {
+                    ViewModel.BoletimParada.ListaBoletinsInsumo = ViewModel.TabInsumoViewModel.BoletinsInsumo;
+                }
 
                 // The view models edit the stop in place but leave it out of the record's list:
                 // a new stop is added to it, an edited one (a copy made for this screen) takes
