@@ -291,7 +291,7 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public void J8_ApontamentoManualPedeOperadorEGrava()
+        public void J8_ApontamentoManualPedeOperadorGravaComParadaEInsumoEEnvia()
         {
             _campo.IniciaNoLogin();
             CampoFixture.Entra("ana", "1234");
@@ -316,15 +316,52 @@ namespace Dratevik.ApontamentoColheita.Tests
             CampoFixture.Espera(() => lista.FindViewHolderForAdapterPosition(indice) != null);
             lista.PerformItemClick(indice);
             Assert.Equal("Bruno", edicao.ViewModel.SelectedOperador.Nome);
+
+            // A stop from the stop list, with a supply added (a quantity of 0 refused) and edited; its times and hour meters.
+            tela.FindViewById<FloatingActionButton>(Resource.Id.fab).PerformClick();
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ParadaInsumoActivity);
+            var telaParada = AndroidHost.TopActivity;
+            var aba = Aplicativo.Fragmento<BoletimParadaManualEditFragment>();
+            aba.View.FindViewById<EditText>(Resource.Id.edt_parada_select_pesquisa).PerformClick();
+            var paradas = aba.ViewModel.ListaParadasAgrupadas;
+            AndroidHost.TopDialog.FindViewById<MvxExpandableListView>(Resource.Id.list_dialog_selecao_agrupada).PerformChildClick(paradas.IndexOf(paradas.Single(g => g.Any(p => p.DescricaoParada == "Abastecimento"))), 0);
+            var abaInsumos = Aplicativo.Fragmento<BoletimInsumoManualFragment>();
+            EditaInsumo(() => telaParada.FindViewById<FloatingActionButton>(Resource.Id.fab_addInsumo).PerformClick(), "0");
+            EditaInsumo(() => ClicaNaLinha(abaInsumos.View.FindViewById<MvxRecyclerView>(Resource.Id.mvxrv_insumos_start_stop_recycler), 0), "6", escolheMaterial: false);
+            Assert.Equal(6m, Assert.Single(abaInsumos.ViewModel.BoletinsInsumo).QtdUtilizada);
+            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_inicio).Text = "9";
+            telaParada.SelectOptionsItem(Resource.Id.menu_salvar);
+            Assert.Equal(Core.Resources.AppResource.mensagemInformeHoraInicioValido, AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_inicio).Text = "09:00";
+            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_fim).Text = "09:45";
+            aba.ViewModel.HorimetroInicio = 100;
+            aba.ViewModel.HorimetroFim = 101;
+            telaParada.SelectOptionsItem(Resource.Id.menu_salvar);
+            CampoFixture.Espera(() => AndroidHost.TopActivity == tela);
+            var paradaNaTela = Assert.Single(ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada);
+            Assert.Equal(new TimeSpan(0, 45, 0), paradaNaTela.DataHoraFimOperacao - paradaNaTela.DataHoraIniOperacao);
+            Assert.Equal(0.75m, paradaNaTela.QtdDuracao);
+            Assert.Equal(new decimal?[] { 100, 101 }, new[] { paradaNaTela.NumHorimetroIni, paradaNaTela.NumHorimetroFim });
+
             tela.SelectOptionsItem(Resource.Id.menu_salvar);
             CampoFixture.Espera(() => !AndroidHost.Activities.Contains(tela));
 
-            var boletim = Assert.Single(new BoletimColheitaService().BuscaPorOperacaoProgramada(1002));
+            var boletim = Assert.Single(new BoletimColheitaService().BuscaPorOperacaoProgramada(1002), b => !new BoletimColheitaService().IsBoletimParada(b));
             Assert.Equal(51, boletim.CodigoFuncionarioOperador);
             Assert.Equal(50, boletim.CodigoFuncionarioDigitador);
             Assert.Equal(3, boletim.QtdProducao);
             Assert.Equal(90m, boletim.VlrVolumeApontado);
             Assert.Equal("L", boletim.TipBoletim);
+            var parada = Assert.Single(new BoletimParadaService().ListaPorCodigoBoletimColheita(boletim.Codigo.Value));
+            Assert.Equal(10, parada.CodigoParada);
+            var insumo = Assert.Single(new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value));
+            Assert.Equal((900, 6m), (insumo.CodigoMaterial.Value, insumo.QtdUtilizada.Value));
+
+            int antes = _campo.Hub.Recebidos().Length;
+            Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_upload_boletins);
+            CampoFixture.Espera(() => new BoletimColheitaService().ContaBoletinsParaUpload() == 0);
+            Assert.Equal("6", (string)_campo.Hub.Recebidos().Skip(antes).Descendants("CTL_IMPORT_INSUMO_COL").Single().Element("QTD_UTILIZADA"));
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Dratevik.ApontamentoColheita.Tests
 {
     /// <summary>
     /// What the host screens add to their view models: the main screen's search, the stop reason
-    /// that asks for a material, and the manual stop screen's save. On CampoFixture's data.
+    /// that asks for a material, and the start/stop stop's change of reason. On CampoFixture's data.
     /// </summary>
     public class TelasTests : IClassFixture<CampoFixture>
     {
@@ -107,40 +107,6 @@ namespace Dratevik.ApontamentoColheita.Tests
             AndroidHost.Back();
             CampoFixture.Espera(() => AndroidHost.TopActivity == startStop);
             Assert.Equal(ApontamentoStartStopViewModel.StatusProducao, vm.StatusAtual);
-        }
-
-        [Fact]
-        public void ParadaManual_SalvarLevaHorasEHorimetrosParaAParadaDoApontamento()
-        {
-            OperacoesDe("ana", "1234");
-            Aplicativo.Fragmento<OperacoesProgramadasFragment>().View.FindViewById<MvxExpandableListView>(Resource.Id.list).PerformChildClick(0, 0);
-            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoManualTabActivity);
-            var edicao = Aplicativo.Fragmento<ApontamentoManualEditFragment>();
-            CampoFixture.Espera(() => edicao.ViewModel.SelectedEquipamento != null);
-            AndroidHost.TopActivity.FindViewById<FloatingActionButton>(Resource.Id.fab).PerformClick();
-            CampoFixture.Espera(() => AndroidHost.TopActivity is ParadaInsumoActivity);
-            var tela = AndroidHost.TopActivity;
-            var aba = Aplicativo.Fragmento<BoletimParadaManualEditFragment>();
-            aba.ViewModel.ParadaClickCommand.Execute(aba.ViewModel.ListaParadasAgrupadas.SelectMany(g => g).Single(p => p.DescricaoParada == "Abastecimento"));
-            Assert.NotEmpty(AndroidHost.VisibleFragments.OfType<BoletimInsumoManualFragment>());
-            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_inicio).Text = "9";
-
-            tela.SelectOptionsItem(Resource.Id.menu_salvar);
-            Assert.Equal(AppResource.mensagemInformeHoraInicioValido, AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
-            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
-
-            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_inicio).Text = "09:00";
-            aba.View.FindViewById<EditText>(Resource.Id.edt_hora_fim).Text = "09:45";
-            aba.ViewModel.HorimetroInicio = 100;
-            aba.ViewModel.HorimetroFim = 101;
-            tela.SelectOptionsItem(Resource.Id.menu_salvar);
-
-            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoManualTabActivity);
-            var parada = Assert.Single(ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada);
-            Assert.Equal("Abastecimento", parada.ObjParada.DescricaoParada);
-            Assert.Equal(new System.TimeSpan(0, 45, 0), parada.DataHoraFimOperacao - parada.DataHoraIniOperacao);
-            Assert.Equal(0.75m, parada.QtdDuracao);
-            Assert.Equal(new decimal?[] { 100, 101 }, new[] { parada.NumHorimetroIni, parada.NumHorimetroFim });
         }
 
         [Fact]
