@@ -642,6 +642,9 @@ namespace Dratevik.ApontamentoColheita.Droid
 			// aapt resource value: 0x7F040000
 			public const int activity_apontamento_manual_tab = 2130968576;
 			
+			// aapt resource value: 0x7F04003D
+			public const int activity_apontamento_start_stop_edit = 2130968637;
+			
 			// aapt resource value: 0x7F040001
 			public const int activity_configuracoes = 2130968577;
 			

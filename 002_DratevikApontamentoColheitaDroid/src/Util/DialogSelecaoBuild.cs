@@ -38,6 +38,20 @@ namespace Dratevik.ApontamentoColheita.Droid.Util
         }
 
         /// <summary>
+        /// Simple pick list of the start/stop screens; the caller sets its title, binds the list and
+        /// hands the view model the way to close it.
+        /// </summary>
+        public static AlertDialog AbreDialogListaSelecao(MvxAppCompatActivity activity)
+        {
+            var dialogView = activity.LayoutInflater.Inflate(Resource.Layout.dialog_lista_selecao, null);
+
+            var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
+            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
+
+            return new AlertDialog.Builder(activity).SetView(dialogView).Show();
+        }
+
+        /// <summary>
         /// Grouped stoppage list of the stop tabs with its search box; limpaFiltro runs however it closes.
         /// </summary>
         public static AlertDialog AbreDialogListaParadas(MvxFragment fragment, Action limpaFiltro)

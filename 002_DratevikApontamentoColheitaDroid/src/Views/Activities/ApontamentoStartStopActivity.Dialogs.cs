@@ -1,7 +1,5 @@
 using Android.App;
-using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
-using MvvmCross.Binding.Droid.BindingContext;
-using MvvmCross.Droid.Support.V7.RecyclerView;
+using Dratevik.ApontamentoColheita.Droid.Util;
 
 namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 {
@@ -15,14 +13,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         /// </summary>
         private AlertDialog AbreDialogListaSelecao()
         {
-            var builder = new AlertDialog.Builder(this);
-            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_lista_selecao, null);
-
-            var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.recyclerView);
-            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(BindingContext as IMvxAndroidBindingContext);
-
-            builder.SetView(dialogView);
-            var dialog = builder.Show();
+            var dialog = DialogSelecaoBuild.AbreDialogListaSelecao(this);
 
             ViewModel.FechaDialogSelecaoAction = () =>
             {
