@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Support.Design.Widget;
 using Android.Widget;
+using Dratevik.ApontamentoColheita.Core.Dao.Entities;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Service;
@@ -13,8 +14,10 @@ using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Droid;
 using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
+using Dratevik.MobileFramework.Core.Dao;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using MvvmCross.Binding.Droid.Views;
+using SQLite;
 using Xunit;
 
 namespace Dratevik.ApontamentoColheita.Tests
@@ -251,12 +254,14 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public void J9_ConsultaStartStopMostraDuracoesDescontandoParadas()
+        public void J9_ConsultaStartStopMostraDuracoesDescontandoParadasEEditaOProduto()
         {
             OperacoesDoOperador();
+            using (var banco = new SQLiteConnection(ControleArquivoBanco.Instance.Path))
+                banco.Insert(new ProdutoEntity { Codigo = 4, CodigoOperacaoProgCol = 1001, Descricao = "Tora longa" });
             var producao = new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1, CodigoFuncionarioDigitador = 51,
                 CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
-                DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(10), QtdProducao = 4 };
+                DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(10), QtdProducao = 4, CodigoProduto = 1 };
             new BoletimColheitaService().Salvar(producao);
             new BoletimParadaService().Salvar(new BoletimParada(producao) { ObjParada = new ParadaService().BuscaPorCodigo(2), DataHoraIniOperacao = DateTime.Today.AddHours(8.5), DataHoraFimOperacao = DateTime.Today.AddHours(9.25) });
 
@@ -270,6 +275,22 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal("00:45", Linha(1, Resource.Id.tv_adapter_duracao_total));
             Assert.Equal("Manutenção", Linha(1, Resource.Id.tv_adapter_info_parada));
             Assert.Contains("01:15", Textos(Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View));
+
+            lista.PerformItemClick(0);
+            CampoFixture.Espera(() => AndroidHost.TopActivity is ApontamentoStartStopEditActivity);
+            var edicao = AndroidHost.TopActivity;
+            var produto = edicao.FindViewById<EditText>(Resource.Id.autoProduto);
+            Assert.Equal("Tora curta", produto.Text);
+            produto.PerformClick();
+            var produtos = AndroidHost.TopDialog.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.recyclerView);
+            CampoFixture.Espera(() => produtos.FindViewHolderForAdapterPosition(1) != null);
+            produtos.PerformItemClick(produtos.ItemsSource.Cast<Produto>().ToList().FindIndex(p => p.Descricao == "Tora longa"));
+            Assert.Equal("Tora longa", produto.Text);
+            edicao.SelectOptionsItem(Resource.Id.menu_salvar);
+
+            CampoFixture.Espera(() => !AndroidHost.Activities.Contains(edicao));
+            CampoFixture.Espera(() => Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().ViewModel.ListaBoletinsColheita.Any(b => b.Codigo == producao.Codigo && b.CodigoProduto == 4));
+            Assert.Equal(4, new BoletimColheitaService().BuscaPorCodigo(producao.Codigo).CodigoProduto);
         }
 
         [Fact]
