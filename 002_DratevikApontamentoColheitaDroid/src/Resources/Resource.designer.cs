@@ -648,6 +648,9 @@ namespace Dratevik.ApontamentoColheita.Droid
 			// aapt resource value: 0x7F040000
 			public const int activity_apontamento_manual_tab = 2130968576;
 			
+			// aapt resource value: 0x7F04003D
+			public const int activity_apontamento_start_stop_edit = 2130968637;
+			
 			// aapt resource value: 0x7F040001
 			public const int activity_configuracoes = 2130968577;
 			
@@ -660,11 +663,11 @@ namespace Dratevik.ApontamentoColheita.Droid
 			// aapt resource value: 0x7F040004
 			public const int activity_filtro_turno = 2130968580;
 			
-			// aapt resource value: 0x7F04003D
-			public const int activity_insumo_edit = 2130968637;
-			
 			// aapt resource value: 0x7F04003E
-			public const int activity_insumo_start_stop = 2130968638;
+			public const int activity_insumo_edit = 2130968638;
+			
+			// aapt resource value: 0x7F04003F
+			public const int activity_insumo_start_stop = 2130968639;
 			
 			// aapt resource value: 0x7F040005
 			public const int activity_lista_paradas = 2130968581;
