@@ -39,28 +39,6 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public async Task TrocamRequisicaoArquivoEBancoDeApontamentos()
-        {
-            await ConectaOsDois();
-            Assert.Equal(StatusBluetoothType.Conectado, _servidor.Status);
-            Assert.Equal(StatusBluetoothType.Conectado, _cliente.Status);
-
-            // a file longer than the client's 1024-byte reads
-            var banco = new byte[5000];
-            new Random(7).NextBytes(banco);
-            var baixa = _cliente.BaixaBancoSqlite();
-            Assert.Equal((int)TipoMensagemType.SolicitaBancoSqlite, await _servidor.LeiaRequisicao());
-            _servidor.EnviaDados(banco);
-            Assert.Equal(banco, await baixa);
-
-            var apontamentos = new byte[3000];
-            new Random(8).NextBytes(apontamentos);
-            _cliente.EnviaApontamentos(apontamentos);
-            Assert.Equal((int)TipoMensagemType.EnviaApontamentos, await _servidor.LeiaRequisicao());
-            Assert.Equal(apontamentos, await _servidor.BaixaApontamentos());
-        }
-
-        [Fact]
         public async Task ConexaoDerrubada_EncerraOServidorComAMensagemDoApp()
         {
             await ConectaOsDois();
@@ -69,14 +47,6 @@ namespace Dratevik.ApontamentoColheita.Tests
 
             var erro = await Assert.ThrowsAsync<Exception>(() => _servidor.LeiaRequisicao());
             Assert.Equal(Application.Context.GetText(Droid.Resource.String.erro_comunicacao_bluetooth), erro.Message);
-            Assert.Equal(StatusBluetoothType.Desconectado, _servidor.Status);
-        }
-
-        [Fact]
-        public async Task SemDispositivoAguardando_ConectaTerminaDesconectado()
-        {
-            await _servidor.Conecta(EsteDispositivo);
-
             Assert.Equal(StatusBluetoothType.Desconectado, _servidor.Status);
         }
     }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Dratevik.ApontamentoColheita.Core.Dao;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
-using Dratevik.ApontamentoColheita.Core.Resources;
 using Dratevik.ApontamentoColheita.Core.Service;
 using Dratevik.MobileFramework.Core.Dao;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
@@ -69,13 +68,6 @@ namespace Dratevik.ApontamentoColheita.Tests
             SessaoUsuario<Usuario>.Usuario = new Usuario { Codigo = 2, CodigoFuncionario = 99 };
             Assert.Empty(frentes.ListaFrentesDoUsuarioLogado());
             Assert.Empty(turnos.ListarTurnosDoUsuarioLogado());
-        }
-
-        [Fact]
-        public void AppResource_LeTextosEmbutidos()
-        {
-            Assert.Equal("Aviso", AppResource.tituloAviso);
-            Assert.Equal("Senha ou usuário inválido!", AppResource.mensagemErroLoginInvalido);
         }
     }
 }

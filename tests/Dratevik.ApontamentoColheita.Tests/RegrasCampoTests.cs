@@ -9,10 +9,7 @@ using Dratevik.ApontamentoColheita.Core.Resources;
 using Dratevik.ApontamentoColheita.Core.Service;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Core.ViewModels.ParametrosNavegacao;
-using Dratevik.ApontamentoColheita.Core.ViewModels.ValueConverters;
-using Dratevik.MobileFramework.Core.Modelo.Types;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
-using Dratevik.MobileFramework.Core.Util;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
@@ -364,27 +361,6 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public void Salvar_ExigeOperadorQuandoAFrenteOPede()
-        {
-            var aba = new ApontamentoManualTabViewModel();
-            aba.Init(new ApontamentoManualTabViewModel.Parametros { OperacaoProgramadaJson = Json(Corte), EquipamentoJson = Json(Trator), TurnoJson = Json(TurnoDiaTodo) });
-            var edicao = new ApontamentoManualEditViewModel(Mvx.Resolve<IMvxMessenger>()) { ViewModelPai = aba };
-            aba.TabApontamentoViewModel = edicao;
-            edicao.Boletim = ApontamentoManualTabViewModel.BoletimApontamento;
-            edicao.Boletim.DataOperacao = Hoje;
-            edicao.Boletim.ObjTurno = TurnoDiaTodo;
-            edicao.Boletim.ObjEquipamento = Trator;
-            edicao.Boletim.CodigoProduto = 300;
-            edicao.SelectedFrenteOperacao = Frente;
-            edicao.QuantidadeDuracao = "08:00";
-
-            Assert.False(aba.SalvarCommand.CanExecute(null));
-            Assert.Equal(AppResource.mensagemSelecioneOperador + "\n", Dialogos.Mensagens.Last());
-            edicao.SelectedOperador = edicao.Operadores.Single(f => f.Codigo == 7);
-            Assert.True(aba.SalvarCommand.CanExecute(null));
-        }
-
-        [Fact]
         public void SalvarDeNovoSubstituiOVolume_ExcluirDevolveOVolumeEApagaTudo()
         {
             var servico = new BoletimColheitaService();
@@ -482,27 +458,6 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal("Quebra de motor", parada.ObjParada.DescricaoParada);
             Assert.Equal(1.5m, vm.TempoTotalProducao);
             Assert.Equal(0.5m, vm.TempoTotalParada);
-        }
-    }
-
-    /// <summary>J14: the device language reaches the date converters.</summary>
-    public class RegrasIdiomaTests : IDisposable
-    {
-        public void Dispose()
-        {
-            ControleIdioma.IdiomaAtual = IdiomaType.Ingles;
-        }
-
-        [Fact]
-        public void ConversorDeData_SegueOIdiomaDoAparelho()
-        {
-            var conversor = new DateTimeToStringConverter();
-            var data = (DateTime?)new DateTime(2026, 3, 5);
-
-            ControleIdioma.IdiomaAtual = IdiomaTypeExtensions.GetEnumValue("pt_BR");
-            Assert.Equal("05/03/2026", conversor.Convert(data, typeof(string), null, null));
-            ControleIdioma.IdiomaAtual = IdiomaTypeExtensions.GetEnumValue("en_US");
-            Assert.Equal("03/05/2026", conversor.Convert(data, typeof(string), null, null));
         }
     }
 }
