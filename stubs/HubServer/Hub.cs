@@ -90,9 +90,6 @@ namespace HubServer
             dispositivo["nome"] = nome;
             dispositivo["versao"] = versao;
             Grava(dados);
-
-            if (!(bool)dispositivo["liberado"])
-                throw new HubException(NaoLiberado);
             return new XElement("Device", new XElement("regKeyERP", (string)empresa["chaveRegistro"]), new XElement("LogoCompany", (string)empresa["logo"]));
         }
 
@@ -157,7 +154,7 @@ namespace HubServer
 
         /// <summary>
         /// Runs dados.sql into a new SQLite file and keeps the rows of the given orders: tables with CD_ORDEM_SERVICO
-        /// by order, tables with CD_OPERACAO_PROGRAMADA_COL by the operations left; the others whole.
+        /// by order first, then tables with CD_OPERACAO_PROGRAMADA_COL by the operations left; the others whole.
         /// </summary>
         private byte[] GeraBanco(List<int> ordens)
         {
@@ -170,7 +167,8 @@ namespace HubServer
                         throw new HubException(SQLitePCL.raw.sqlite3_errmsg(conexao.Handle).utf8_to_string());
 
                     string marcadores = string.Join(",", ordens.Select(o => "?"));
-                    foreach (var tabela in conexao.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'"))
+                    foreach (var tabela in conexao.QueryScalars<string>("SELECT name FROM sqlite_master WHERE type = 'table'")
+                        .OrderBy(t => !conexao.GetTableInfo(t).Any(c => c.Name == "CD_ORDEM_SERVICO")))
                     {
                         var colunas = conexao.GetTableInfo(tabela).Select(c => c.Name).ToList();
                         if (colunas.Contains("CD_ORDEM_SERVICO"))

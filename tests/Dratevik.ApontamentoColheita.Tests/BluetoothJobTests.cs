@@ -8,6 +8,7 @@ using Android.Widget;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Modelo.Types;
+using Dratevik.ApontamentoColheita.Core.Resources;
 using Dratevik.ApontamentoColheita.Core.Service;
 using Dratevik.ApontamentoColheita.Droid;
 using Dratevik.ApontamentoColheita.Droid.Bluetooth;
@@ -46,18 +47,33 @@ namespace Dratevik.ApontamentoColheita.Tests
         private static void Aguarda(Func<bool> condicao) => Assert.True(AndroidHost.WaitFor(condicao, 120000),
             "tela: " + AndroidHost.TopActivity + " / " + string.Join(", ", AndroidHost.Dialogs.Select(d => d + " " + d.FindViewById<TextView>(Resource.Id.txtMensagem)?.Text)));
 
+        /// <summary>Once the order selection lists the hub's orders, asks for order 102's download.</summary>
+        private static void Baixa102()
+        {
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
+            Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas.Single(o => o.Codigo == 102).IsSelecionada = true;
+            AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+        }
+
+        /// <summary>Prints the message dialog's text after LABEL and presses Ok.</summary>
+        private static void Escreve(string rotulo)
+        {
+            Aguarda(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem) != null);
+            Console.WriteLine(rotulo + AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+        }
+
         /// <summary>
         /// The serving device: ana downloads order 102 from the hub, keeps a package to hand on, opens
         /// the Bluetooth server screen and, once the other device listens, connects to it and serves
-        /// until the link drops; then prints the screen's message.
+        /// until the link drops; then prints the screen's message, and the message that answers a new
+        /// download from the hub.
         /// </summary>
         public static int Main(string[] args)
         {
             string urlHub = args[0], sinais = args[1];
             NovoDispositivoEntra(urlHub, "ana", "1234");
-            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
-            Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas.Single(o => o.Codigo == 102).IsSelecionada = true;
-            AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);
+            Baixa102();
             CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any());
             File.WriteAllBytes(Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, Apk), new byte[] { 9, 8, 7 });
 
@@ -72,8 +88,11 @@ namespace Dratevik.ApontamentoColheita.Tests
             Aguarda(() => pareados.Adapter?.Count == 1);
             pareados.PerformItemClick(0);
 
-            Aguarda(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem) != null);
-            Console.WriteLine("MENSAGEM:" + AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            Escreve("MENSAGEM:");
+
+            Menu().SelectItem(Resource.Id.nav_pesquisa);
+            Baixa102();
+            Escreve("DOWNLOAD:");
             return 0;
         }
 
@@ -99,9 +118,11 @@ namespace Dratevik.ApontamentoColheita.Tests
                     Busca(sinais);
                     BluetoothCliente.Instance.CancelaConexao();
 
-                    // The link dropped: the serving screen ends with the app's message, its database holds the log.
+                    // The link dropped: the serving screen ends with the app's message; the received log is
+                    // pending, so a new download there is refused and its database keeps the log.
                     Assert.True(servidor.WaitForExit(60000));
                     Assert.Contains("MENSAGEM:" + Application.Context.GetText(Resource.String.erro_comunicacao_bluetooth), saida.Result);
+                    Assert.Contains("DOWNLOAD:" + AppResource.mensagemFacaUploadBoletins, saida.Result);
                     var pastaServidor = File.ReadAllText(Path.Combine(sinais, "pronto"));
                     using (var banco = new SQLiteConnection(Path.Combine(pastaServidor, ControleArquivoBanco.NomeArquivoSqlite)))
                         Assert.Contains(banco.Table<BoletimColheitaEntity>().ToList(), b => b.QtdProducao == 7 && b.CodigoOperacaoProgramadaCol == 1002);

@@ -286,25 +286,30 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
-        public void J14_MudancaDeIdiomaChegaAosConversoresDeData()
+        public void J14_IdiomaDoAparelhoNoInicioENaMudancaChegaAosConversoresDeData()
         {
             var cultura = CultureInfo.CurrentCulture;
             try
             {
+                // A start on a pt-BR device shows the day first; a change to en-US, the month first.
+                CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
                 OperacoesDoOperador();
-                foreach (var (nome, formato) in new[] { ("pt-BR", "dd/MM/yyyy"), ("en-US", "MM/dd/yyyy") })
-                {
-                    CultureInfo.CurrentCulture = new CultureInfo(nome);
-                    AndroidHost.SendBroadcast(new Intent(Intent.ActionLocaleChanged));
-                    Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
-                    CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any());
-                    Assert.Contains(DateTime.Today.ToString(formato, CultureInfo.InvariantCulture), Textos(Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View));
-                    AndroidHost.Back();
-                }
+                ConsultaMostraAData("dd/MM/yyyy");
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                AndroidHost.SendBroadcast(new Intent(Intent.ActionLocaleChanged));
+                ConsultaMostraAData("MM/dd/yyyy");
             }
             finally
             {
                 CultureInfo.CurrentCulture = cultura;
+            }
+
+            void ConsultaMostraAData(string formato)
+            {
+                Aplicativo.Fragmento<MenuFragment>().View.FindViewById<NavigationView>(Resource.Id.nav_view).SelectItem(Resource.Id.nav_consulta_boletins);
+                CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any());
+                Assert.Contains(DateTime.Today.ToString(formato, CultureInfo.InvariantCulture), Textos(Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View));
+                AndroidHost.Back();
             }
         }
     }

@@ -17,7 +17,6 @@ using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.MobileFramework.Core.Util;
 using MvvmCross.Platform;
 using Plugin.Battery;
-using Plugin.Battery.Abstractions;
 using Plugin.Connectivity;
 using SQLite;
 using Xunit;
@@ -75,9 +74,12 @@ namespace Dratevik.ApontamentoColheita.Tests
                 Aplicativo.Inicia();
                 Valida(hub.Url + "/outro", "1");
                 Assert.Equal(AppResource.mensagemErroUrlNaoEncontrada, Mensagem());
+                // Company 2 holds new devices: registered, told to have it released, then the login.
                 Valida(hub.Url, "2");
-                Assert.Equal(AppResource.mensagemErroFalhaAoValidarDispositivo, Mensagem());
+                Assert.Equal(AppResource.mensagemAutorizeDispositivo, Mensagem());
+                CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
 
+                Aplicativo.Inicia();
                 Valida(hub.Url, "1");
                 CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
                 var configuracao = Mvx.Resolve<IArmazenamentoConfiguracao>().GetConfiguracao();
@@ -133,6 +135,8 @@ namespace Dratevik.ApontamentoColheita.Tests
         {
             using (var hub = new HubDeTeste())
             {
+                // A table filtered by operation that comes before the operations' own table.
+                File.AppendAllText(Path.Combine(hub.Pasta, "dados.sql"), "INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (1, 1001, 70), (2, 1002, 70);");
                 Aplicativo.Inicia();
                 Valida(hub.Url, "1");
                 CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
@@ -148,6 +152,7 @@ namespace Dratevik.ApontamentoColheita.Tests
                 using (var banco = new SQLiteConnection(ControleArquivoBanco.Instance.Path))
                 {
                     Assert.Equal(1002, banco.Table<OperacaoProgramadaEntity>().Single().Codigo);
+                    Assert.Equal(1002, banco.Table<AssocFamiliaEquipOpeProgEntity>().Single().CodigoOperacaoProgramadaCol);
                     Assert.Equal(new[] { "ana", "bruno" }, banco.Table<UsuarioEntity>().OrderBy(u => u.Codigo).ToList().Select(u => u.Login));
                 }
             }
@@ -186,15 +191,13 @@ namespace Dratevik.ApontamentoColheita.Tests
             var baixado = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path, "DRATEVIK_ApontamentoColheita.apk");
             try
             {
-                // 12 % is refused on battery (the service answers with its general download failure) and
-                // allowed while charging.
-                bateria.RemainingChargePercent = 12;
-                bateria.Status = BatteryStatus.Discharging;
+                // 9 % is refused with the battery message; 12 % is allowed while charging.
+                bateria.RemainingChargePercent = 9;
                 Atualiza();
-                Assert.Equal(Application.Context.GetText(MobileFramework.Droid.Resource.String.mensagemErroDownloadApk), Mensagem());
+                Assert.Equal(Application.Context.GetText(MobileFramework.Droid.Resource.String.mensagemBateriaBaixaParaDownload), Mensagem());
                 Assert.False(File.Exists(baixado));
 
-                bateria.Status = BatteryStatus.Charging;
+                bateria.RemainingChargePercent = 12;
                 Atualiza();
                 CampoFixture.Espera(() => AndroidHost.Intents.Any(i => i.Action == Intent.ActionInstallPackage));
                 Assert.Equal(new byte[] { 1, 0, 1, 0 }, File.ReadAllBytes(baixado));

@@ -153,6 +153,12 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 
             controleArquivoBancoApontamento.SubstituiBancoDeDados(bancoSqliteEmBytes);
             boletimColheitaDao.SalvaBoletinsImportados();
+
+            // The imported records are unsent, so they raise the pending-upload flag as Salvar does.
+            if (ContaBoletinsParaUpload() > 0)
+            {
+                _controlePreferencias.ArmazenaInformacao("IsApontamentoPendente", true);
+            }
         }
 
         public IList<BoletimColheita> BuscaPorOperacaoProgramada(int cdOperacaoProgramada) {

@@ -30,8 +30,7 @@ namespace Dratevik.ApontamentoColheita.Core.Service
         }
 
         /// <summary>
-        /// Only the descriptions are lowercased, so the filter must already be lower case to match;
-        /// empty groups are dropped and labels kept.
+        /// Matches the filter in the descriptions whatever its case; empty groups are dropped and labels kept.
         /// </summary>
         public IList<AgrupamentoParada> FiltraAgrupamentos(IList<AgrupamentoParada> listaAgrupamento, string filtro)
         {

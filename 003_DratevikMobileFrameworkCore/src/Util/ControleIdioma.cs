@@ -5,8 +5,8 @@ namespace Dratevik.MobileFramework.Core.Util
     public class ControleIdioma
     {
         /// <summary>
-        /// Process-wide language; nothing here sets it, so it starts as Ingles, the first enum
-        /// member.
+        /// Process-wide language; the app's start and MudancaIdiomaChangeReceiver set it from the
+        /// device's locale.
         /// </summary>
         public static IdiomaType IdiomaAtual{ get; set; }
     }

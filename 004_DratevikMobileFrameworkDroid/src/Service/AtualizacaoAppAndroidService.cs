@@ -43,6 +43,10 @@ namespace Dratevik.MobileFramework.Droid.Service
                 {
                     throw new Exception(Android.App.Application.Context.GetText(Resource.String.mensagemErroDownloadHubApk));
                 }
+                else if (ex.Message.Equals(Android.App.Application.Context.GetText(Resource.String.mensagemBateriaBaixaParaDownload)))
+                {
+                    throw;
+                }
                 else
                 {
                     throw new Exception(Android.App.Application.Context.GetText(Resource.String.mensagemErroDownloadApk));
