@@ -164,11 +164,16 @@ namespace Dratevik.ApontamentoColheita.Tests
             _campo.IniciaNoLogin();
             CampoFixture.Entra("bruno", "4321");
             var servico = new BoletimColheitaService();
-            servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1, CodigoFuncionarioDigitador = 51,
-                CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
-                DataHoraIniOperacao = DateTime.Today.AddHours(8), DataHoraFimOperacao = DateTime.Today.AddHours(9), QtdProducao = 7 });
+            void Pendente(int hora, int quantidade) => servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1,
+                CodigoFuncionarioDigitador = 51, CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
+                DataHoraIniOperacao = DateTime.Today.AddHours(hora), DataHoraFimOperacao = DateTime.Today.AddHours(hora + 1), QtdProducao = quantidade });
+            Pendente(8, 7);
             int antes = _campo.Hub.Recebidos().Length;
             Assert.Equal(1, servico.ContaBoletinsParaUpload());
+            // The look-up is left with Back before sending: Ok on the success message must not reach for its fragment.
+            Menu().SelectItem(Resource.Id.nav_consulta_boletins);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any());
+            AndroidHost.Back();
 
             Menu().SelectItem(Resource.Id.nav_upload_boletins);
 
@@ -176,7 +181,22 @@ namespace Dratevik.ApontamentoColheita.Tests
             var recebido = _campo.Hub.Recebidos().Last();
             Assert.Equal("7", (string)recebido.Element("QTD_PRODUCAO"));
             Assert.Equal("2", (string)recebido.Attribute("usuario"));
+            CampoFixture.Espera(() => AndroidHost.TopDialog is AlertDialog);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            Assert.Null(AndroidHost.TopDialog);
             CampoFixture.Espera(() => Menu().Menu.FindItem(Resource.Id.nav_upload_boletins).TitleFormatted.ToString().EndsWith("(0)"));
+
+            // With the look-up still open, Ok on the success message reloads it.
+            Pendente(10, 3);
+            Menu().SelectItem(Resource.Id.nav_consulta_boletins);
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any(f => f.ViewModel.ListaBoletinsColheita != null));
+            var consulta = Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().ViewModel;
+            var listada = consulta.ListaBoletinsColheita;
+            Menu().SelectItem(Resource.Id.nav_upload_boletins);
+            CampoFixture.Espera(() => AndroidHost.TopDialog is AlertDialog && servico.ContaBoletinsParaUpload() == 0);
+            Assert.Same(listada, consulta.ListaBoletinsColheita);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            Assert.NotSame(listada, consulta.ListaBoletinsColheita);
         }
 
         [Fact]

@@ -173,12 +173,12 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                             if (ViewModel.CurrentViewModelType.Equals(typeof(ConsultaApontamentoManualViewModel)))
                             {
                                 var fragment = (ConsultaApontamentoManualFragment)mainActivity.SupportFragmentManager.FindFragmentByTag(typeof(ConsultaApontamentoManualViewModel).FullName);
-                                fragment.ViewModel.PreenchePagina();
+                                fragment?.ViewModel.PreenchePagina();
                             }
                             else if (ViewModel.CurrentViewModelType.Equals(typeof(ConsultaApontamentoStartStopViewModel)))
                             {
                                 var fragment = (ConsultaApontamentoStartStopFragment)mainActivity.SupportFragmentManager.FindFragmentByTag(typeof(ConsultaApontamentoStartStopViewModel).FullName);
-                                fragment.ViewModel.PreenchePagina();
+                                fragment?.ViewModel.PreenchePagina();
                             }
                         }                      
                     });
