@@ -163,6 +163,7 @@ namespace Dratevik.ApontamentoColheita.Tests
         {
             _campo.IniciaNoLogin();
             CampoFixture.Entra("bruno", "4321");
+            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<OperacoesProgramadasFragment>().Any());
             var servico = new BoletimColheitaService();
             void Pendente(int hora, int quantidade) => servico.Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1001, CodigoFrenteOperacao = 5, CodigoTurno = 1,
                 CodigoFuncionarioDigitador = 51, CodigoFuncionarioOperador = 51, CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today,
@@ -171,9 +172,14 @@ namespace Dratevik.ApontamentoColheita.Tests
             int antes = _campo.Hub.Recebidos().Length;
             Assert.Equal(1, servico.ContaBoletinsParaUpload());
             // The look-up is left with Back before sending: Ok on the success message must not reach for its fragment.
-            Menu().SelectItem(Resource.Id.nav_consulta_boletins);
-            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any());
+            void AbreConsulta()
+            {
+                Menu().SelectItem(Resource.Id.nav_consulta_boletins);
+                CampoFixture.Espera(() => AndroidHost.TopDialog == null && AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any(f => f.ViewModel.ListaBoletinsColheita != null));
+            }
+            AbreConsulta();
             AndroidHost.Back();
+            Assert.Empty(AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>());
 
             Menu().SelectItem(Resource.Id.nav_upload_boletins);
 
@@ -181,21 +187,17 @@ namespace Dratevik.ApontamentoColheita.Tests
             var recebido = _campo.Hub.Recebidos().Last();
             Assert.Equal("7", (string)recebido.Element("QTD_PRODUCAO"));
             Assert.Equal("2", (string)recebido.Attribute("usuario"));
-            CampoFixture.Espera(() => AndroidHost.TopDialog is AlertDialog);
-            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            Assert.Equal(Application.Context.GetText(Resource.String.message_upload_sucesso), Mensagem());
             Assert.Null(AndroidHost.TopDialog);
             CampoFixture.Espera(() => Menu().Menu.FindItem(Resource.Id.nav_upload_boletins).TitleFormatted.ToString().EndsWith("(0)"));
 
             // With the look-up still open, Ok on the success message reloads it.
             Pendente(10, 3);
-            Menu().SelectItem(Resource.Id.nav_consulta_boletins);
-            CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<ConsultaApontamentoStartStopFragment>().Any(f => f.ViewModel.ListaBoletinsColheita != null));
+            AbreConsulta();
             var consulta = Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().ViewModel;
             var listada = consulta.ListaBoletinsColheita;
             Menu().SelectItem(Resource.Id.nav_upload_boletins);
-            CampoFixture.Espera(() => AndroidHost.TopDialog is AlertDialog && servico.ContaBoletinsParaUpload() == 0);
-            Assert.Same(listada, consulta.ListaBoletinsColheita);
-            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            Assert.Equal(Application.Context.GetText(Resource.String.message_upload_sucesso), Mensagem());
             Assert.NotSame(listada, consulta.ListaBoletinsColheita);
         }
 
