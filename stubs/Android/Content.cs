@@ -535,6 +535,8 @@ namespace Android.Graphics
         public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         public int Left, Top, Right, Bottom;
         public bool Contains(int x, int y) => Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;
+        public int Width() => Right - Left;
+        public int Height() => Bottom - Top;
     }
 
     public class RectF : Java.Lang.Object

@@ -74,6 +74,8 @@ namespace Android.Views
         public int Bottom => 0;
         public int Left => 0;
         public int Right => 0;
+        public int PaddingTop => 0;
+        public int PaddingBottom => 0;
         /// <summary>The XML attributes this view was inflated with (local names, e.g. "MvxBind", "id").</summary>
         internal Dictionary<string, string> XmlAttributes { get; set; }
 
@@ -411,6 +413,8 @@ namespace Android.Widget
         internal string InputTypeName { get; set; }
         public void AddTextChangedListener(ITextWatcher watcher) => _watchers.Add(watcher);
         public virtual void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
+        public int CompoundPaddingLeft => 0;
+        public int CompoundPaddingRight => 0;
         public override string ToString() => base.ToString() + " \"" + _text + "\"";
         public enum BufferType { Normal, Editable }
     }

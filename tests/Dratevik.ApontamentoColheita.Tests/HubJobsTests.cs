@@ -222,6 +222,8 @@ namespace Dratevik.ApontamentoColheita.Tests
                 bateria.RemainingChargePercent = 12;
                 Atualiza();
                 CampoFixture.Espera(() => AndroidHost.Intents.Any(i => i.Action == Intent.ActionInstallPackage));
+                // Started from the application context, the installer needs a new task as well as the read grant.
+                Assert.Equal(ActivityFlags.GrantReadUriPermission | ActivityFlags.NewTask, AndroidHost.Intents.Last(i => i.Action == Intent.ActionInstallPackage).Flags);
                 Assert.Equal(new byte[] { 1, 0, 1, 0 }, File.ReadAllBytes(baixado));
             }
             finally

@@ -26,6 +26,13 @@ namespace Dratevik.ApontamentoColheita.Tests
             var configuracoes = Aplicativo.ViewModel<ConfiguracoesViewModel>();
             Assert.IsType<CarregamentoAndroid>(configuracoes.Carregamento);
             Assert.IsType<DialogAlertaAndroid>(configuracoes.DialogAlerta);
+            // The screen's one alert opened twice: closing the second runs no action of the first.
+            var fechamentos = 0;
+            configuracoes.DialogAlerta.Abre("1", () => fechamentos++);
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            configuracoes.DialogAlerta.Abre("2");
+            ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            Assert.Equal(1, fechamentos);
             Assert.NotNull(configuracoes.RedirecionaParaLogin);
 
             Aplicativo.ArmazenaConfiguracao();

@@ -10,7 +10,7 @@ namespace Dratevik.MobileFramework.Droid.Dao
 
         public void SubstituiBancoDeDados(byte[] bancoSqlite)
         {
-            BinaryWriter bw = new BinaryWriter(File.Open(this.Path, FileMode.Create));
+            using BinaryWriter bw = new BinaryWriter(File.Open(this.Path, FileMode.Create));
             bw.Write(bancoSqlite);
             bw.Flush();
             bw.Close();

@@ -60,7 +60,7 @@ namespace Dratevik.MobileFramework.Droid.Service
 
             string destino = GetPath(nomeArquivoAPK);
 
-            System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Open(destino, System.IO.FileMode.Create));
+            using System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Open(destino, System.IO.FileMode.Create));
 
             bw.Write(apk);
             bw.Flush();
@@ -73,7 +73,7 @@ namespace Dratevik.MobileFramework.Droid.Service
             if ((int)Build.VERSION.SdkInt >= 24)
             {
                 apkUri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".provider", new Java.IO.File(destino));
-                intent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
+                intent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission | Android.Content.ActivityFlags.NewTask);
             }
             else
             {

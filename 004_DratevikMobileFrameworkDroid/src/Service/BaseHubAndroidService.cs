@@ -36,9 +36,9 @@ namespace Dratevik.MobileFramework.Droid.Service
 
         public virtual Configuracao RegistraDispositivo(Configuracao configuracao, string grupoDeDispositivo)
         {
-            InicializaWebService(configuracao);
-
             if (configuracao.TimeoutHub <= 0) configuracao.TimeoutHub = 180;
+
+            InicializaWebService(configuracao);
 
             Context context = Android.App.Application.Context;
 

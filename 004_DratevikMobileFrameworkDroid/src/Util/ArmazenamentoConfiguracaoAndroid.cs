@@ -67,10 +67,10 @@ namespace Dratevik.MobileFramework.Droid.Util
             editor.PutBoolean(HabilitarRolagemAreaKey, configuracao.HabilitarRolagemArea);
             editor.PutString(DeviceIdKey, configuracao.IdDispositivo);
 
-            if (configuracao.CodigoEmpresa.HasValue) editor.PutInt(CodigoEmpresaKey, configuracao.CodigoEmpresa.GetValueOrDefault());
-            if (configuracao.TimeoutHub.HasValue) editor.PutInt(TimeoutKey, configuracao.TimeoutHub.GetValueOrDefault());
-            if (!string.IsNullOrWhiteSpace(configuracao.ChaveRegistro)) editor.PutString(RegKeyERPKey, configuracao.ChaveRegistro);
-            if (!string.IsNullOrWhiteSpace(configuracao.LogoDaEmpresa)) editor.PutString(LogoCompanyKey, configuracao.LogoDaEmpresa);
+            if (configuracao.CodigoEmpresa.HasValue) editor.PutInt(CodigoEmpresaKey, configuracao.CodigoEmpresa.GetValueOrDefault()); else editor.Remove(CodigoEmpresaKey);
+            if (configuracao.TimeoutHub.HasValue) editor.PutInt(TimeoutKey, configuracao.TimeoutHub.GetValueOrDefault()); else editor.Remove(TimeoutKey);
+            if (!string.IsNullOrWhiteSpace(configuracao.ChaveRegistro)) editor.PutString(RegKeyERPKey, configuracao.ChaveRegistro); else editor.Remove(RegKeyERPKey);
+            if (!string.IsNullOrWhiteSpace(configuracao.LogoDaEmpresa)) editor.PutString(LogoCompanyKey, configuracao.LogoDaEmpresa); else editor.Remove(LogoCompanyKey);
             editor.Commit();
         }
 

@@ -102,8 +102,9 @@ namespace Dratevik.MobileFramework.Droid.Util
             _algorithm.Key = key;
             this.SetIV();
 
+            using var criptografador = _algorithm.CreateEncryptor();
             var objmemorystream = new MemoryStream();
-            var objcryptostream = new System.Security.Cryptography.CryptoStream((Stream)objmemorystream, _algorithm.CreateEncryptor(), CryptoStreamMode.Write);
+            using var objcryptostream = new System.Security.Cryptography.CryptoStream((Stream)objmemorystream, criptografador, CryptoStreamMode.Write);
 
             objcryptostream.Write(bytarrayinput, 0, bytarrayinput.Length);
 
@@ -121,9 +122,10 @@ namespace Dratevik.MobileFramework.Droid.Util
             _algorithm.Key = key;
             this.SetIV();
 
-            var objcryptostream = new System.Security.Cryptography.CryptoStream(new MemoryStream(bytArrayInput, 0, bytArrayInput.Length), _algorithm.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read);
+            using var descriptografador = _algorithm.CreateDecryptor();
+            var objcryptostream = new System.Security.Cryptography.CryptoStream(new MemoryStream(bytArrayInput, 0, bytArrayInput.Length), descriptografador, System.Security.Cryptography.CryptoStreamMode.Read);
 
-            var sr = new System.IO.StreamReader(objcryptostream);
+            using var sr = new System.IO.StreamReader(objcryptostream);
 
             try
             {

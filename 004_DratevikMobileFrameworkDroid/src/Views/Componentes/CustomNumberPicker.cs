@@ -40,10 +40,10 @@ namespace Dratevik.MobileFramework.Droid.Views.Componentes
 
         public override void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
         {
-            if (left != null) _drawableLeft = left;
-            if (right != null) _drawableRight = right; 
-            if (top != null) _drawableTop = top;
-            if (bottom != null) _drawableBottom = bottom;
+            _drawableLeft = left;
+            _drawableRight = right; 
+            _drawableTop = top;
+            _drawableBottom = bottom;
             base.SetCompoundDrawablesWithIntrinsicBounds(left, top, right, bottom);
         }
         
@@ -62,13 +62,17 @@ namespace Dratevik.MobileFramework.Droid.Views.Componentes
                 _actionX = (int)motionEvent.GetX();
                 _actionY = (int)motionEvent.GetY();
 
-                if (_drawableBottom != null && _drawableBottom.Bounds.Contains(_actionX, _actionY))
+                // Bounds start at 0, 0: the touch is moved to where the top and bottom drawables are drawn,
+                // centred between the compound paddings, under the top padding and over the bottom padding.
+                int centroX = CompoundPaddingLeft + (Width - CompoundPaddingLeft - CompoundPaddingRight) / 2;
+
+                if (_drawableBottom != null && _drawableBottom.Bounds.Contains(_actionX - centroX + _drawableBottom.Bounds.Width() / 2, _actionY - (Height - PaddingBottom - _drawableBottom.Bounds.Height())))
                 {
                     DrawableClick?.Invoke(DrawablePositionType.Bottom);
                     return base.OnTouchEvent(motionEvent);
                 }
 
-                if (_drawableTop != null && _drawableTop.Bounds.Contains(_actionX, _actionY))
+                if (_drawableTop != null && _drawableTop.Bounds.Contains(_actionX - centroX + _drawableTop.Bounds.Width() / 2, _actionY - PaddingTop))
                 {
                     DrawableClick?.Invoke(DrawablePositionType.Top);
                     return base.OnTouchEvent(motionEvent);

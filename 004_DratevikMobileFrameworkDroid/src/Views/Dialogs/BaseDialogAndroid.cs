@@ -18,6 +18,7 @@ namespace Dratevik.MobileFramework.Droid.Views.Dialogs
     {
 		AlertDialog _dialog;
         View _view;
+        EventHandler _aoFechar;
         
         public BaseDialogAndroid(int idLayout)
         {
@@ -51,11 +52,14 @@ namespace Dratevik.MobileFramework.Droid.Views.Dialogs
                 this._dialog.Dismiss();
             });
 
-            // Runs OnClose on any dismissal, including the OK button, which calls Dismiss.
-            this._dialog.DismissEvent += (sender, args) =>
+            // Runs OnClose on any dismissal, including the OK button, which calls Dismiss; the handler of an
+            // earlier opening is taken off first, so only this opening's OnClose runs.
+            this._dialog.DismissEvent -= this._aoFechar;
+            this._aoFechar = (sender, args) =>
             {
                 OnClose();
             };
+            this._dialog.DismissEvent += this._aoFechar;
 
             this._dialog.Show();
         }
