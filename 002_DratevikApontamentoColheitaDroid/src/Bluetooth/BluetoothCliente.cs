@@ -69,6 +69,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
                 if(_bluetoothSocket != null)
                 {
+                    // conectado, o servidor deixa de aguardar e anunciar outras conexões
+                    _bluetoothServerSocket.Close();
                     _inputStream = _bluetoothSocket.InputStream;
                     _outputStream = _bluetoothSocket.OutputStream;
                     Status = StatusBluetoothType.Conectado;
@@ -91,9 +93,16 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
             try
             {
-                var bytesLidos = await _inputStream.ReadAsync(bts, 0, bts.Length);
+                // o fluxo pode entregar os quatro bytes em mais de uma leitura
+                var bytesLidos = 0;
+                var lidosNestaIteracao = 0;
 
-                if (bytesLidos > 0)
+                while (bytesLidos < bts.Length && (lidosNestaIteracao = await _inputStream.ReadAsync(bts, bytesLidos, bts.Length - bytesLidos)) > 0)
+                {
+                    bytesLidos += lidosNestaIteracao;
+                }
+
+                if (bytesLidos == bts.Length)
                 {
                     tamanhoArquivo = BitConverter.ToInt32(bts, 0);
                 }
@@ -123,6 +132,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
             {
                 Console.WriteLine(e.Message);
                 Console.WriteLine(e.StackTrace);
+                CancelaConexao();
+                throw new Exception(Android.App.Application.Context.GetText(Resource.String.erro_comunicacao_bluetooth));
             }
         }
 
@@ -146,6 +157,13 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                 try
                 {
                     numBytesLidosNestaIteracao = _inputStream.Read(buffer, 0, buffer.Length);
+
+                    // o outro dispositivo encerrou a conexão antes do fim do arquivo
+                    if (numBytesLidosNestaIteracao <= 0)
+                    {
+                        throw new Java.IO.IOException();
+                    }
+
                     readBytes += numBytesLidosNestaIteracao;
 
                     if (databaseBytes == null && numBytesLidosNestaIteracao > 0)
@@ -177,6 +195,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     Console.WriteLine(e.Message);
                     Console.WriteLine(e.StackTrace);
                     CancelaConexao();
+                    // arquivo incompleto não é entregue como baixado
+                    databaseBytes = null;
                     break;
                 }
             }
@@ -229,6 +249,13 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                 try
                 {
                     numBytesLidosNestaIteracao = _inputStream.Read(buffer, 0, buffer.Length);
+
+                    // o outro dispositivo encerrou a conexão antes do fim do arquivo
+                    if (numBytesLidosNestaIteracao <= 0)
+                    {
+                        throw new Java.IO.IOException();
+                    }
+
                     readBytes += numBytesLidosNestaIteracao;
                     carregamento.Atualiza(numBytesLidosNestaIteracao);
 
@@ -261,6 +288,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     Console.WriteLine(e.Message);
                     Console.WriteLine(e.StackTrace);
                     CancelaConexao();
+                    // arquivo incompleto não é entregue como baixado
+                    apkBytes = null;
                     break;
                 }
             }

@@ -8,6 +8,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Util
     {
         private ProgressDialog _progressDialog;
         private Activity _activity;
+        private int _progressoEmBytes;
 
         public CarregamentoDeterminado(Activity activity)
         {
@@ -22,7 +23,9 @@ namespace Dratevik.ApontamentoColheita.Droid.Util
 
         public void Atualiza(int progressoEmBytes)
         {
-            _progressDialog.IncrementProgressBy(progressoEmBytes / 1024);
+            // soma os bytes antes de converter, pois cada leitura pode trazer menos de 1 Kb
+            _progressoEmBytes += progressoEmBytes;
+            _progressDialog.Progress = _progressoEmBytes / 1024;
         }
 
         public void Inicia(string titulo, string mensagem, int max, Action cancelamentoAction)

@@ -352,10 +352,10 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 // An empty field closes the dialog without changing the count.
                 if (!string.IsNullOrWhiteSpace(textNumero.Text))
                 {
-                    // int.Parse throws on text that is not a whole number or exceeds int range;
-                    // only negative values are rejected with a message.
-                    var qtdProducao = int.Parse(textNumero.Text);
-                    if (qtdProducao < 0)
+                    // Text that is not a whole number in int range, or a negative value, is
+                    // rejected with a message.
+                    int qtdProducao;
+                    if (!int.TryParse(textNumero.Text, out qtdProducao) || qtdProducao < 0)
                     {
                         _dialogAlerta.Abre(GetText(Resource.String.quantidadeParcialInvalido));
 
@@ -417,7 +417,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                     return;
                 }
 
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
                 // The running timer is stopped before the view model starts production, which then
                 // restarts it through its action.
                 _cronometro.Stop();
@@ -429,7 +429,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             // value.
             textCancelar.Click += (object sender, EventArgs args) =>
             {
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
             };
 
             // Not cancelable, so the dialog closes only through the OK or cancel buttons.
@@ -466,7 +466,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                     return;
                 }
 
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
                 // The stop reason is chosen on another screen; its result comes back in
                 // OnActivityResult under ResultadoParada.
                 var listaParadaStopActivityIntent = new Intent(this, typeof(ListaParadasActivity));
@@ -479,7 +479,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                 // Clearing the reading on cancel makes the next dialog start empty instead of
                 // reusing a rejected value.
                 ViewModel.Horimetro = null;
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
             };
 
             horimetroDialog.SetCancelable(false);
@@ -515,7 +515,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                     return;
                 }
 
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
 
                 // The view model finishes the record and, through FinalizaCronometroAction, stops
                 // and resets the timer.
@@ -525,7 +525,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             textCancelar.Click += (object sender, EventArgs args) =>
             {
                 ViewModel.Horimetro = null;
-                horimetroDialog.Hide();
+                horimetroDialog.Dismiss();
             };
 
             horimetroDialog.SetCancelable(false);

@@ -148,8 +148,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Adapters
         }
 
         /// <summary>
-        /// Opens the confirm-resend dialog unless one is already open. The flag is cleared only by
-        /// the two buttons.
+        /// Opens the confirm-resend dialog unless one is already open. The flag is cleared by the
+        /// two buttons and by cancelling the dialog (Back or a touch outside it).
         /// </summary>
         private void AbreDialogReenviar(BoletimColheita boletimColheita)
         {
@@ -174,13 +174,18 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Adapters
             btnSim.Click += (object sender, EventArgs args) =>
             {
                 ReenviarApontamento(boletimColheita);
-                dialog.Hide();
+                dialog.Dismiss();
                 opened = false; 
             };
 
             btnNao.Click += (object sender, EventArgs args) =>
             {
-                dialog.Hide();
+                dialog.Dismiss();
+                opened = false;
+            };
+
+            dialog.CancelEvent += (object sender, EventArgs args) =>
+            {
                 opened = false;
             };
 

@@ -25,15 +25,28 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Dialogs
     {
         private ListaParadasActivity _activity;
 
+        /// <summary>
+        /// Android recreates the dialog (rotation, process restore) through this constructor;
+        /// OnCreateView then takes the activity and the stoppage code from the arguments.
+        /// </summary>
+        public ListaMaterialDialog()
+        {
+        }
+
         public ListaMaterialDialog(ListaParadasActivity activity, int codigoParada)
         {
             _activity = activity;
+            Arguments = new Bundle();
+            Arguments.PutInt("codigoParada", codigoParada);
             this.ViewModel = new Core.ViewModels.ListaMaterialViewModel(codigoParada);
         }
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+
+            _activity = _activity ?? (ListaParadasActivity)Activity;
+            this.ViewModel = this.ViewModel ?? new Core.ViewModels.ListaMaterialViewModel(Arguments.GetInt("codigoParada"));
 
             var root = this.BindingInflate(Resource.Layout.dialog_list_material, null);
 

@@ -227,8 +227,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             );
 
             var labelCabecalho = viewTelaSelecao.FindViewById<TextView>(Resource.Id.texto_titulo_principal);
-            // The title reuses the previous-product label string.
-            labelCabecalho.Text = this.GetText(Resource.String.label_titulo_selecao_produtoanterior).ToUpper();
+            labelCabecalho.Text = this.GetText(Resource.String.label_titulo_selecao_operacaoanterior).ToUpper();
 
             var listaOperacoes = viewTelaSelecao.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.list_dialog_selecao);
             var textBusca = viewTelaSelecao.FindViewById<SearchView>(Resource.Id.searchview_dialog_selecao);
@@ -245,8 +244,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             );
 
             var labelCabecalho = viewTelaSelecao.FindViewById<TextView>(Resource.Id.texto_titulo_principal);
-            // The title reuses the previous-product label string.
-            labelCabecalho.Text = this.GetText(Resource.String.label_titulo_selecao_produtoanterior).ToUpper();
+            labelCabecalho.Text = this.GetText(Resource.String.label_titulo_selecao_fornecedoranterior).ToUpper();
 
             var listaProdutos = viewTelaSelecao.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.list_dialog_selecao);
             var textBusca = viewTelaSelecao.FindViewById<SearchView>(Resource.Id.searchview_dialog_selecao);

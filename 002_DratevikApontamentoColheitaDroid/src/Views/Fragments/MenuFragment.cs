@@ -71,6 +71,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
         private BluetoothReceiver _bluetoothReceiver;
         private CarregamentoDeterminado _carregamentoDeterminado;
         private const int HabilitarBluetooth = 1;
+        private const int HabilitarBluetoothUpload = 2;
         private BoletimColheitaService _boletimColheitaService;
         private NavigationView _navigationView;
 
@@ -96,6 +97,17 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             _boletimColheitaService = new BoletimColheitaService();
 
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            if (_bluetoothReceiver != null)
+            {
+                Activity.UnregisterReceiver(_bluetoothReceiver);
+                _bluetoothReceiver = null;
+            }
+
+            base.OnDestroyView();
         }
 
         public override void OnResume()
@@ -230,7 +242,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             if (!_bluetoothAdapter.IsEnabled)
             {
                 var turnOn = new Intent(BluetoothAdapter.ActionRequestEnable);
-                StartActivityForResult(turnOn, HabilitarBluetooth);
+                StartActivityForResult(turnOn, HabilitarBluetoothUpload);
             }
             else
             {
@@ -372,6 +384,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                     System.Console.WriteLine(exception.Message);
                     System.Console.WriteLine(exception.StackTrace);
                     carregamento.Finaliza();
+                    _carregamentoDeterminado?.Finaliza();
                     new DialogAlertaAndroid().Abre(GetText(Resource.String.title_bluetooth), exception.Message);
                 }
             }
@@ -379,6 +392,10 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 
         private void RegistraBluetoothReceiver()
         {
+            // um só receiver por tela; OnDestroyView o remove
+            if (_bluetoothReceiver != null)
+                return;
+
             _bluetoothReceiver = new BluetoothReceiver(this);
             var acl1 = new IntentFilter(BluetoothDevice.ActionAclDisconnected);
             Activity.RegisterReceiver(_bluetoothReceiver, acl1);
@@ -396,9 +413,12 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 
         public override void OnActivityResult(int requestCode, int resultCode, Intent data)
         {
-            if (requestCode == HabilitarBluetooth)
+            if (requestCode == HabilitarBluetooth || requestCode == HabilitarBluetoothUpload)
             {
-                if (resultCode == (int)Result.Ok)
+                // retoma o pedido que aguardava o Bluetooth: envio dos boletins ou atualização
+                if (resultCode == (int)Result.Ok && requestCode == HabilitarBluetoothUpload)
+                    UploadBoletinsViaBluetooth();
+                else if (resultCode == (int)Result.Ok)
                     BaixaAtualizacaoViaBluetooth();
                 else
                     new DialogAlertaAndroid().Abre(GetText(Resource.String.app_title), Resources.GetString(Resource.String.message_erro_habilitar_bluetooth));

@@ -111,6 +111,17 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             return _view;
         }
 
+        public override void OnDestroyView()
+        {
+            if (_bluetoothReceiver != null)
+            {
+                Activity.UnregisterReceiver(_bluetoothReceiver);
+                _bluetoothReceiver = null;
+            }
+
+            base.OnDestroyView();
+        }
+
         private void RedirecionaParaOperacoesProgramadas()
         {
             // CommitAllowingStateLoss lets the replace go through even after the activity has
@@ -155,7 +166,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                 _bluetoothAdapter = BluetoothAdapter.DefaultAdapter;
             }
 
-            // A new receiver is registered on every call and never unregistered here.
+            // The receiver is registered once per view; OnDestroyView unregisters it.
             this.RegistraBluetoothReceiver();
 
 
@@ -276,6 +287,11 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 
         private void RegistraBluetoothReceiver()
         {
+            if (_bluetoothReceiver != null)
+            {
+                return;
+            }
+
             _bluetoothReceiver = new BluetoothReceiver(this);
 
             var filterDisconnected = new Android.Content.IntentFilter(BluetoothDevice.ActionAclDisconnected);
