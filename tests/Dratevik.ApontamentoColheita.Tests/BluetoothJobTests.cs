@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Bluetooth;
+using Android.Content;
 using Android.Support.Design.Widget;
 using Android.Widget;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
@@ -56,11 +58,15 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         /// <summary>Prints the message dialog's text after LABEL and presses Ok.</summary>
-        private static void Escreve(string rotulo)
+        private static void Escreve(string rotulo) => Console.WriteLine(rotulo + Mensagem());
+
+        /// <summary>Waits for the message dialog, presses Ok and gives its text.</summary>
+        private static string Mensagem()
         {
             Aguarda(() => AndroidHost.TopDialog?.FindViewById<TextView>(Resource.Id.txtMensagem) != null);
-            Console.WriteLine(rotulo + AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text);
+            var texto = AndroidHost.TopDialog.FindViewById<TextView>(Resource.Id.txtMensagem).Text;
             ((AlertDialog)AndroidHost.TopDialog).PressButton(DialogButtonType.Positive);
+            return texto;
         }
 
         /// <summary>
@@ -116,6 +122,10 @@ namespace Dratevik.ApontamentoColheita.Tests
                     Aguarda(() => File.Exists(Path.Combine(sinais, "pronto")) || servidor.HasExited);
                     Assert.False(servidor.HasExited, servidor.HasExited ? saida.Result + erros.Result : null);
                     Busca(sinais);
+                    Assert.Equal(Application.Context.GetText(Resource.String.message_upload_sucesso), Mensagem());
+                    // Android tells of the dropped link: the menu answers, not the order selection left before.
+                    AndroidHost.SendBroadcast(new Intent(BluetoothDevice.ActionAclDisconnected));
+                    Assert.Equal(Application.Context.GetText(Resource.String.message_conexao_cancelada), Mensagem());
                     BluetoothCliente.Instance.CancelaConexao();
 
                     // The link dropped: the serving screen ends with the app's message; the received log is
@@ -126,6 +136,23 @@ namespace Dratevik.ApontamentoColheita.Tests
                     var pastaServidor = File.ReadAllText(Path.Combine(sinais, "pronto"));
                     using (var banco = new SQLiteConnection(Path.Combine(pastaServidor, ControleArquivoBanco.NomeArquivoSqlite)))
                         Assert.Contains(banco.Table<BoletimColheitaEntity>().ToList(), b => b.QtdProducao == 7 && b.CodigoOperacaoProgramadaCol == 1002);
+
+                    // A serving device that drops the link amid the package: the progress closes, the failure is told.
+                    using (var outro = ConectaOutro(Resource.Id.nav_atualizacao, TipoMensagemType.SolicitaAtualizacaoAPK))
+                    {
+                        outro.OutputStream.Write(BitConverter.GetBytes(2048));
+                        outro.OutputStream.Write(new byte[1000]);
+                    }
+                    Assert.Equal(Application.Context.GetText(Resource.String.falha_ler_apk), Mensagem());
+                    Assert.DoesNotContain(AndroidHost.ShowingDialogs, d => d is ProgressDialog);
+
+                    // Upload asked with Bluetooth off: once it is on, the logs are sent.
+                    new BoletimColheitaService().Salvar(new BoletimColheita { CodigoOperacaoProgramadaCol = 1002, CodigoTurno = 1, CodigoFuncionarioDigitador = 50, CodigoFuncionarioOperador = 50,
+                        CodigoAssocEquipamento = 1, DataOperacao = DateTime.Today, DataHoraIniOperacao = DateTime.Today.AddHours(10), DataHoraFimOperacao = DateTime.Today.AddHours(11), QtdProducao = 3 });
+                    BluetoothAdapter.DefaultAdapter.Enabled = false;
+                    using (var outro = ConectaOutro(Resource.Id.nav_upload_boletins, TipoMensagemType.EnviaApontamentos))
+                        outro.InputStream.ReadExactly(new byte[LeInteiro(outro)]);
+                    Assert.Equal(Application.Context.GetText(Resource.String.message_upload_sucesso), Mensagem());
                 }
                 finally
                 {
@@ -137,6 +164,24 @@ namespace Dratevik.ApontamentoColheita.Tests
                     servidor.Dispose();
                 }
             }
+        }
+
+        /// <summary>Picks ITEM of the menu and, once the app listens, connects to it as a serving device does and reads the REQUEST.</summary>
+        private static BluetoothSocket ConectaOutro(int item, TipoMensagemType requisicao)
+        {
+            Menu().SelectItem(item);
+            Aguarda(() => BluetoothCliente.Instance.Status == StatusBluetoothType.Conectando);
+            var outro = BluetoothAdapter.DefaultAdapter.GetRemoteDevice(BluetoothAdapter.DefaultAdapter.Address).CreateRfcommSocketToServiceRecord(Java.Util.UUID.FromString("e3846744-2751-459b-97dc-31a5f54a98e6"));
+            outro.Connect();
+            Assert.Equal((int)requisicao, LeInteiro(outro));
+            return outro;
+        }
+
+        private static int LeInteiro(BluetoothSocket socket)
+        {
+            var bytes = new byte[4];
+            socket.InputStream.ReadExactly(bytes);
+            return BitConverter.ToInt32(bytes, 0);
         }
 
         /// <summary>The fetching device, ana signed in: loses the network, and fetches and sends over Bluetooth.</summary>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Support.Design.Widget;
 using Android.Widget;
 using Dratevik.ApontamentoColheita.Core.Dao.Entities;
@@ -15,6 +16,7 @@ using Dratevik.ApontamentoColheita.Droid.Views.Fragments;
 using Dratevik.MobileFramework.Core.Dao;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.MobileFramework.Core.Util;
+using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platform;
 using Plugin.Battery;
 using Plugin.Connectivity;
@@ -199,6 +201,19 @@ namespace Dratevik.ApontamentoColheita.Tests
             Menu().SelectItem(Resource.Id.nav_upload_boletins);
             Assert.Equal(Application.Context.GetText(Resource.String.message_upload_sucesso), Mensagem());
             Assert.NotSame(listada, consulta.ListaBoletinsColheita);
+
+            // The resend dialog of a sent log, left with Back, opens again.
+            var lista = Aplicativo.Fragmento<ConsultaApontamentoStartStopFragment>().View.FindViewById<MvxRecyclerView>(Resource.Id.mvxrv_consulta_apontamento_start_stop_recycler);
+            CampoFixture.Espera(() => lista.FindViewHolderForAdapterPosition(0)?.ItemView.FindViewById<ImageView>(Resource.Id.iv_upload).Visibility == ViewStates.Visible);
+            Button Reenvia(int botao)
+            {
+                lista.FindViewHolderForAdapterPosition(0).ItemView.FindViewById<ImageView>(Resource.Id.iv_upload).PerformClick();
+                return AndroidHost.TopDialog?.FindViewById<Button>(botao);
+            }
+            Assert.NotNull(Reenvia(Resource.Id.bt_sim));
+            AndroidHost.Back();
+            Reenvia(Resource.Id.bt_cancela_reenvio_apontamento).PerformClick();
+            Assert.Null(AndroidHost.TopDialog);
         }
 
         [Fact]
