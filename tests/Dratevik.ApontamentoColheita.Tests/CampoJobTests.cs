@@ -194,6 +194,9 @@ namespace Dratevik.ApontamentoColheita.Tests
             abre();
             CampoFixture.Espera(() => AndroidHost.TopActivity != anterior && AndroidHost.TopActivity.FindViewById(Resource.Id.edt_qtd_utilizada) != null);
             var edicao = AndroidHost.TopActivity;
+            // The manual stop's supply checks its fields when saved, not when asked whether it can save.
+            if (edicao is BoletimInsumoManualEditActivity manual)
+                Assert.True(manual.ViewModel.SalvarCommand.CanExecute(null));
             if (escolheMaterial)
             {
                 edicao.FindViewById<EditText>(Resource.Id.edt_material).PerformClick();
@@ -325,12 +328,18 @@ namespace Dratevik.ApontamentoColheita.Tests
             CampoFixture.Espera(() => AndroidHost.TopActivity is ParadaInsumoActivity);
             var telaParada = AndroidHost.TopActivity;
             var aba = Aplicativo.Fragmento<BoletimParadaManualEditFragment>();
-            aba.View.FindViewById<EditText>(Resource.Id.edt_parada_select_pesquisa).PerformClick();
             var paradas = aba.ViewModel.ListaParadasAgrupadas;
-            AndroidHost.TopDialog.FindViewById<MvxExpandableListView>(Resource.Id.list_dialog_selecao_agrupada).PerformChildClick(paradas.IndexOf(paradas.Single(g => g.Any(p => p.DescricaoParada == "Abastecimento"))), 0);
+            void Abastecimento()
+            {
+                aba.View.FindViewById<EditText>(Resource.Id.edt_parada_select_pesquisa).PerformClick();
+                AndroidHost.TopDialog.FindViewById<MvxExpandableListView>(Resource.Id.list_dialog_selecao_agrupada).PerformChildClick(paradas.IndexOf(paradas.Single(g => g.Any(p => p.DescricaoParada == "Abastecimento"))), 0);
+            }
+            Abastecimento();
             var abaInsumos = Aplicativo.Fragmento<BoletimInsumoManualFragment>();
             EditaInsumo(() => telaParada.FindViewById<FloatingActionButton>(Resource.Id.fab_addInsumo).PerformClick(), "0");
             EditaInsumo(() => ClicaNaLinha(abaInsumos.View.FindViewById<MvxRecyclerView>(Resource.Id.mvxrv_insumos_start_stop_recycler), 0), "6", escolheMaterial: false);
+            // The same stop chosen again keeps its supply.
+            Abastecimento();
             Assert.Equal(6m, Assert.Single(abaInsumos.ViewModel.BoletinsInsumo).QtdUtilizada);
             aba.View.FindViewById<EditText>(Resource.Id.edt_hora_inicio).Text = "9";
             telaParada.SelectOptionsItem(Resource.Id.menu_salvar);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Android.App;
 using Android.Content;
 using Android.Support.Design.Widget;
@@ -137,13 +138,23 @@ namespace Dratevik.ApontamentoColheita.Tests
             {
                 // A table filtered by operation that comes before the operations' own table.
                 File.AppendAllText(Path.Combine(hub.Pasta, "dados.sql"), "INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (1, 1001, 70), (2, 1002, 70);");
+                hub.AlteraDados(dados => dados["ordensServico"][0] = JsonNode.Parse("""{ "empresa": 1, "cdOrdemServ": 101, "dcrOrdemServ": "Corte", "dcrFornecedor": "Florestal", "dcrContrato": "CT-1" }"""));
                 Aplicativo.Inicia();
                 Valida(hub.Url, "1");
                 CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
                 CampoFixture.Entra("ana", "1234");
                 CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
 
-                var ordens = Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel.OrdensServicoFiltradas;
+                // The search skips the order with no date; typed while a pull to refresh reloads the list, it waits for it.
+                var selecao = Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel;
+                selecao.FiltroPesquisa = "Baldeio";
+                Assert.Equal(102, Assert.Single(selecao.OrdensServicoFiltradas).Codigo);
+                selecao.ReloadCommand.Execute(null);
+                selecao.FiltroPesquisa = "e";
+                CampoFixture.Espera(() => selecao.TodasOrdensServico != null && !AndroidHost.ShowingDialogs.Any(d => d is ProgressDialog));
+                selecao.FiltroPesquisa = "";
+
+                var ordens = selecao.OrdensServicoFiltradas;
                 Assert.Equal(new[] { 101, 102 }, ordens.Select(o => o.Codigo));
                 ordens[1].IsSelecionada = true;
                 AndroidHost.TopActivity.SelectOptionsItem(Resource.Id.menu_download);

@@ -51,11 +51,16 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(new[] { "OS-B:1001" }, Grupos(vm.OperacoesProgramadasAgrupadas));
             vm.FiltroPesquisa = "05/03/2026";
             Assert.Equal(2, vm.OperacoesProgramadasAgrupadas.Count);
+            vm.OperacoesProgramadasAgrupadas[0][0].DataPrevista = null;
+            Assert.Equal(new[] { "OS-B:1001" }, Grupos(vm.OperacoesProgramadasAgrupadas));
             vm.FiltroPesquisa = null;
 
             vm.FiltroEquipamento = Caminhao;
             Assert.Equal(new[] { "OS-B:1001" }, Grupos(vm.OperacoesProgramadasAgrupadas));
             vm.FiltroEquipamento = Trator;
+            Assert.Empty(vm.OperacoesProgramadasAgrupadas);
+            vm.FiltroTalhao = new Talhao { Regiao = "R1", Projeto = "P9", Codigo = "T9" };
+            vm.FiltroEquipamento = Caminhao;
             Assert.Empty(vm.OperacoesProgramadasAgrupadas);
         }
 
@@ -383,6 +388,53 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Empty(new BoletimInsumoService().Listar());
             Assert.Equal(0m, new OperacaoProgramadaService().BuscaPorCodigo(1000).ProducaoRealizada);
             Assert.False(Prefs.GetInformacaoBooleana("IsApontamentoPendente"));
+        }
+
+        /// <summary>The manual log's tab and its fields tab, joined as the app's screens join them, loaded.</summary>
+        private ApontamentoManualEditViewModel TelaManual(Action<BoletimColheita> boletim = null)
+        {
+            var aba = new ApontamentoManualTabViewModel { Carregamento = new Carregamento() };
+            aba.Init(new ApontamentoManualTabViewModel.Parametros { OperacaoProgramadaJson = Json(Corte), EquipamentoJson = Json(null), TurnoJson = Json(null) });
+            boletim?.Invoke(ApontamentoManualTabViewModel.BoletimApontamento);
+            var carregamento = new Carregamento();
+            var edicao = new ApontamentoManualEditViewModel(Mvx.Resolve<IMvxMessenger>()) { Carregamento = carregamento, ViewModelPai = aba };
+            aba.TabApontamentoViewModel = edicao;
+            edicao.PreenchePagina();
+            carregamento.Aguarda();
+            return edicao;
+        }
+
+        [Fact]
+        public void EdicaoManual_DataMudaOEquipamento_FimAntesDoInicioNoDiaSeguinteAoDaOperacao_ValidaAoSalvar()
+        {
+            // A stored product missing from the list: the load ends with a message.
+            TelaManual(b => b.CodigoProduto = 999);
+            Assert.Single(Dialogos.Mensagens);
+
+            var edicao = TelaManual();
+            var aba = edicao.ViewModelPai;
+            Assert.True(aba.SalvarCommand.CanExecute(null));
+            Assert.Single(Dialogos.Mensagens);
+            // An equipment whose period ended leaves the choice when the date moves past it.
+            edicao.DataOperacao = Hoje.AddDays(-1);
+            edicao.SelectedEquipamento = edicao.ListaEquipamentosAgrupados.SelectMany(g => g).Single(e => e.CodigoEquipamento == 8);
+            edicao.DataOperacao = Hoje;
+            Assert.Null(edicao.SelectedEquipamento);
+            Assert.Null(ApontamentoManualTabViewModel.BoletimApontamento.CodigoEquipamento);
+
+            // On the equipment's first day it is valid.
+            edicao.DataOperacao = Hoje.AddDays(-30);
+            edicao.SelectedEquipamento = edicao.ListaEquipamentosAgrupados.SelectMany(g => g).Single(e => e.CodigoEquipamento == 5);
+            aba.SalvarCommand.Execute(null);
+            Assert.DoesNotContain(AppResource.mensagemErroPeriodoEquipamentoInvalido, Dialogos.Mensagens.Last());
+            edicao.DataOperacao = null;
+            aba.SalvarCommand.Execute(null);
+            Assert.Contains(AppResource.mensagemSelecioneData, Dialogos.Mensagens.Last());
+
+            edicao.DataOperacao = Dia;
+            edicao.HoraInicio = "22:00";
+            edicao.HoraFim = "02:00";
+            Assert.Equal(Dia.AddDays(1).AddHours(2), ApontamentoManualTabViewModel.BoletimApontamento.DataHoraFimOperacao);
         }
 
         [Fact]

@@ -192,9 +192,8 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 			filtroPesquisa = filtroPesquisa.ToLower ();
 			foreach (AgrupamentoOperacoesProgramadas agrupamento in listaAgrupamentoSemFiltro) {
 				string agrupador = agrupamento.Agrupador;
-				// DataPrevista.Value throws when an operation has no planned date and neither text
-				// field matched first.
-				var operacoes = agrupamento.Where (o => o.Local.ToLower ().Contains (filtroPesquisa) || o.DescricaoOperacao.ToLower ().Contains (filtroPesquisa) || o.DataPrevista.Value.ToString ("dd/MM/yyyy").Contains (filtroPesquisa));
+				// An operation with no planned date matches on its text fields only.
+				var operacoes = agrupamento.Where (o => o.Local.ToLower ().Contains (filtroPesquisa) || o.DescricaoOperacao.ToLower ().Contains (filtroPesquisa) || (o.DataPrevista.HasValue && o.DataPrevista.Value.ToString ("dd/MM/yyyy").Contains (filtroPesquisa)));
 
 				if (operacoes != null && operacoes.Count () > 0) {
 					var agrupamentoFiltrado = new AgrupamentoOperacoesProgramadas ();

@@ -540,8 +540,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 // The family comparison runs only after one equipment has already been set here,
                 // which is tracked by auxSetEquip. Changing to another family while the report has
                 // stops is not applied here: a ResetListMessage is published and the selection
-                // waits for the reply.
-                if (_previousSelectedEquipamento != null && _previousSelectedEquipamento.CodigoFamiliaEquipamento != value.CodigoFamiliaEquipamento
+                // waits for the reply. A null value (the report's equipment missing from a reloaded
+                // list) clears the report's equipment, through the same check.
+                if (_previousSelectedEquipamento != null && _previousSelectedEquipamento.CodigoFamiliaEquipamento != value?.CodigoFamiliaEquipamento
                     && auxSetEquip)
                 {
                     if (ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada.Count > 0)
@@ -554,7 +555,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
                 _selectedEquipamento = value;
                 Boletim.ObjEquipamento = value;
-                Boletim.CodigoEquipamento = value.CodigoEquipamento;
+                Boletim.CodigoEquipamento = value?.CodigoEquipamento;
                 _previousSelectedEquipamento = value;
 
                 RaisePropertyChanged(() => SelectedEquipamento);
@@ -1025,8 +1026,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 {
                     fim = fim.AddDays(1);
                     // The rolled-over end is written back to the report, with its date one day
-                    // after today's date and not after the operation date.
-                    Boletim.DataHoraFimOperacao = fim.Date + Boletim.DataHoraFimOperacao.Value.TimeOfDay;
+                    // after the operation date (today's date when there is none), as the start's.
+                    Boletim.DataHoraFimOperacao = (Boletim.DataOperacao ?? DateTime.Now).Date.AddDays(1) + Boletim.DataHoraFimOperacao.Value.TimeOfDay;
                 }
 
                 decimal qtdHoras = CalculadoraTempo.CalculaQuantidadeDeHorasTotais(inicio, fim);
@@ -1240,7 +1241,16 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 }
             };
 
-            await Task.Run(carregaDados);
+            // A step that fails, e.g. a stored code missing from its list, shows its message and
+            // ends the load.
+            try
+            {
+                await Task.Run(carregaDados);
+            }
+            catch (Exception ex)
+            {
+                ViewModelPai.DialogAlerta.Abre(AppResource.tituloErro, ex.Message);
+            }
 
             Carregamento.Finaliza();
         }

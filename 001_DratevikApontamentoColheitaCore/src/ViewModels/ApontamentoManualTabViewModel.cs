@@ -84,10 +84,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         {
             get
             {
-                // Validation is the command's CanExecute, so the save handler below only runs for
-                // a record that passed IsApontamentoValido.
-                _salvarCommand = _salvarCommand ?? new MvxCommand(ExecuteSalvarCommand,
-                                                                  IsApontamentoValido);
+                // Validation runs when the save is tapped, at the start of the save handler below,
+                // so it only goes on for a record that passed IsApontamentoValido.
+                _salvarCommand = _salvarCommand ?? new MvxCommand(ExecuteSalvarCommand);
                 return _salvarCommand;
             }
         }
@@ -178,6 +177,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private async void ExecuteSalvarCommand()
         {
+            if (!IsApontamentoValido())
+                return;
             Carregamento.Inicia(AppResource.mensagemSalvandoApontamento);
             try
             {
@@ -305,10 +306,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 msg.Append(AppResource.mensagemPreenchaNumeroRecursos + "\n");
             }
 
-            // The equipment is only valid strictly after its start date. An operation dated on
-            // DataInicio itself is rejected, while one dated on DataFim is still accepted.
-            if (BoletimApontamento.ObjEquipamento != null &&
-				(BoletimApontamento.DataOperacao.Value.Date.CompareTo(BoletimApontamento.ObjEquipamento.DataInicio.Value) <= 0 ||
+            // The equipment is valid from its start date through its end date, both inclusive.
+            if (BoletimApontamento.ObjEquipamento != null && BoletimApontamento.DataOperacao.HasValue &&
+				(BoletimApontamento.DataOperacao.Value.Date.CompareTo(BoletimApontamento.ObjEquipamento.DataInicio.Value) < 0 ||
                                         (BoletimApontamento.ObjEquipamento.DataFim != null &&
 				BoletimApontamento.DataOperacao.Value.Date.CompareTo(BoletimApontamento.ObjEquipamento.DataFim.Value) > 0)))
             {
@@ -328,7 +328,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             }
 
             // DataOperacao may not be later than the device's current date.
-            if (BoletimApontamento.DataOperacao.Value > DateTime.Now.Date)
+            if (BoletimApontamento.DataOperacao > DateTime.Now.Date)
             {
                 msg.AppendLine("- " + AppResource.mensagemDataOperacaoMaiorAtual);
             }
@@ -388,8 +388,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 msg.Append("\n");
             }
 
-            // An empty message means valid. Because this is the save command's CanExecute, an
-            // invalid record also opens the alert whenever the command's availability is queried.
+            // An empty message means valid; an invalid record opens the alert.
             string txtMsg = msg.ToString();
             if (string.IsNullOrWhiteSpace(txtMsg))
             {
@@ -495,11 +494,14 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         
         public void AtualizaSumario()
         {
-            // The stop total is recalculated only when stops exist, so removing the last stop
-            // keeps the previous total.
+            // The stop total is recalculated when stops exist and cleared when none are left.
             if (ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada != null && ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada.Count > 0)
             {
                 TempoTotalParada = _boletimColheitaService.CalculaTempoTotalParada(new List<BoletimParada>(ApontamentoManualTabViewModel.BoletimApontamento.ListaBoletinsParada));
+            }
+            else
+            {
+                TempoTotalParada = null;
             }
             if (TabApontamentoViewModel != null && TabApontamentoViewModel.SelectedFrenteOperacao != null)
             {

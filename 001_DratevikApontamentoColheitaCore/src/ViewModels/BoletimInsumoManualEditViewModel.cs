@@ -98,9 +98,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         {
             get
             {
-                // CanExecute also opens the error dialog, so every query of CanExecute may show
-                // the dialog.
-                _salvarCommand = _salvarCommand ?? new MvxCommand(ExecuteSalvarCommand, CanExeculteSalvarCommand);
+                // The checks, which open the error dialog, run when the save is tapped, not when
+                // CanExecute is queried.
+                _salvarCommand = _salvarCommand ?? new MvxCommand(ExecuteSalvarCommand);
                 return _salvarCommand;
             }
         }
@@ -179,6 +179,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private void ExecuteSalvarCommand()
         {
+            if (!CanExeculteSalvarCommand())
+                return;
+
             // The unit comes from the currently scheduled operation, not from the edited record.
             BoletimInsumo.CodigoUnidadeInsumo = ApontamentoManualTabViewModel.OperacaoProgramada.CodigoUnidade;
 

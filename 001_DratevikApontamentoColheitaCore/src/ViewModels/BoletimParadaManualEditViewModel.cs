@@ -270,10 +270,11 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteParadaClickCommand(Parada parada)
         {
+            bool trocouParada = this.SelectedParada != null && this.SelectedParada != parada;
             this.SelectedParada = parada;
-            // Clearing the input tab keeps it in step with SelectedParada, which just set the
-            // record's input list to null when the type changed.
-            if(this.ViewModelPai.TabInsumoViewModel != null && this.ViewModelPai.TabInsumoViewModel.BoletinsInsumo != null)
+            // The input tab is cleared only when a chosen type changed, in step with SelectedParada,
+            // which then set the record's input list to null.
+            if(trocouParada && this.ViewModelPai.TabInsumoViewModel != null && this.ViewModelPai.TabInsumoViewModel.BoletinsInsumo != null)
             {
                 // A new collection replaces the old one instead of clearing it, so the bound list
                 // is swapped in the view.

@@ -117,8 +117,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
 			if (isValidado)
 			{
-				// Download failures still end at login; only the device-not-authorised messages
-				// wait for the dialog to be dismissed first.
+				// Download failures still end at login, once their message is dismissed.
 				try
 				{
 					var usuarioService = new UsuarioService();
@@ -153,7 +152,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					}
 					else
 					{
-						RedirecionaParaLogin();
+						DialogAlerta.Abre(AppResource.tituloAtencao, ex.Message, () => RedirecionaParaLogin());
 					}
 				}
 				finally

@@ -86,12 +86,11 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     var listaFiltradaPorEquipamento = _service.FiltraAgrupamentosPorEquipamento(
                                                                 FiltroAgrupamentoSelecionado.Value,
                                                                 FiltroEquipamento);
-                    // When a talhão filter is active, only equipment-filtered groups whose
-                    // Agrupador also appears in the talhão result are kept. If the talhão step
-                    // produced nothing, or there was no list to start from, the equipment result
-                    // replaces the list outright, so an empty earlier result does not empty the
-                    // final list.
-                    if (listaOperacoesAgrupadas?.Count > 0)
+                    // Only equipment-filtered groups whose Agrupador also appears in the list so
+                    // far (the talhão result, when that filter is active) are kept, so a talhão
+                    // step that produced nothing leaves nothing. Only when there was no list to
+                    // start from does the equipment result replace it outright.
+                    if (listaOperacoesAgrupadas != null)
                     {
                         listaOperacoesAgrupadas =
                             listaFiltradaPorEquipamento.Where(x => listaOperacoesAgrupadas.Any(y => y.Agrupador == x.Agrupador)).ToList();
@@ -108,9 +107,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                         FiltroPesquisa
                     );
 
-                    // The same rule applies to the search. Groups are kept only when their
-                    // Agrupador is in the list passed to the service, and an empty or null input
-                    // list lets the search result through unchanged.
+                    // Groups are kept only when their Agrupador is in the list passed to the
+                    // service, and an empty or null input list lets the search result through
+                    // unchanged.
                     if (listaOperacoesAgrupadas?.Count > 0)
                     {
                         listaOperacoesAgrupadas =

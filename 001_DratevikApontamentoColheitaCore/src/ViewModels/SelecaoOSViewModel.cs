@@ -93,13 +93,14 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 else
                 {
                     // Text fields are matched case-insensitively, while code, supplier and the "dd
-                    // MMMM" date text are matched as typed.
-                    OrdensServicoFiltradas = TodasOrdensServico
+                    // MMMM" date text are matched as typed; an order with no date matches on the
+                    // rest. While the full list is not loaded there is nothing to filter.
+                    OrdensServicoFiltradas = TodasOrdensServico?
                         .Where(ordemServico => ordemServico.Descricao.ToLower().Contains(_filtroPesquisa.ToLower())
                            || ordemServico.Contrato.ToLower().Contains(_filtroPesquisa.ToLower())
                            || ordemServico.Codigo.ToString().Contains(_filtroPesquisa)
                            || ordemServico.Fornecedor.ToString().Contains(_filtroPesquisa)
-                           || ordemServico.DataReferencia.Value.ToString("dd MMMM").Contains(_filtroPesquisa))
+                           || (ordemServico.DataReferencia.HasValue && ordemServico.DataReferencia.Value.ToString("dd MMMM").Contains(_filtroPesquisa)))
                         .ToList();
                     ;
                 }
@@ -198,8 +199,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 _reloadCommand = _reloadCommand
                                 ?? new MvxCommand(() =>
                                 {
-                                    // PreenchePagina is async void and is not awaited, so the
-                                    // refresh flag drops before the list has loaded.
+                                    // PreenchePagina is async void and is not awaited; it drops
+                                    // the refresh flag itself once the list has loaded.
                                     IsRefreshing = true;
 
                                     if (CrossConnectivity.Current.IsConnected)
@@ -209,9 +210,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                                     else
                                     {
                                         PreenchePaginaViaBluetoothAction();
+                                        IsRefreshing = false;
                                     }
-
-                                    IsRefreshing = false;
                                 });
                 return _reloadCommand;
             }
@@ -281,6 +281,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             finally
             {
                 Carregamento?.Finaliza();
+                IsRefreshing = false;
             }
         }
 
