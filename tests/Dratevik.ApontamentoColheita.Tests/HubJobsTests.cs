@@ -140,14 +140,14 @@ namespace Dratevik.ApontamentoColheita.Tests
             {
                 // A table filtered by operation that comes before the operations' own table.
                 File.AppendAllText(Path.Combine(hub.Pasta, "dados.sql"), "INSERT INTO CFG_ASSOC_FAM_EQUIP_OPER_PROG VALUES (1, 1001, 70), (2, 1002, 70);");
-                hub.AlteraDados(dados => dados["ordensServico"][0] = JsonNode.Parse("""{ "empresa": 1, "cdOrdemServ": 101, "dcrOrdemServ": "Corte", "dcrFornecedor": "Florestal", "dcrContrato": "CT-1" }"""));
+                hub.AlteraDados(dados => dados["ordensServico"][0] = JsonNode.Parse("""{ "empresa": 1, "cdOrdemServ": 101, "dcrOrdemServ": "Corte" }"""));
                 Aplicativo.Inicia();
                 Valida(hub.Url, "1");
                 CampoFixture.Espera(() => AndroidHost.TopActivity is BaseLoginActivity);
                 CampoFixture.Entra("ana", "1234");
                 CampoFixture.Espera(() => AndroidHost.VisibleFragments.OfType<SelecaoOSFragment>().Any(f => f.ViewModel.OrdensServicoFiltradas?.Count == 2));
 
-                // The search skips the order with no date; typed while a pull to refresh reloads the list, it waits for it.
+                // The search skips the order with no date, contract or supplier; typed while a pull to refresh reloads the list, it waits for it.
                 var selecao = Aplicativo.Fragmento<SelecaoOSFragment>().ViewModel;
                 selecao.FiltroPesquisa = "Baldeio";
                 Assert.Equal(102, Assert.Single(selecao.OrdensServicoFiltradas).Codigo);

@@ -99,7 +99,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 if (_salvarCommand == null)
                 {
-                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand, CanExeculteSalvarCommand);
+                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand);
                 }
                 return _salvarCommand;
             }
@@ -223,6 +223,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteSalvarCommand()
         {
+			if (!CanExeculteSalvarCommand())
+				return;
+
 			// The entry is tied to the stoppage record and its unit right before saving,
 			// overwriting any values it already had.
 			BoletimInsumo.CodigoBoletimColheita = BoletimParada.Codigo;

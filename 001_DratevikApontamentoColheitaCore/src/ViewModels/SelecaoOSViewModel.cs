@@ -93,13 +93,13 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 else
                 {
                     // Text fields are matched case-insensitively, while code, supplier and the "dd
-                    // MMMM" date text are matched as typed; an order with no date matches on the
-                    // rest. While the full list is not loaded there is nothing to filter.
+                    // MMMM" date text are matched as typed; an order missing one of them matches on
+                    // the rest. While the full list is not loaded there is nothing to filter.
                     OrdensServicoFiltradas = TodasOrdensServico?
-                        .Where(ordemServico => ordemServico.Descricao.ToLower().Contains(_filtroPesquisa.ToLower())
-                           || ordemServico.Contrato.ToLower().Contains(_filtroPesquisa.ToLower())
+                        .Where(ordemServico => ordemServico.Descricao?.ToLower().Contains(_filtroPesquisa.ToLower()) == true
+                           || ordemServico.Contrato?.ToLower().Contains(_filtroPesquisa.ToLower()) == true
                            || ordemServico.Codigo.ToString().Contains(_filtroPesquisa)
-                           || ordemServico.Fornecedor.ToString().Contains(_filtroPesquisa)
+                           || ordemServico.Fornecedor?.Contains(_filtroPesquisa) == true
                            || (ordemServico.DataReferencia.HasValue && ordemServico.DataReferencia.Value.ToString("dd MMMM").Contains(_filtroPesquisa)))
                         .ToList();
                     ;

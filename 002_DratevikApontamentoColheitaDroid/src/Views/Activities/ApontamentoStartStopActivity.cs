@@ -366,11 +366,11 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
                     // notification is raised by hand for the binding to refresh.
                     ViewModel.BoletimColheita.QtdProducao = qtdProducao;
                     ViewModel.RaisePropertyChanged(() => ViewModel.BoletimColheita);
-                    numberPickerDialog.Hide();
+                    numberPickerDialog.Dismiss();
                 }
                 else
                 {
-                    numberPickerDialog.Hide();
+                    numberPickerDialog.Dismiss();
                 }
 
 
@@ -378,7 +378,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
             btnCancelar.Click += delegate (object senderNumberPicker, EventArgs argsNumberPicker)
             {
-                numberPickerDialog.Hide();
+                numberPickerDialog.Dismiss();
             };
         }
 
