@@ -50,6 +50,22 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
+        public void BoletimEInsumo_LidosEGravadosDeNovo_GuardamAReferenciaEAParadaDoMaterial()
+        {
+            var boletins = new BoletimColheitaDao();
+            var codigo = boletins.Insere(new BoletimColheita { RefBoletimDispositivo = "D1" });
+            boletins.Atualiza(boletins.BuscaPorCodigo(codigo));
+            Assert.Equal("D1", boletins.BuscaPorCodigo(codigo).RefBoletimDispositivo);
+
+            // A supply whose material is no longer in the orders' data keeps its stop code.
+            var insumos = new BoletimInsumoService();
+            var insumo = new BoletimInsumo { CodigoBoletimColheita = 1, CodigoMaterial = 70, CodigoParadaMaterial = 90, QtdUtilizada = 2 };
+            insumos.Salvar(insumo);
+            insumos.Salvar(insumos.BuscaPorCodigo(insumo.CodigoBoletimInsumoCol));
+            Assert.Equal(90, insumos.BuscaPorCodigo(insumo.CodigoBoletimInsumoCol).CodigoParadaMaterial);
+        }
+
+        [Fact]
         public void FrentesETurnosDoUsuarioLogado_SaoOsDoFornecedorDoSeuFuncionario()
         {
             var frentes = new FrenteOperacaoService();

@@ -200,6 +200,12 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(1.75m, gravada.QtdDuracao);
             Assert.Equal(10m, gravada.VlrVolumeApontado);
             Assert.Equal(10m, new OperacaoProgramadaService().BuscaPorCodigo(1000).ProducaoRealizada);
+
+            // An activity of type M computes no volume: the operation keeps its produced total.
+            Baldeio.TipAtividade = "M";
+            Baldeio.ProducaoRealizada = 3;
+            servico.FinalizaProducao(servico.IniciaProducao(Baldeio, TurnoDiaTodo, Trator, 10, Frente), Baldeio);
+            Assert.Equal(3m, new OperacaoProgramadaService().BuscaPorCodigo(1001).ProducaoRealizada);
         }
 
         [Fact]
@@ -220,10 +226,42 @@ namespace Dratevik.ApontamentoColheita.Tests
         }
 
         [Fact]
+        public void RetomadaMostraOFornecedor_TrocaDeFornecedorPedeOutroProdutoAnterior()
+        {
+            InsereLinhas(new FornecedorAnteriorEntity { Codigo = 1, CodigoOperacaoProgramadaCol = 1000, Descricao = "Serraria" },
+                         new FornecedorAnteriorEntity { Codigo = 2, CodigoOperacaoProgramadaCol = 1000, Descricao = "Viveiro" },
+                         new ProdutoAnteriorEntity { Codigo = 11, CodigoOperacaoProgramadaCol = 1000, CodigoFornecedor = 1, Descricao = "Toco" },
+                         new ProdutoAnteriorEntity { Codigo = 12, CodigoOperacaoProgramadaCol = 1000, CodigoFornecedor = 1, Descricao = "Galho" },
+                         new ProdutoAnteriorEntity { Codigo = 13, CodigoOperacaoProgramadaCol = 1000, CodigoFornecedor = 2, Descricao = "Casca" },
+                         new ProdutoAnteriorEntity { Codigo = 14, CodigoOperacaoProgramadaCol = 1000, CodigoFornecedor = 2, Descricao = "Lenha" });
+            new BoletimColheitaService().IniciaProducao(Corte, TurnoDiaTodo, Trator, 10, Frente);
+            var vm = new ApontamentoStartStopViewModel { DialogAlerta = Dialogos };
+            var avisadas = new System.Collections.Generic.List<string>();
+            vm.PropertyChanged += (s, e) => avisadas.Add(e.PropertyName);
+            vm.Init(new ApontamentoStartStopViewModel.ParametrosNavegacao { IsCarregaApontamentoAberto = true });
+            Assert.True(vm.IsFornecedorAnteriorVisivel);
+            Assert.Contains(nameof(vm.IsFornecedorAnteriorVisivel), avisadas.Skip(avisadas.LastIndexOf(string.Empty)));
+
+            vm.AddClickCommand.Execute(null);
+            vm.FiltroPesquisa = "serr";
+            vm.FornecedorAnteriorClickCommand.Execute(Assert.Single(vm.ListaFornecedorAnterior));
+            vm.FiltroPesquisa = null;
+            vm.ProdutoAnteriorClickCommand.Execute(vm.ListaProdutoAnterior.First());
+            vm.ProdutoClickCommand.Execute(vm.ListaProdutos.First());
+            vm.FornecedorAnteriorClickCommand.Execute(vm.ListaFornecedorAnterior.Single(f => f.Codigo == 2));
+            Assert.False(vm.IsProducaoValida());
+            Assert.Contains(AppResource.mensagemSelecioneProdutoAnteriror, Dialogos.Mensagens.Last());
+        }
+
+        [Fact]
         public void ValidaInicio_RecusaEquipamentoForaDaVigenciaETurnoForaDeHora()
         {
             var servico = new BoletimColheitaService();
             servico.ValidaInicioApontamento(TurnoDiaTodo, Trator);
+            servico.ValidaInicioApontamento(TurnoDiaTodo, new Equipamento { DataInicio = Hoje });
+            // A shift across midnight stored on one date, its end an hour from now and its start an hour later.
+            var dia = new DateTime(2020, 1, 1);
+            servico.ValidaInicioApontamento(new Turno { HoraInicio = dia + DateTime.Now.AddHours(2).TimeOfDay, HoraFim = dia + DateTime.Now.AddHours(1).TimeOfDay }, Trator);
 
             var vencido = new Equipamento { DataInicio = Hoje.AddDays(-30), DataFim = Hoje.AddDays(-1) };
             var turnoFora = new Turno { HoraInicio = DateTime.Now.AddHours(1), HoraFim = DateTime.Now.AddHours(2) };
@@ -264,6 +302,23 @@ namespace Dratevik.ApontamentoColheita.Tests
             var gravados = new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value);
             Assert.Equal(new decimal?[] { 7, 3 }, gravados.OrderBy(i => i.CodigoBoletimInsumoCol).Select(i => i.QtdUtilizada));
             Assert.Equal(1, Telas.Fechados);
+
+            // Another stop chosen: a supply opened from the list takes its code, and saving with no
+            // supplies left clears them.
+            tela = new ParadaStartStopTabViewModel();
+            tela.Init(new ParadaStartStopTabViewModel.ParametrosNavegacao { BoletimParadaJson = Json(Boletim(parada.Codigo)) });
+            tela.TabParadaViewModel = new ParadaStartStopEditViewModel { ViewModelPai = tela };
+            tela.TabParadaViewModel.PreenchePagina();
+            tela.TabInsumosViewModel = new ListaInsumosStartStopViewModel(messenger) { ViewModelPai = tela };
+            tela.TabInsumosViewModel.PreencherPagina();
+            tela.TabParadaViewModel.ParadaClickCommand.Execute(Refeicao);
+            tela.TabInsumosViewModel.BoletinsInsumo.Add(new BoletimInsumo { ObjMaterial = Oleo, QtdUtilizada = 1 });
+            tela.TabInsumosViewModel.BoletimInsumoClickCommand.Execute(tela.TabInsumosViewModel.BoletinsInsumo[0]);
+            Assert.Equal("91", Telas.Pedidos.Last().ParameterValues["CodigoParada"]);
+            tela.TabInsumosViewModel.BoletinsInsumo.Clear();
+            tela.SalvarClickCommand.Execute(null);
+            Assert.Empty(new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value));
+            Assert.Equal(91, Boletim(parada.Codigo).CodigoParada);
         }
 
         [Fact]
@@ -297,17 +352,28 @@ namespace Dratevik.ApontamentoColheita.Tests
             var servico = new BoletimColheitaService();
             var producao = servico.IniciaProducao(Corte, TurnoDiaTodo, Trator, 10, Frente);
             producao.QtdProducao = 4;
-            producao.CodigoProduto = 300;
+            producao.CodigoFornecedorAnterior = 99;
             servico.FinalizaProducao(producao, Corte);
             Assert.Equal(10m, new OperacaoProgramadaService().BuscaPorCodigo(1000).ProducaoRealizada);
 
             var carregamento = new Carregamento();
             var vm = new ApontamentoStartStopEditViewModel { Carregamento = carregamento };
             vm.Init(new ApontamentoStartStopEditViewModel.Parametros { BoletimJson = Json(Boletim(producao.Codigo)) });
+            // A search in lower case narrows the products to one, which still has to be chosen; the
+            // checks run on the tap, not when a binding asks CanExecute.
+            vm.FiltroPesquisa = "pin";
+            Assert.Equal("Pinus", Assert.Single(vm.ListaProdutos).Descricao);
+            vm.Boletim.QtdProducao = 0;
+            vm.SalvarCommand.CanExecute(null);
+            Assert.Empty(Dialogos.Mensagens);
             vm.Boletim.QtdProducao = 6;
+            vm.SalvarCommand.Execute(null);
+            Assert.Contains(AppResource.mensagemSelecioneProduto, Assert.Single(Dialogos.Mensagens));
+            vm.ProdutoClickCommand.Execute(vm.ListaProdutos.Single());
             vm.SalvarCommand.Execute(null);
             carregamento.Aguarda();
 
+            Assert.Equal(301, Boletim(producao.Codigo).CodigoProduto);
             Assert.Equal(15m, Boletim(producao.Codigo).VlrVolumeApontado);
             Assert.Equal(15m, new OperacaoProgramadaService().BuscaPorCodigo(1000).ProducaoRealizada);
         }

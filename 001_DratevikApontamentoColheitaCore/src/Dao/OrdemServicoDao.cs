@@ -32,11 +32,13 @@ namespace 	Dratevik.ApontamentoColheita.Core.Dao
             {
                 using (var conn = new SQLite.SQLiteConnection(_path, true))
                 {   
-
-                    conn.DropTable<OrdemServico>();//excluindo OS
-                    conn.CreateTable<OrdemServico>();//inclusao da OS
-                    conn.InsertAll(ordensServico,true);
-
+                    // One transaction, so a failed insert keeps the orders stored before.
+                    conn.RunInTransaction(() =>
+                    {
+                        conn.DropTable<OrdemServico>();//excluindo OS
+                        conn.CreateTable<OrdemServico>();//inclusao da OS
+                        conn.InsertAll(ordensServico,true);
+                    });
                 }
             }catch(Exception e)
             {

@@ -278,8 +278,8 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 
         /// <summary>
         /// The old volume is subtracted before the new one is added so that re-saving a record
-        /// replaces its contribution instead of counting it twice. A null ProducaoRealizada starts
-        /// at zero. Example: 100 produced, old 12, new 15 gives 103.
+        /// replaces its contribution instead of counting it twice. A null ProducaoRealizada or new
+        /// volume counts as zero. Example: 100 produced, old 12, new 15 gives 103.
         /// </summary>
         private void AtualizaQuantidadeDeProducaoRealizada(decimal? novoVolumeArvore, decimal? volumeArvoreAntigo, OperacaoProgramada operacaoProgramada) {
 
@@ -290,7 +290,7 @@ namespace Dratevik.ApontamentoColheita.Core.Service
             {
                 operacaoProgramada.ProducaoRealizada = operacaoProgramada.ProducaoRealizada - volumeArvoreAntigo;
             }
-            operacaoProgramada.ProducaoRealizada = operacaoProgramada.ProducaoRealizada + novoVolumeArvore;
+            operacaoProgramada.ProducaoRealizada = operacaoProgramada.ProducaoRealizada + (novoVolumeArvore ?? 0);
             _operacaoProgramadaService.Salvar(operacaoProgramada);
         }
 
@@ -733,9 +733,9 @@ namespace Dratevik.ApontamentoColheita.Core.Service
         public void FinalizaProducao(BoletimColheita boletimColheita, OperacaoProgramada operacaoProgramada) {
             boletimColheita.DataHoraFimOperacao = DateTime.Now;
             var tempo = ((DateTime)boletimColheita.DataHoraFimOperacao).Subtract((DateTime)boletimColheita.DataHoraIniOperacao);
-            // Only hours and minutes are kept, so seconds are dropped and whole days are lost: a
-            // span of 1 day 2 h 30 min 40 s becomes 2 h 30 min.
-            tempo = new TimeSpan(tempo.Hours, tempo.Minutes, 0);
+            // Only days, hours and minutes are kept, so seconds are dropped: a span of 1 day 2 h
+            // 30 min 40 s becomes 26 h 30 min.
+            tempo = new TimeSpan(tempo.Days, tempo.Hours, tempo.Minutes, 0);
             var listaBoletimParadas = _boletimParadaService.ListaPorCodigoBoletimColheita(boletimColheita.Codigo.Value);
 
             if (listaBoletimParadas != null && listaBoletimParadas.Count > 0)
@@ -771,9 +771,8 @@ namespace Dratevik.ApontamentoColheita.Core.Service
 
             if (equipamento != null)
             {
-                // The equipment is rejected on its start date itself as well as before it, and
-                // also after its end date.
-                if (agora.Date.CompareTo(equipamento.DataInicio.Value) <= 0 || (equipamento.DataFim.HasValue && agora.Date.CompareTo(equipamento.DataFim.Value) > 0))
+                // The equipment is valid from its start date to its end date, both inclusive.
+                if (agora.Date.CompareTo(equipamento.DataInicio.Value) < 0 || (equipamento.DataFim.HasValue && agora.Date.CompareTo(equipamento.DataFim.Value) > 0))
                 {
                     sb.Append("-");
                     sb.Append(Resources.AppResource.mensagemErroPeriodoEquipamentoInvalido);
@@ -784,10 +783,15 @@ namespace Dratevik.ApontamentoColheita.Core.Service
             DateTime horaInicial = agora.Date + turno.HoraInicio.Value.TimeOfDay;
             DateTime horaFinal = agora.Date + turno.HoraFim.Value.TimeOfDay;
 
-            // A shift whose start date is later than its end date is taken to cross midnight, so
-            // its end moves to the next day.
-            if (DateTime.Compare(turno.HoraInicio.Value.Date, turno.HoraFim.Value.Date) > 0) {
-                horaFinal = horaFinal.AddDays(1);
+            // A shift whose end time of day is not after its start crosses midnight: its end moves
+            // to the next day, or, before that end after midnight, its start to the day before.
+            if (horaFinal <= horaInicial) {
+                if (agora < horaFinal) {
+                    horaInicial = horaInicial.AddDays(-1);
+                }
+                else {
+                    horaFinal = horaFinal.AddDays(1);
+                }
             }
 
             // The shift window includes its start and excludes its end.

@@ -26,14 +26,14 @@ namespace Dratevik.ApontamentoColheita.Core.Util
             }
 
             int hora;
-            // TryParse accepts a leading sign, so an input such as "-1:30" passes this check.
-            if (!Int32.TryParse(textoHorario.Substring(0, 2), out hora) || hora > 23)
+            // TryParse accepts a leading sign, so a negative part such as "-1:30" is refused here.
+            if (!Int32.TryParse(textoHorario.Substring(0, 2), out hora) || hora < 0 || hora > 23)
             {
                 return false;
             }
 
             int minuto;
-            if (!Int32.TryParse(textoHorario.Substring(3, 2), out minuto) || minuto > 59)
+            if (!Int32.TryParse(textoHorario.Substring(3, 2), out minuto) || minuto < 0 || minuto > 59)
             {
                 return false;
             }

@@ -136,10 +136,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     return _listaProdutos;
                 }
 
-                // The description is upper-cased but the filter text is not, so the match is case
-                // sensitive on the filter side. For example, "cana" never matches, while "CANA"
-                // matches "Cana de açúcar".
-                return _listaProdutos.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+                // Both the description and the filter text are upper-cased, so "cana" and "CANA"
+                // both match "Cana de açúcar".
+                return _listaProdutos.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
             }
             set
             {
@@ -173,7 +172,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     return _listaProdutoAnterior;
                 }
 
-                return _listaProdutoAnterior.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+                return _listaProdutoAnterior.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
             }
             set
             {
@@ -199,9 +198,18 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
                 // Selecting a previous supplier reloads the previous-product list for the
                 // programmed operation and that supplier, so OperacaoProgramada must already be
-                // set. The call reads value.Codigo, so it runs even when value is null and the
-                // null check above does not cover it.
+                // set. With no supplier the list is left as it is.
+                if (value == null)
+                {
+                    return;
+                }
                 ListaProdutoAnterior = _produtoAnteriorService.Listar(OperacaoProgramada.Codigo, value.Codigo);
+                // A previous product that the new supplier does not offer is no longer a choice.
+                if (ProdutoAnteriorSelecionado != null && (_listaProdutoAnterior == null || !_listaProdutoAnterior.Any(produto => produto.Codigo == ProdutoAnteriorSelecionado.Codigo)))
+                {
+                    ProdutoAnteriorSelecionado = null;
+                    Boletim.CodigoProdutoAnterior = null;
+                }
                 // A single previous product is picked automatically because its list stays hidden
                 // when it has only one entry (IsProdutoAnteriorVisivel needs more than one).
                 if (ListaProdutoAnterior != null && ListaProdutoAnterior.Count == 1)
@@ -220,7 +228,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     return _listaFornecedorAnterior;
                 }
 
-                return _listaFornecedorAnterior.Where(fornecedor => fornecedor.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+                return _listaFornecedorAnterior.Where(fornecedor => fornecedor.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
             }
             set
             {
@@ -255,7 +263,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     return _listaOperacoesAnteriores;
                 }
 
-                return _listaOperacoesAnteriores.Where(operacao => operacao.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+                return _listaOperacoesAnteriores.Where(operacao => operacao.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
             }
             set
             {
@@ -328,7 +336,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 if (_salvarCommand == null)
                 {
-                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand, CanExecuteSalvarCommand);
+                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand);
                 }
                 return _salvarCommand;
             }
@@ -487,6 +495,10 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         /// </summary>
         async void ExecuteSalvarCommand()
         {
+            if (!CanExecuteSalvarCommand())
+            {
+                return;
+            }
             Carregamento.Inicia(AppResource.mensagemSalvandoApontamento);
             // If Salvar throws, the code after the await does not run, so the loading indicator
             // stays open and the screen is not closed.
@@ -500,34 +512,32 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         }
 
         /// <summary>
-        /// This is the command's CanExecute, and a failing check opens an alert dialog, so the
-        /// dialog appears whenever the binding asks whether saving is allowed, not only on a tap.
+        /// Runs when the user taps save, before saving; a failing check opens an alert dialog.
         /// </summary>
         bool CanExecuteSalvarCommand()
         {
             var listaMensagensValidacao = new StringBuilder();
-            // These checks read the filtered lists, so a search that narrows a list to one entry
-            // or none can drop the "select" message even though nothing is selected. The
-            // visibility flags use the unfiltered fields.
-            if (ListaProdutos != null && ListaProdutos.Count > 1 && ProdutoSelecionado == null)
+            // These checks read the unfiltered fields, as the visibility flags do, so a search
+            // that narrows a list does not drop the "select" message.
+            if (_listaProdutos != null && _listaProdutos.Count > 1 && ProdutoSelecionado == null)
             {
                 listaMensagensValidacao.Append("- ");
                 listaMensagensValidacao.Append(AppResource.mensagemSelecioneProduto);
                 listaMensagensValidacao.Append("\n");
             }
-            if (ListaProdutoAnterior != null && ListaProdutoAnterior.Count > 1 && ProdutoAnteriorSelecionado == null)
+            if (_listaProdutoAnterior != null && _listaProdutoAnterior.Count > 1 && ProdutoAnteriorSelecionado == null)
             {
                 listaMensagensValidacao.Append("- ");
                 listaMensagensValidacao.Append(AppResource.mensagemSelecioneProdutoAnteriror);
                 listaMensagensValidacao.Append("\n");
             }
-            if (ListaFornecedorAnterior != null && ListaFornecedorAnterior.Count > 1 && FornecedorAnteriorSelecionado == null)
+            if (_listaFornecedorAnterior != null && _listaFornecedorAnterior.Count > 1 && FornecedorAnteriorSelecionado == null)
             {
                 listaMensagensValidacao.Append("- ");
                 listaMensagensValidacao.Append(AppResource.mensagemSelecioneFornecedorAnterior);
                 listaMensagensValidacao.Append("\n");
             }
-            if (ListaOperacoesAnteriores != null && ListaOperacoesAnteriores.Count > 1 && OperacaoAnteriorSelecionada == null)
+            if (_listaOperacoesAnteriores != null && _listaOperacoesAnteriores.Count > 1 && OperacaoAnteriorSelecionada == null)
             {
                 listaMensagensValidacao.Append("- ");
                 listaMensagensValidacao.Append(AppResource.mensagemSelecioneOperacaoAnterior);

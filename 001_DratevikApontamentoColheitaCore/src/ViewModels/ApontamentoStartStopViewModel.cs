@@ -85,9 +85,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					return _listaProdutos;
 				}
 
-				// Descriptions are uppercased before the match. The filter is used exactly as
-				// typed.
-				return _listaProdutos.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+				// Descriptions and the filter are both uppercased before the match.
+				return _listaProdutos.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
 			}
 			set
 			{
@@ -119,7 +118,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					return _listaProdutoAnterior;
 				}
 
-				return _listaProdutoAnterior.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+				return _listaProdutoAnterior.Where(produto => produto.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
 			}
 			set
 			{
@@ -151,7 +150,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					return _listaOperacoesAnteriores;
 				}
 
-				return _listaOperacoesAnteriores.Where(operacao => operacao.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+				return _listaOperacoesAnteriores.Where(operacao => operacao.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
 			}
 			set
 			{
@@ -183,12 +182,13 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 					return _listaFornecedorAnterior;
 				}
 
-				return _listaFornecedorAnterior.Where(fornecedor => fornecedor.Descricao.ToUpper().Contains(FiltroPesquisa)).ToList();
+				return _listaFornecedorAnterior.Where(fornecedor => fornecedor.Descricao.ToUpper().Contains(FiltroPesquisa.ToUpper())).ToList();
 			}
 			set
 			{
 				_listaFornecedorAnterior = value;
 				RaisePropertyChanged(() => ListaFornecedorAnterior);
+				RaisePropertyChanged(() => IsFornecedorAnteriorVisivel);
 			}
 		}
 
@@ -207,6 +207,11 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 				// supplier, so picking a supplier reloads that list. A single result is selected
 				// at once so the operator is never asked to choose from one item.
 				ListaProdutoAnterior = _produtoAnteriorService.Listar(OperacaoProgramada.Codigo, value.Codigo);
+				// A previous product that the new supplier does not offer is no longer a choice.
+				if (ProdutoAnteriorSelecionado != null && (_listaProdutoAnterior == null || !_listaProdutoAnterior.Any(produto => produto.Codigo == ProdutoAnteriorSelecionado.Codigo)))
+				{
+					ProdutoAnteriorSelecionado = null;
+				}
 
 				if (ListaProdutoAnterior != null && ListaProdutoAnterior.Count == 1)
 				{
@@ -672,10 +677,10 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
 			StringBuilder mensagemErro = new StringBuilder();
 
-			// A choice is required only when the list has more than one item. Single items are
-			// picked in Init, and a code already stored on the record also counts, such as one
-			// loaded from an open record.
-			if (ListaProdutos != null && ListaProdutos.Count > 1 && ProdutoSelecionado == null)
+			// A choice is required only when the list, unfiltered, has more than one item. Single
+			// items are picked in Init, and a code already stored on the record also counts, such
+			// as one loaded from an open record.
+			if (_listaProdutos != null && _listaProdutos.Count > 1 && ProdutoSelecionado == null)
 			{
 				if (BoletimColheita.CodigoProduto == null)
 				{
@@ -684,7 +689,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 				}
 			}
 
-			if (ListaOperacoesAnteriores != null && ListaOperacoesAnteriores.Count > 1 && OperacaoAnteriorSelecionada == null)
+			if (_listaOperacoesAnteriores != null && _listaOperacoesAnteriores.Count > 1 && OperacaoAnteriorSelecionada == null)
 			{
 				if (BoletimColheita.CodigoOperacaoAnterior == null)
 				{
@@ -694,7 +699,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 				}
 			}
 
-			if (ListaFornecedorAnterior != null && ListaFornecedorAnterior.Count > 1 && FornecedorAnteriorSelecionado == null)
+			if (_listaFornecedorAnterior != null && _listaFornecedorAnterior.Count > 1 && FornecedorAnteriorSelecionado == null)
 			{
 				if (BoletimColheita.CodigoFornecedorAnterior == null)
 				{
@@ -704,7 +709,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 				}
 			}
 
-			if (ListaProdutoAnterior != null && ListaProdutoAnterior.Count > 1 && ProdutoAnteriorSelecionado == null)
+			if (_listaProdutoAnterior != null && _listaProdutoAnterior.Count > 1 && ProdutoAnteriorSelecionado == null)
 			{
 				if (BoletimColheita.CodigoProdutoAnterior == null)
 				{

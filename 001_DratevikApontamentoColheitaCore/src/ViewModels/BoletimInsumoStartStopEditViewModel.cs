@@ -96,9 +96,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 if (_salvarCommand == null)
                 {
-                    // CanExeculteSalvarCommand opens the error dialog as a side effect, so every
-                    // CanExecute query can show the dialog, not only a save tap.
-                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand, CanExeculteSalvarCommand);
+                    // CanExeculteSalvarCommand opens the error dialog, so it runs on a save tap
+                    // inside ExecuteSalvarCommand, not as the command's CanExecute.
+                    _salvarCommand = new MvxCommand(ExecuteSalvarCommand);
                 }
                 return _salvarCommand;
             }
@@ -183,6 +183,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private void ExecuteSalvarCommand()
         {
+			if (!CanExeculteSalvarCommand())
+				return;
 			// A unit already on the entry is kept; the unit from the navigation parameters only
 			// fills an empty one, and it can itself be null.
 			if (!BoletimInsumo.CodigoUnidadeInsumo.HasValue)

@@ -112,9 +112,10 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private void ExecuteParadaClickCommand(Parada parada)
         {
-            // Choosing a new stoppage does not update ViewModelPai.BoletimParada here; only
-            // ParadaSelecionada changes.
+            // The parent record takes the new stoppage at once, so the materials tab uses its
+            // code.
             ParadaSelecionada = parada;
+            ViewModelPai.BoletimParada.ObjParada = parada;
             if (ViewModelPai.TabInsumosViewModel != null)
                 ViewModelPai.TabInsumosViewModel.BoletinsInsumo = new ObservableCollection<BoletimInsumo>();
 			FechaDialogSelecaoAction?.Invoke();

@@ -120,9 +120,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteSalvarClickCommand()
         {
-            // An empty or missing input list leaves the record's existing inputs as they are, so
-            // removing every input on the tab does not clear them.
-            if (TabInsumosViewModel != null && TabInsumosViewModel.BoletinsInsumo != null && TabInsumosViewModel.BoletinsInsumo.Count > 0)
+            // A missing input list leaves the record's existing inputs as they are; an empty one
+            // clears them.
+            if (TabInsumosViewModel != null && TabInsumosViewModel.BoletinsInsumo != null)
             {
                 this.BoletimParada.ListaBoletinsInsumo = this.TabInsumosViewModel.BoletinsInsumo;
             }

@@ -17,13 +17,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
         /// </summary>
         public BoletimColheita EntityToPOCO(BoletimColheitaEntity input)
         {
-            // The reference becomes the stored prefix followed by Codigo, for example prefix "B"
-            // and Codigo 12 give "B12". A null Codigo adds nothing, because a null int?'s
-            // ToString() returns "".
             var retorno = new BoletimColheita
             {
                 Codigo = input.Codigo,
-                RefBoletimDispositivo = input.RefBoletimDispositivo + input.Codigo.ToString(),
+                RefBoletimDispositivo = input.RefBoletimDispositivo,
                 CodigoOperacaoProgramadaCol = input.CodigoOperacaoProgramadaCol,
                 CodigoUnidadeGestao = input.CodigoUnidadeGestao,
                 CodigoFrenteOperacao = input.CodigoFrenteOperacao,
@@ -76,11 +73,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
         /// </summary>
         public BoletimColheitaEntity POCOToEntity(BoletimColheita input)
         {
-            // Codigo is appended here as well, for example "B12" with Codigo 12 gives "B1212".
             var retorno = new BoletimColheitaEntity
             {
                 Codigo = input.Codigo,
-                RefBoletimDispositivo = input.RefBoletimDispositivo + input.Codigo.ToString(),
+                RefBoletimDispositivo = input.RefBoletimDispositivo,
                 CodigoOperacaoProgramadaCol = input.CodigoOperacaoProgramadaCol,
                 CodigoUnidadeGestao = input.CodigoUnidadeGestao,
                 CodigoFrenteOperacao = input.CodigoFrenteOperacao,
@@ -117,13 +113,13 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // The 24-hour format drops sub-second precision. A time of 2:05:07.900 pm is stored as
             // "14:05:07".
             if (input.DataHoraFimOperacao.HasValue)
-                retorno.DataHoraFimOperacao = input.DataHoraFimOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                retorno.DataHoraFimOperacao = input.DataHoraFimOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             if (input.DataHoraIniOperacao.HasValue)
-                retorno.DataHoraIniOperacao = input.DataHoraIniOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                retorno.DataHoraIniOperacao = input.DataHoraIniOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             if (input.DataOperacao.HasValue)
-                retorno.DataOperacao = input.DataOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                retorno.DataOperacao = input.DataOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             return retorno;
         }

@@ -27,6 +27,8 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
                 Observacao = input.Observacao
                 ,
                 CodigoUnidadeInsumo = input.CodigoUnidadeInsumo
+                ,
+                CodigoParadaMaterial = input.CodigoParadaMaterial
             };
             MaterialDao daoMaterial = new MaterialDao();
 

@@ -81,7 +81,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
         {
             if (item.ItemId == Resource.Id.menu_salvar)
             {
-                // The command's CanExecute checks the choices and shows what is missing.
+                // Saving first checks the choices and shows what is missing.
                 ViewModel.SalvarCommand.Execute(null);
                 return true;
             }
