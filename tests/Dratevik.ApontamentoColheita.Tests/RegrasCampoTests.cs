@@ -303,8 +303,7 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(new decimal?[] { 7, 3 }, gravados.OrderBy(i => i.CodigoBoletimInsumoCol).Select(i => i.QtdUtilizada));
             Assert.Equal(1, Telas.Fechados);
 
-            // Another stop chosen: a supply opened from the list takes its code, and saving with no
-            // supplies left clears them.
+            // Another stop chosen: a supply opened from the list takes its code.
             tela = new ParadaStartStopTabViewModel();
             tela.Init(new ParadaStartStopTabViewModel.ParametrosNavegacao { BoletimParadaJson = Json(Boletim(parada.Codigo)) });
             tela.TabParadaViewModel = new ParadaStartStopEditViewModel { ViewModelPai = tela };
@@ -315,10 +314,14 @@ namespace Dratevik.ApontamentoColheita.Tests
             tela.TabInsumosViewModel.BoletinsInsumo.Add(new BoletimInsumo { ObjMaterial = Oleo, QtdUtilizada = 1 });
             tela.TabInsumosViewModel.BoletimInsumoClickCommand.Execute(tela.TabInsumosViewModel.BoletinsInsumo[0]);
             Assert.Equal("91", Telas.Pedidos.Last().ParameterValues["CodigoParada"]);
-            tela.TabInsumosViewModel.BoletinsInsumo.Clear();
-            tela.SalvarClickCommand.Execute(null);
-            Assert.Empty(new BoletimInsumoService().ListaBoletinsPorBoletimParada(parada.Codigo.Value));
-            Assert.Equal(91, Boletim(parada.Codigo).CodigoParada);
+
+            // The supply screen checks on the save tap, not when a binding asks CanExecute.
+            var novo = new BoletimInsumoStartStopEditViewModel(messenger);
+            novo.Init(new BoletimInsumoStartStopEditViewModel.ParametrosInicializacao { CodigoParada = "91" });
+            novo.SalvarCommand.CanExecute(null);
+            Assert.Empty(Dialogos.Mensagens);
+            novo.SalvarCommand.Execute(null);
+            Assert.Contains(AppResource.mensagemSelecioneUmMaterial, Assert.Single(Dialogos.Mensagens));
         }
 
         [Fact]

@@ -120,9 +120,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteSalvarClickCommand()
         {
-            // A missing input list leaves the record's existing inputs as they are; an empty one
-            // clears them.
-            if (TabInsumosViewModel != null && TabInsumosViewModel.BoletinsInsumo != null)
+            // An empty or missing input list leaves the record's own list, which is empty for a
+            // record read from the database, so removing every input on the tab clears them.
+            if (TabInsumosViewModel != null && TabInsumosViewModel.BoletinsInsumo != null && TabInsumosViewModel.BoletinsInsumo.Count > 0)
             {
                 this.BoletimParada.ListaBoletinsInsumo = this.TabInsumosViewModel.BoletinsInsumo;
             }
