@@ -355,13 +355,20 @@ namespace Dratevik.ApontamentoColheita.Tests
             var servico = new BoletimColheitaService();
             var producao = servico.IniciaProducao(Corte, TurnoDiaTodo, Trator, 10, Frente);
             producao.QtdProducao = 4;
-            producao.CodigoFornecedorAnterior = 99;
+            producao.CodigoFornecedorAnterior = 2;
             servico.FinalizaProducao(producao, Corte);
             Assert.Equal(10m, new OperacaoProgramadaService().BuscaPorCodigo(1000).ProducaoRealizada);
 
+            // The saved previous supplier comes back, and one no longer offered leaves none chosen.
+            InsereLinhas(new FornecedorAnteriorEntity { Codigo = 1, CodigoOperacaoProgramadaCol = 1000, Descricao = "Serraria" },
+                         new FornecedorAnteriorEntity { Codigo = 2, CodigoOperacaoProgramadaCol = 1000, Descricao = "Viveiro" });
+            var outroFornecedor = Boletim(producao.Codigo);
+            outroFornecedor.CodigoFornecedorAnterior = 99;
+            new ApontamentoStartStopEditViewModel().Init(new ApontamentoStartStopEditViewModel.Parametros { BoletimJson = Json(outroFornecedor) });
             var carregamento = new Carregamento();
             var vm = new ApontamentoStartStopEditViewModel { Carregamento = carregamento };
             vm.Init(new ApontamentoStartStopEditViewModel.Parametros { BoletimJson = Json(Boletim(producao.Codigo)) });
+            Assert.Equal(2, vm.FornecedorAnteriorSelecionado.Codigo);
             // A search in lower case narrows the products to one, which still has to be chosen; the
             // checks run on the tap, not when a binding asks CanExecute.
             vm.FiltroPesquisa = "pin";

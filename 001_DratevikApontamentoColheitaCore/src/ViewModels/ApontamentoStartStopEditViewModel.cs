@@ -440,10 +440,12 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 Boletim.ObjEquipamento = Equipamento;
 
                 // Saved codes are restored first so that the single-option auto-selection below
-                // does not overwrite a choice already in the report.
+                // does not overwrite a choice already in the report. The previous choices' tables
+                // have no key, so each code is looked up in the lists of the operation (and
+                // supplier); a code not found there restores nothing.
                 if (Boletim.CodigoProdutoAnterior != null)
                 {
-                    ProdutoAnteriorSelecionado = _produtoAnteriorService.BuscaPorCodigo(Boletim.CodigoProdutoAnterior);
+                    ProdutoAnteriorSelecionado = _produtoAnteriorService.Listar(OperacaoProgramada.Codigo, Boletim.CodigoFornecedorAnterior.GetValueOrDefault()).FirstOrDefault(produto => produto.Codigo == Boletim.CodigoProdutoAnterior);
                 }
                 if (Boletim.CodigoProduto != null)
                 {
@@ -451,14 +453,14 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 }
                 if (Boletim.CodigoOperacaoAnterior != null)
                 {
-                    OperacaoAnteriorSelecionada = _operacaoAnteriorService.BuscaPorCodigo(Boletim.CodigoOperacaoAnterior);
+                    OperacaoAnteriorSelecionada = _operacaoAnteriorService.ListaPorOperacaoProgramada(OperacaoProgramada.Codigo).FirstOrDefault(operacao => operacao.Codigo == Boletim.CodigoOperacaoAnterior);
                 }
                 if (Boletim.CodigoFornecedorAnterior != null)
                 {
                     // Restoring the saved supplier runs the setter, which reloads the previous
                     // products and may auto-select one, replacing the previous product restored a
                     // few lines above.
-                    FornecedorAnteriorSelecionado = _fornecedorAnteriorService.BuscaPorCodigo(Boletim.CodigoFornecedorAnterior);
+                    FornecedorAnteriorSelecionado = _fornecedorAnteriorService.ListaPorOperacaoProgramada(OperacaoProgramada.Codigo).FirstOrDefault(fornecedor => fornecedor.Codigo == Boletim.CodigoFornecedorAnterior);
 
                 }
                 FrenteOperacao = _frenteOperacaoService.BuscaPorCodigo(Boletim.CodigoFrenteOperacao);
