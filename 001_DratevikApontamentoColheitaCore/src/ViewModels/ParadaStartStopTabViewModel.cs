@@ -120,8 +120,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteSalvarClickCommand()
         {
-            // An empty or missing input list leaves the record's own list, which is empty for a
-            // record read from the database, so removing every input on the tab clears them.
+            // An empty or missing input list leaves the record's own list, which a record read
+            // from the database does not carry, so removing every input on the tab clears them.
             if (TabInsumosViewModel != null && TabInsumosViewModel.BoletinsInsumo != null && TabInsumosViewModel.BoletinsInsumo.Count > 0)
             {
                 this.BoletimParada.ListaBoletinsInsumo = this.TabInsumosViewModel.BoletinsInsumo;
