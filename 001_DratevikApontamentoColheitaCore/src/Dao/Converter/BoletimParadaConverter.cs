@@ -85,10 +85,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // A null date is not written, so the entity keeps its default and reads back as null
             // only if that default is blank.
             if (input.DataHoraFimOperacao.HasValue)
-                boletimParada.DataHoraFimOperacao = input.DataHoraFimOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                boletimParada.DataHoraFimOperacao = input.DataHoraFimOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
             if (input.DataOperacao.HasValue)
-                boletimParada.DataOperacao = input.DataOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                boletimParada.DataOperacao = input.DataOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
             // The attached equipment object wins over the plain code, so a changed selection is
             // saved even if CodigoEquipamento is stale.
@@ -98,7 +98,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
                 boletimParada.CodigoEquipamento = input.CodigoEquipamento;
 
             if (input.DataHoraIniOperacao.HasValue)
-                boletimParada.DataHoraIniOperacao = input.DataHoraIniOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                boletimParada.DataHoraIniOperacao = input.DataHoraIniOperacao.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
 
             return boletimParada;

@@ -60,12 +60,12 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // parse.
             if (input.DataInicio.HasValue)
             {
-                equipamento.DataInicio = input.DataInicio.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                equipamento.DataInicio = input.DataInicio.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             if (input.DataFim.HasValue)
             {
-                equipamento.DataFim = input.DataFim.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                equipamento.DataFim = input.DataFim.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             return equipamento;

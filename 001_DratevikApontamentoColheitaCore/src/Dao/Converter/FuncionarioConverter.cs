@@ -49,12 +49,12 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // A null date is not written, so the entity keeps its default value.
             if (input.DataInicio.HasValue)
             {
-                funcionario.DataInicio = input.DataInicio.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                funcionario.DataInicio = input.DataInicio.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             if (input.DataFim.HasValue)
             {
-                funcionario.DataFim = input.DataFim.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                funcionario.DataFim = input.DataFim.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             return funcionario;

@@ -87,7 +87,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // trip.
             if (input.DataPrevista.HasValue)
             {
-                operProg.DataPrevista = input.DataPrevista.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                operProg.DataPrevista = input.DataPrevista.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             return operProg;

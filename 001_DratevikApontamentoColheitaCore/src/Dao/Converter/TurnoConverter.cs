@@ -49,12 +49,12 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
             // Written as "yyyy-MM-dd HH:mm:ss", matching the invariant parse on reading.
             if (input.HoraInicio.HasValue)
             {
-                turno.HoraInicio = input.HoraInicio.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                turno.HoraInicio = input.HoraInicio.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             if (input.HoraFim.HasValue)
             {
-                turno.HoraFim = input.HoraFim.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                turno.HoraFim = input.HoraFim.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
 
             return turno;
