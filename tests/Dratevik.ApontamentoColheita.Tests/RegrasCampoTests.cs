@@ -340,8 +340,10 @@ namespace Dratevik.ApontamentoColheita.Tests
             Assert.Equal(70, edicao.SelectedMaterial.CodigoMaterial);
 
             edicao.BoletimInsumo.QtdUtilizada = 0;
+            edicao.SalvarCommand.CanExecute(null);
+            Assert.Empty(Dialogos.Mensagens);
             edicao.SalvarCommand.Execute(null);
-            Assert.Contains(AppResource.mensagemQuantidadeMenorQueZero, Dialogos.Mensagens.Last());
+            Assert.Contains(AppResource.mensagemQuantidadeMenorQueZero, Assert.Single(Dialogos.Mensagens));
             Assert.Empty(new BoletimInsumoService().Listar());
 
             edicao.BoletimInsumo.QtdUtilizada = 2;
