@@ -78,7 +78,7 @@ namespace Dratevik.MobileFramework.Core.Dao
                     novaEntity = conn.Find<Entity>(codigo);
                     // Salvar relies on this null to choose insert.
                     if (novaEntity == null)
-                        return default(POCO) as POCO;
+                        return default(POCO);
                     return _converter.EntityToPOCO(novaEntity);
                 }
                 catch (Exception e)
@@ -119,9 +119,9 @@ namespace Dratevik.MobileFramework.Core.Dao
                 {
                     // Loads the whole table into memory; an empty table gives an empty list, never
                     // null.
-                    List<Entity> novaEntity = conn.Table<Entity>().ToList();
+                    List<Entity> listEntity = conn.Table<Entity>().ToList();
                     List<POCO> listPoco = new List<POCO>();
-                    foreach (var e in novaEntity)
+                    foreach (var e in listEntity)
                     {
                         listPoco.Add(_converter.EntityToPOCO(e));
                     }

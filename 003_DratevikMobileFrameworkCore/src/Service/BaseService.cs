@@ -44,11 +44,11 @@ namespace Dratevik.MobileFramework.Core.Service
         /// </summary>
         public virtual void Salvar(POCO objeto)
         {
-            POCO novoREsult = _dao.BuscaPorCodigo(objeto.GetCodigo());
+            POCO objetoExistente = _dao.BuscaPorCodigo(objeto.GetCodigo());
 
             try
             {
-                if (novoREsult == null)
+                if (objetoExistente == null)
                 {
                     Insere(objeto);
                 }
