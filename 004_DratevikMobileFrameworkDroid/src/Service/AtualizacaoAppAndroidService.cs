@@ -70,7 +70,7 @@ namespace Dratevik.MobileFramework.Droid.Service
 
             Android.Net.Uri apkUri = null;
 
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 apkUri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".provider", new Java.IO.File(destino));
                 intent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission | Android.Content.ActivityFlags.NewTask);

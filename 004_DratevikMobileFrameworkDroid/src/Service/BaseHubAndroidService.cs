@@ -93,8 +93,7 @@ namespace Dratevik.MobileFramework.Droid.Service
 
                 if(retornoWs.numVersao > 0)
                 {
-                    var appAPK = _webService.GetAPKVersion(appNamespace, configuracao.CodigoEmpresa.ToString(), retornoWs.numVersao + string.Empty);
-                    return appAPK;
+                    return _webService.GetAPKVersion(appNamespace, configuracao.CodigoEmpresa.ToString(), retornoWs.numVersao + string.Empty);
                 }
                 else
                 {

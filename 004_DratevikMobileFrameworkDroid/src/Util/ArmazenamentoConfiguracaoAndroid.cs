@@ -44,11 +44,11 @@ namespace Dratevik.MobileFramework.Droid.Util
                 if (codigoEmpresa != 0) configuracao.CodigoEmpresa = codigoEmpresa;
                 else configuracao.CodigoEmpresa = null;
 
-                var existeRegKeyERP = _preferences.GetString(RegKeyERPKey, null);
-                if (existeRegKeyERP != null) configuracao.ChaveRegistro = existeRegKeyERP;
+                var chaveRegistro = _preferences.GetString(RegKeyERPKey, null);
+                if (chaveRegistro != null) configuracao.ChaveRegistro = chaveRegistro;
 
-                var existeLogoComapany = _preferences.GetString(LogoCompanyKey, null);
-                if (existeLogoComapany != null) configuracao.LogoDaEmpresa = existeLogoComapany;
+                var logoDaEmpresa = _preferences.GetString(LogoCompanyKey, null);
+                if (logoDaEmpresa != null) configuracao.LogoDaEmpresa = logoDaEmpresa;
 
                 return configuracao;
             }

@@ -104,7 +104,7 @@ namespace Dratevik.MobileFramework.Droid.Util
 
             using var criptografador = _algorithm.CreateEncryptor();
             var objmemorystream = new MemoryStream();
-            using var objcryptostream = new System.Security.Cryptography.CryptoStream((Stream)objmemorystream, criptografador, CryptoStreamMode.Write);
+            using var objcryptostream = new System.Security.Cryptography.CryptoStream(objmemorystream, criptografador, CryptoStreamMode.Write);
 
             objcryptostream.Write(bytarrayinput, 0, bytarrayinput.Length);
 

@@ -88,8 +88,8 @@ namespace Dratevik.MobileFramework.Droid.Views.Componentes
                     y = _actionY;
                     if (!bounds.Contains(_actionX, _actionY))
                     {
-                        x = (int)(_actionX - fuzz);
-                        y = (int)(_actionY - fuzz);
+                        x = _actionX - fuzz;
+                        y = _actionY - fuzz;
                         if (x <= 0) x = _actionX;
                         if (y <= 0) y = _actionY;
                         if (x < y) y = x;
