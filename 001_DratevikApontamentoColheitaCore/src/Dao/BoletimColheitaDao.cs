@@ -214,10 +214,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
         /// </summary>
         public void SalvaBoletinsImportados()
         {
-            IControleArquivoBancoApontamentos IControleArquivoBancoApontamentos = Mvx.Resolve<IControleArquivoBancoApontamentos>();
+            IControleArquivoBancoApontamentos controleArquivoBancoApontamentos = Mvx.Resolve<IControleArquivoBancoApontamentos>();
             using (SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(_pathSQLite, storeDateTimeAsTicks: true))
             {
-                using (SQLite.SQLiteConnection connectionImportacao = new SQLite.SQLiteConnection(IControleArquivoBancoApontamentos.Path, storeDateTimeAsTicks: true))
+                using (SQLite.SQLiteConnection connectionImportacao = new SQLite.SQLiteConnection(controleArquivoBancoApontamentos.Path, storeDateTimeAsTicks: true))
                 {
                     // ToList() brings every imported report into memory before filtering, so the
                     // filter runs in LINQ to Objects rather than as SQL.
@@ -306,26 +306,25 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
 			using (var connection = new SQLite.SQLiteConnection(_pathSQLite, storeDateTimeAsTicks: true))
 			{
 				var query = connection.Table<BoletimColheitaEntity>();
-				// Despite its name, this holds the greatest start reading.
-				var numHorimetroMaxFim = query
+				var numHorimetroMaxIni = query
 					.Where(b => b.CodigoEquipamento != null &&b.CodigoEquipamento == codigoEquipamento)
 					.Max(b => b.NumHorimetroIni);
 
                 // Null means no report for this equipment has a start reading, so the end readings
                 // are not checked.
-                if (numHorimetroMaxFim == null)
+                if (numHorimetroMaxIni == null)
 				    return 0;
 
                 query = connection.Table<BoletimColheitaEntity>();
-                decimal? numHorimetroMaxIni = query
+                decimal? numHorimetroMaxFim = query
                                 .Where(b => b.CodigoEquipamento != null && b.CodigoEquipamento == codigoEquipamento)
                                 .Max(b => b.NumHorimetroFim);
 
                 // A null end maximum compares false, so the start maximum is returned.
-                if (numHorimetroMaxIni > numHorimetroMaxFim)
-                    return (decimal)numHorimetroMaxIni;
+                if (numHorimetroMaxFim > numHorimetroMaxIni)
+                    return (decimal)numHorimetroMaxFim;
 
-                return (decimal)numHorimetroMaxFim;
+                return (decimal)numHorimetroMaxIni;
 			}
 
 		}
