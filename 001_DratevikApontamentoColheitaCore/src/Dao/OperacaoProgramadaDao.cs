@@ -213,7 +213,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             return ListaOperacoesAgrupadas(queryGrupos);
         }
 
-        public IList<AgrupamentoOperacoesProgramadas> ListaAgrupamentosPorOperacao(int cdOperacao)
+        public IList<AgrupamentoOperacoesProgramadas> ListaAgrupamentosPorOperacao(int cdFrenteOperacao)
         {
             IList<AgrupamentoOperacoesProgramadas> agrupamentosOperacao = null;
             var usuarioLogado = SessaoUsuario<Usuario>.Usuario;
@@ -222,7 +222,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                 var empresa = connection.Table<OperacaoProgramadaEntity>().ToList();
                 var usuario = connection.Table<UsuarioUnidadeGestaoEntity>().ToList();
 
-                IEnumerable<OperacaoProgramadaEntity> listaOperacoesProgramadasEntity = ListaOperacoesProgramadasFiltradas(usuarioLogado, connection, cdOperacao);
+                IEnumerable<OperacaoProgramadaEntity> listaOperacoesProgramadasEntity = ListaOperacoesProgramadasFiltradas(usuarioLogado, connection, cdFrenteOperacao);
                 agrupamentosOperacao = ListaAgrupamentosPorOperacao(listaOperacoesProgramadasEntity, usuarioLogado);
             }
             return agrupamentosOperacao;
