@@ -29,10 +29,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                 {
                     // The parameter is matched against the nullable CodigoBoletimColheita column,
                     // so rows with a null there are never returned.
-                    var testes = conn.Table<BoletimInsumoEntity>().Where(b => b.CodigoBoletimColheita == (int?)codigoBoletimParada);
-                    foreach (var intem in testes)
+                    var query = conn.Table<BoletimInsumoEntity>().Where(b => b.CodigoBoletimColheita == codigoBoletimParada);
+                    foreach (var item in query)
                     {
-                        list.Add(_converter.EntityToPOCO(intem));
+                        list.Add(_converter.EntityToPOCO(item));
                     }
                 }
 

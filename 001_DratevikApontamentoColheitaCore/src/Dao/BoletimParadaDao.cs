@@ -27,12 +27,11 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             {
                 // Rows without a CdParada are left out, so the list holds only records that carry
                 // a stop code.
-                var testes = conn.Table<BoletimParadaEntity>().Where(b => b.CdParada != null); // select * from BoletimParada where CdParada is not null
+                var query = conn.Table<BoletimParadaEntity>().Where(b => b.CdParada != null); // select * from BoletimParada where CdParada is not null
 
-                foreach (var intem in testes)
+                foreach (var item in query)
                 {
-                    BoletimParada param = _converter.EntityToPOCO(intem);
-                    list.Add(param);
+                    list.Add(_converter.EntityToPOCO(item));
                 }
             }
 
@@ -41,14 +40,14 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
 
         public BoletimParada BuscaBoletimAberto(int codigoFuncionarioOperador, int codigoBoletimPai)
         {
-            BoletimParada obj = null;
+            BoletimParada boletimParada = null;
             try
             {
                 using (var conn = new SQLite.SQLiteConnection(_pathSQLite, true))
                 {
                     // An open record is one with no DataHoraFimOperacao, for this operator, under
                     // the given parent code.
-                    var validacao = conn.Table<BoletimColheitaEntity>().Where(
+                    var query = conn.Table<BoletimColheitaEntity>().Where(
                         b => b.CodigoBoletimColheitaOperacao != null &&
                             b.CodigoBoletimColheitaOperacao == codigoBoletimPai &&
                             b.DataHoraFimOperacao == null &&
@@ -56,16 +55,16 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
 
                     // Returns null when nothing matches. When several rows match, only the first
                     // one the query yields is used.
-                    if (validacao.Count() > 0)
+                    if (query.Count() > 0)
                     {
-                        var rst = validacao.First();
-                        obj = _converter.EntityToPOCO(rst);
+                        var entity = query.First();
+                        boletimParada = _converter.EntityToPOCO(entity);
                     }
 
 
                 }
 
-                return obj;
+                return boletimParada;
             }
             catch (Exception e)
             {
@@ -81,15 +80,15 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             List<BoletimParada> list = null;
             using (var conn = new SQLite.SQLiteConnection(_pathSQLite, true))
             {
-                var testes = conn.Table<BoletimParadaEntity>().Where(b => b.CodigoBoletimColheitaOperacao == (int?)codigoBoletimColheita);// select * from BoletimParada where codigoBoletimColheitaOperacao = codigoBoletimColheita
+                var query = conn.Table<BoletimParadaEntity>().Where(b => b.CodigoBoletimColheitaOperacao == codigoBoletimColheita);// select * from BoletimParada where codigoBoletimColheitaOperacao = codigoBoletimColheita
                 // The list is created only when a row matches, so callers get null rather than an
                 // empty list.
-                if (testes.Count() > 0)
+                if (query.Count() > 0)
                 {
                     list = new List<BoletimParada>();
-                    foreach (var intem in testes)
+                    foreach (var item in query)
                     {
-                        list.Add(_converter.EntityToPOCO(intem));
+                        list.Add(_converter.EntityToPOCO(item));
                     }
                 }
 
