@@ -24,7 +24,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
         /// </summary>
         public IList<FornecedorAnterior> ListaPorOperProgramada(int CodigoOperacaoProgramadaCol)
         {
-            var listaEquipamentos = new List<FornecedorAnterior>();
+            var listaFornecedores = new List<FornecedorAnterior>();
             try
             {
                 using (var cnn = new SQLiteConnection(_pathSQLite))
@@ -34,7 +34,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                     var entities = cnn.Table<FornecedorAnteriorEntity>().Where(o => o.CodigoOperacaoProgramadaCol.Equals(CodigoOperacaoProgramadaCol));
                     foreach (var fornecedorAntEntity in entities)
                     {
-                        listaEquipamentos.Add(_converter.EntityToPOCO(fornecedorAntEntity));
+                        listaFornecedores.Add(_converter.EntityToPOCO(fornecedorAntEntity));
                     }
                 }
             }
@@ -43,7 +43,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                 
             }
 
-            return listaEquipamentos;
+            return listaFornecedores;
         }
     }
 }

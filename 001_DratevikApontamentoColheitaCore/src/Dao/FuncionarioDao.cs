@@ -36,10 +36,10 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                 {
                     // Only the crew filter goes to SQLite. The date window is applied in memory
                     // after conversion, so every employee of the crew is loaded first.
-                    var operacoes = conn.Table<FuncionarioEntity>().Where(f => f.CodigoFrenteOperacao.Equals(codigoFrenteOperacao));
-                    foreach (FuncionarioEntity operacao in operacoes)
+                    var funcionarios = conn.Table<FuncionarioEntity>().Where(f => f.CodigoFrenteOperacao.Equals(codigoFrenteOperacao));
+                    foreach (FuncionarioEntity funcionario in funcionarios)
                     {
-                        results.Add(this._converter.EntityToPOCO(operacao));
+                        results.Add(this._converter.EntityToPOCO(funcionario));
                     }
 
                     // CODIGO FEITO PARA USAR DATA ENTRE INICIO E FIM

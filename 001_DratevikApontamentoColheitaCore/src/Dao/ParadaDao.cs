@@ -49,18 +49,18 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
 
             using (var conn = new SQLite.SQLiteConnection(_pathSQLite, true))
             {
-                var parada = conn.Table<ParadaEntity>()
+                var paradasPorTipo = conn.Table<ParadaEntity>()
                                     .Where(p => (p.CodigoFamiliaEquipamento == codigoFamiliaEquipamento))
                                     .DistinctBy(p => p.CodigoParada).GroupBy(p => p.TipoParada);
 
-                foreach (var item in parada)
+                foreach (var item in paradasPorTipo)
                 {
                     var agrupamento = new AgrupamentoParada();
                     agrupamento.Agrupador = Parada.GetDescricaoTipo(item.Key);
 
-                    foreach (var parade in item)
+                    foreach (var paradaEntity in item)
                     {
-                        agrupamento.Add(_converter.EntityToPOCO(parade));
+                        agrupamento.Add(_converter.EntityToPOCO(paradaEntity));
                     }
 
                     lstRetorno.Add(agrupamento);

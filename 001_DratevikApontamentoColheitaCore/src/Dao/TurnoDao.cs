@@ -24,7 +24,7 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                 using (var conn = new SQLite.SQLiteConnection(_pathSQLite, true))
                 {
                     var query = conn.Table<TurnoEntity>()
-                        .Where(o => o.CodigoFornecedor.Equals((object)codigoFornecedor));
+                        .Where(o => o.CodigoFornecedor.Equals(codigoFornecedor));
 
                     foreach (var entity in query)
                     {
