@@ -24,14 +24,14 @@ namespace Dratevik.ApontamentoColheita.Core.Modelo.Xml.Request
 
 				if (_ordensServico != null && _ordensServico.Count > 0)
 				{
-					int[] folders = new int[OrdensServico.Count];
+					int[] codigos = new int[OrdensServico.Count];
 			
 					for (int i = 0; i < OrdensServico.Count; i++)
 					{
-						folders[i] = OrdensServico[i].Codigo;
+						codigos[i] = OrdensServico[i].Codigo;
 					}
 
-					OSCode = string.Join(",", folders);
+					OSCode = string.Join(",", codigos);
 				}
 			}
 		}
