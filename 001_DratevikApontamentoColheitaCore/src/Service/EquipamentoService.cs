@@ -41,9 +41,7 @@ namespace Dratevik.ApontamentoColheita.Core.Service
             // Uses `as` instead of a cast, so if _dao is not an EquipamentoDao the call fails with
             // a null reference.
             var equipamentoDao = _dao as EquipamentoDao;
-            var equipamentos = equipamentoDao.Listar(codigoFrenteOperacao);
-
-            return equipamentos;
+            return equipamentoDao.Listar(codigoFrenteOperacao);
         }
 
         public IList<AgrupamentoEquipamento> FiltrarEquipamentosParametro(IList<AgrupamentoEquipamento> agrupamentos, int cdOperacaoProgramadaCol)

@@ -17,9 +17,9 @@ namespace Dratevik.ApontamentoColheita.Core.Service
         /// <summary>
         /// Lists materials, optionally limited to one downtime code; the code may be null.
         /// </summary>
-        public IList<Material> Listar(int? codigParada)
+        public IList<Material> Listar(int? codigoParada)
         {
-             return ((MaterialDao)_dao).Listar(codigParada);
+             return ((MaterialDao)_dao).Listar(codigoParada);
         }
     }
 }
