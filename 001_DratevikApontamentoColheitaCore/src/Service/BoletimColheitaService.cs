@@ -191,7 +191,7 @@ namespace Dratevik.ApontamentoColheita.Core.Service
                     
             // Example: 40 units at 0.2555 give 10.22 after rounding to three decimals; a null
             // quantity or value gives 0.
-            var volumeApontado = (decimal?)boletim.QtdProducao * boletim.VlrProducao;
+            var volumeApontado = boletim.QtdProducao * boletim.VlrProducao;
 
             if (volumeApontado != null)
             {
