@@ -40,14 +40,14 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
             using (var conn = new SQLite.SQLiteConnection(_pathSQLite))
             {
                 var query = conn.Table<UsuarioEntity>();
-                var cont = (
+                var usuarios = (
                     from user in query
                     where user.Login.Equals(usuario) && user.Senha.Equals(senha)
                     select user).ToList();
 
-                if (cont.Count > 0)
+                if (usuarios.Count > 0)
                 {
-                    var retorno = cont[0];
+                    var retorno = usuarios[0];
                     return _converter.EntityToPOCO(retorno);
                 }
                 else

@@ -12,26 +12,26 @@ namespace Dratevik.ApontamentoColheita.Core.Dao.Converter
     {
         public Produto EntityToPOCO(ProdutoEntity input)
         {
-            Produto rt = new Produto()
+            Produto produto = new Produto()
             {
                 Codigo = input.Codigo,
                 CodigoOperacaoProgCol = input.CodigoOperacaoProgCol,
                 Descricao = input.Descricao
             };
 
-            return rt;
+            return produto;
         }
 
         public ProdutoEntity POCOToEntity(Produto input)
         {
-            ProdutoEntity rt = new ProdutoEntity()
+            ProdutoEntity produto = new ProdutoEntity()
             {
                 Codigo = input.Codigo,
                 CodigoOperacaoProgCol = input.CodigoOperacaoProgCol,
                 Descricao = input.Descricao
             };
 
-            return rt;
+            return produto;
         }
     }
 }
