@@ -59,15 +59,15 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
                     // DistinctBy runs before grouping, so equipment sharing a Descricao keeps only
                     // its first row even when those rows belong to different families; the kept
                     // row decides the family.
-                    foreach (var listaFamilias in query.DistinctBy(e => e.Descricao).GroupBy(e => e.DescricaoFamilia))
+                    foreach (var familia in query.DistinctBy(e => e.Descricao).GroupBy(e => e.DescricaoFamilia))
                     {
-                        AgrupamentoEquipamento equip = new AgrupamentoEquipamento();
-                        equip.Agrupador = listaFamilias.Key;
-                        foreach (var agrup in listaFamilias)
+                        AgrupamentoEquipamento agrupamento = new AgrupamentoEquipamento();
+                        agrupamento.Agrupador = familia.Key;
+                        foreach (var equipamento in familia)
                         {
-                            equip.Add(base._converter.EntityToPOCO(agrup));
+                            agrupamento.Add(base._converter.EntityToPOCO(equipamento));
                         }
-                        listaEquipGroupBy.Add(equip);
+                        listaEquipGroupBy.Add(agrupamento);
                     }
                 }
                 return listaEquipGroupBy;
@@ -96,15 +96,15 @@ namespace Dratevik.ApontamentoColheita.Core.Dao
 
                     // Same rule as the other overload: the first item per Descricao wins, then
                     // grouping by DescricaoFamilia.
-                    foreach (var listaFamilias in equipamentos.DistinctBy(e => e.Descricao).GroupBy(e => e.DescricaoFamilia))
+                    foreach (var familia in equipamentos.DistinctBy(e => e.Descricao).GroupBy(e => e.DescricaoFamilia))
                     {
-                        AgrupamentoEquipamento equip = new AgrupamentoEquipamento();
-                        equip.Agrupador = listaFamilias.Key;
-                        foreach (var agrup in listaFamilias)
+                        AgrupamentoEquipamento agrupamento = new AgrupamentoEquipamento();
+                        agrupamento.Agrupador = familia.Key;
+                        foreach (var equipamento in familia)
                         {
-                            equip.Add(agrup);
+                            agrupamento.Add(equipamento);
                         }
-                        listaEquipGroupBy.Add(equip);
+                        listaEquipGroupBy.Add(agrupamento);
                     }
                 }
                 return listaEquipGroupBy;
