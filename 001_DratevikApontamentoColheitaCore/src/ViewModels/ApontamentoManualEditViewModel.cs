@@ -94,7 +94,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             get { return Boletim.DataOperacao; }
             set
             {
-                Boletim.DataOperacao = (DateTime?)value;
+                Boletim.DataOperacao = value;
 
                 //Ao alterar a data da operação a lista de operadores deve ser recarregada para buscar os funcionários ativos a partir
                 //da data informada no detalhe manual.
@@ -612,7 +612,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 _selectedOperador = value;
                 if (value != null)
-                    Boletim.CodigoFuncionarioOperador = ((Funcionario)value).Codigo;
+                    Boletim.CodigoFuncionarioOperador = value.Codigo;
 
                 RaisePropertyChanged(() => SelectedOperador);
             }
@@ -651,8 +651,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
             set
             {
-                _selectedProduto = (Produto)value;
-                Boletim.CodigoProduto = ((Produto) value).Codigo;
+                _selectedProduto = value;
+                Boletim.CodigoProduto = value.Codigo;
                 RaisePropertyChanged(() => SelectedProduto);
             }
         }
@@ -686,8 +686,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
             set
             {
-                _selectedOperacaoAnt = (OperacaoAnterior)value;
-                Boletim.CodigoOperacaoAnterior = ((OperacaoAnterior)value).Codigo;
+                _selectedOperacaoAnt = value;
+                Boletim.CodigoOperacaoAnterior = value.Codigo;
                 RaisePropertyChanged(() => SelectedOperacaoAnt);
             }
         }
@@ -763,8 +763,8 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
             set
             {
-                _selectedProdutoAnt = (ProdutoAnterior)value;
-                Boletim.CodigoProdutoAnterior = ((ProdutoAnterior)value).Codigo;
+                _selectedProdutoAnt = value;
+                Boletim.CodigoProdutoAnterior = value.Codigo;
                 RaisePropertyChanged(() => SelectedProdutoAnt);
             }
         }
@@ -1048,10 +1048,10 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 // shown as "00:00" and never as a negative time.
                 if (qtdHoras > 0)
                 {
-                    TimeSpan total2 = TimeSpan.FromHours(Convert.ToDouble(qtdHoras));
+                    TimeSpan total = TimeSpan.FromHours(Convert.ToDouble(qtdHoras));
                     // The "hh" format keeps only the hours part of the TimeSpan, so a total of 24
                     // hours or more loses whole days; for example 25.5 hours shows as "01:30".
-                    QuantidadeDuracao = total2.ToString(@"hh\:mm");
+                    QuantidadeDuracao = total.ToString(@"hh\:mm");
                 }
                 else
                 {

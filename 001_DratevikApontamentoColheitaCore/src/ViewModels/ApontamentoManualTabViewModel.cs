@@ -125,19 +125,19 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                     ApontamentoManualTabViewModel.BoletimApontamento = serialize.DeserializeObject<BoletimColheita>(objParametro.BoletimColheitaJson);
                     ApontamentoManualTabViewModel.BoletimApontamento.OperacaoProgramada = _operacaoProgramadaService.BuscaPorCodigo(ApontamentoManualTabViewModel.BoletimApontamento.CodigoOperacaoProgramadaCol);
                     ApontamentoManualTabViewModel.OperacaoProgramada = ApontamentoManualTabViewModel.BoletimApontamento.OperacaoProgramada;
-                    var _boletimParadaService = new BoletimParadaService();
+                    var boletimParadaService = new BoletimParadaService();
                     // Codigo.Value is read directly, so any record passed in as JSON must already
                     // have a Codigo.
-                    var lista = _boletimParadaService.ListaPorCodigoBoletimColheita(ApontamentoManualTabViewModel.BoletimApontamento.Codigo.Value);
+                    var lista = boletimParadaService.ListaPorCodigoBoletimColheita(ApontamentoManualTabViewModel.BoletimApontamento.Codigo.Value);
                     if (lista != null && lista.Count > 0)
                     {
-                        var _boletimInsumoService = new BoletimInsumoService();
-                        var _paradaService = new ParadaService();
+                        var boletimInsumoService = new BoletimInsumoService();
+                        var paradaService = new ParadaService();
                         foreach (var boletimParada in lista)
                         {
-                            var parada = _paradaService.BuscaPorCodigo(boletimParada.CodigoAssocParada);
+                            var parada = paradaService.BuscaPorCodigo(boletimParada.CodigoAssocParada);
                             boletimParada.ObjParada = parada;
-                            var boletinsInsumo = _boletimInsumoService.ListaBoletinsPorBoletimParada(boletimParada.Codigo.Value);
+                            var boletinsInsumo = boletimInsumoService.ListaBoletinsPorBoletimParada(boletimParada.Codigo.Value);
                             if (boletinsInsumo != null && boletinsInsumo.Count > 0)
                             {
                                 // Inputs are attached only when the stop has any, so

@@ -24,7 +24,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
     {
 		public Action IniciaCronometroTrabalhoNormalAction { get; set; }
 		public Action<long> RecarregaCronometroTrabalhoNormalAction { get; set; }
-		public Action<long> RecarrarregaCronometroParadaAction { get; set; }
+		public Action<long> RecarregaCronometroParadaAction { get; set; }
 		public Action IniciaCronometroPausaAction { get; set; }
 		public Action FinalizaCronometroAction { get; set; }
 		public decimal? Horimetro { get; set; }
@@ -652,7 +652,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 				}
 
 
-				ListaProdutos = produtoService.Listar(OperacaoProgramada.Codigo); ;
+				ListaProdutos = produtoService.Listar(OperacaoProgramada.Codigo);
 
 				if (ListaProdutos != null && ListaProdutos.Count == 1)
 				{

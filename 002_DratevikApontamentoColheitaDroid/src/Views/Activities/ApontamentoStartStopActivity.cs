@@ -48,7 +48,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             ViewModel.IniciaCronometroPausaAction = IniciaCronometroParada;
             // The timer methods touch views found in OnCreate, so the view model must not invoke
             // these actions before the layout is set.
-            ViewModel.RecarrarregaCronometroParadaAction = ExibeCronometroParada;
+            ViewModel.RecarregaCronometroParadaAction = ExibeCronometroParada;
             ViewModel.FinalizaCronometroAction = FinalizaCronometro;
         }
 
