@@ -151,7 +151,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         /// Collects every failed rule into one message with one line per rule, so the user sees all
         /// the problems at once.
         /// </summary>
-        private bool CanExeculteSalvarCommand()
+        private bool CanExecuteSalvarCommand()
         {
             StringBuilder erros = new StringBuilder();
             if (SelectedMaterial == null)
@@ -179,7 +179,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private void ExecuteSalvarCommand()
         {
-            if (!CanExeculteSalvarCommand())
+            if (!CanExecuteSalvarCommand())
                 return;
 
             // The unit comes from the currently scheduled operation, not from the edited record.

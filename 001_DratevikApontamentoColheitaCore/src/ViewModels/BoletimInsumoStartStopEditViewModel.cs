@@ -96,7 +96,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 if (_salvarCommand == null)
                 {
-                    // CanExeculteSalvarCommand opens the error dialog, so it runs on a save tap
+                    // CanExecuteSalvarCommand opens the error dialog, so it runs on a save tap
                     // inside ExecuteSalvarCommand, not as the command's CanExecute.
                     _salvarCommand = new MvxCommand(ExecuteSalvarCommand);
                 }
@@ -150,7 +150,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 			
 		}
 
-		private bool CanExeculteSalvarCommand()
+		private bool CanExecuteSalvarCommand()
 		{
 			var erros = new StringBuilder();
 
@@ -183,7 +183,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         private void ExecuteSalvarCommand()
         {
-			if (!CanExeculteSalvarCommand())
+			if (!CanExecuteSalvarCommand())
 				return;
 			// A unit already on the entry is kept; the unit from the navigation parameters only
 			// fills an empty one, and it can itself be null.

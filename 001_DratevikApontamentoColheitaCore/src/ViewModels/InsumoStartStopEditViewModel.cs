@@ -190,7 +190,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
 		}
 
-        bool CanExeculteSalvarCommand()
+        bool CanExecuteSalvarCommand()
 		{
 			var erros = new StringBuilder();
 
@@ -223,7 +223,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         void ExecuteSalvarCommand()
         {
-			if (!CanExeculteSalvarCommand())
+			if (!CanExecuteSalvarCommand())
 				return;
 
 			// The entry is tied to the stoppage record and its unit right before saving,
