@@ -5,6 +5,7 @@ using MvvmCross.Core.ViewModels;
 
 using Dratevik.ApontamentoColheita.Core.Modelo.POCO;
 using Dratevik.ApontamentoColheita.Core.Service;
+using Dratevik.ApontamentoColheita.Core.Util;
 
 
 namespace Dratevik.ApontamentoColheita.Core.ViewModels
@@ -88,9 +89,9 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         /// </summary>
         public void PreenchePagina()
         {
-            Dratevik.MobileFramework.Core.Util.IControlePreferencias _preferencias = MvvmCross.Platform.Mvx.Resolve<Dratevik.MobileFramework.Core.Util.IControlePreferencias>();
+            Dratevik.MobileFramework.Core.Util.IControlePreferencias preferencias = MvvmCross.Platform.Mvx.Resolve<Dratevik.MobileFramework.Core.Util.IControlePreferencias>();
 
-            if (_preferencias.GetInformacaoBooleana("IsExisteOperacoesLocais"))
+            if (preferencias.GetInformacaoBooleana(ConstantesColheita.ExisteOperacoesLocaisKey))
             {
                 this.Carregamento.Inicia(Dratevik.ApontamentoColheita.Core.Resources.AppResource.mensagemCarregando);
                 // DataSelecionada is read with .Value, so it must not be null here; the

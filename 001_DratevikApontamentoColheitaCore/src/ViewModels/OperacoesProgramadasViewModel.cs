@@ -8,6 +8,7 @@ using Dratevik.ApontamentoColheita.Core.Modelo.Types;
 using Dratevik.ApontamentoColheita.Core.Modelo.ValueObjects;
 using Dratevik.ApontamentoColheita.Core.Resources;
 using Dratevik.ApontamentoColheita.Core.Service;
+using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.MobileFramework.Core.Modelo.ValueObjects;
 using Dratevik.MobileFramework.Core.Util;
 using Dratevik.MobileFramework.Core.Views.Dialogs;
@@ -24,7 +25,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
         private OperacaoProgramadaService _service;
         private IList<AgrupamentoOperacoesProgramadas> _todasOperacoesAgrupadas;
         private string _filtroPesquisa;
-        private bool _isBotaoFixarTurnoVisvel;
+        private bool _isBotaoFixarTurnoVisivel;
         private IList<AgrupamentoOperacoesProgramadas> _operacoesProgramadasAgrupadas;
         private AgrupamentoOperacaoType? _filtroAgrupamentoSelecionado;
         private Talhao _filtroTalhao;
@@ -56,13 +57,13 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 RaisePropertyChanged(() => OperacoesProgramadasAgrupadas);
             }
         }
-        public bool IsBotaoFixarTurnoVisvel
+        public bool IsBotaoFixarTurnoVisivel
         {
-            get { return _isBotaoFixarTurnoVisvel; }
+            get { return _isBotaoFixarTurnoVisivel; }
             set
             {
-                _isBotaoFixarTurnoVisvel = value;
-                RaisePropertyChanged(() => IsBotaoFixarTurnoVisvel);
+                _isBotaoFixarTurnoVisivel = value;
+                RaisePropertyChanged(() => IsBotaoFixarTurnoVisivel);
             }
         }
         public IList<AgrupamentoOperacoesProgramadas> OperacoesProgramadasAgrupadas
@@ -295,8 +296,6 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
 
         public async Task PreenchePagina()
         {
-            var usuario = SessaoUsuario<Usuario>.Usuario;
-
             // A grouping is needed because Agrupa and the equipment filter both read
             // FiltroAgrupamentoSelecionado.Value. If it is null, OrdemServico is used, the same
             // default the constructor sets.
@@ -309,7 +308,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             // Data is regrouped only when the "IsExisteOperacoesLocais" preference is set. Without
             // it, _todasOperacoesAgrupadas keeps whatever it held before, which is null on first
             // load.
-            if (controlePreferencias.GetInformacaoBooleana("IsExisteOperacoesLocais"))
+            if (controlePreferencias.GetInformacaoBooleana(ConstantesColheita.ExisteOperacoesLocaisKey))
             {
                 // Grouping and sorting run on a worker thread. The result is assigned to the bound
                 // property only after the await.
@@ -375,13 +374,13 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 // Operators must choose an equipment first and then a shift. Only the first
                 // missing one is reported and the method returns before navigating.
-                if ((FiltroEquipamento == null))
+                if (FiltroEquipamento == null)
                 {
                     dialogAlerta.Abre(AppResource.tituloAviso.ToUpper(),
                         AppResource.mensagemSelecioneUmEquipamento);
                     return;
                 }
-                if ((FiltroTurno == null))
+                if (FiltroTurno == null)
                 {
                     dialogAlerta.Abre(AppResource.tituloAviso.ToUpper(),
                         AppResource.mensagemSelecioneUmTurno);
