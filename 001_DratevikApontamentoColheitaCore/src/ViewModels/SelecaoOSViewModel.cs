@@ -102,7 +102,6 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                            || ordemServico.Fornecedor?.Contains(_filtroPesquisa) == true
                            || (ordemServico.DataReferencia.HasValue && ordemServico.DataReferencia.Value.ToString("dd MMMM").Contains(_filtroPesquisa)))
                         .ToList();
-                    ;
                 }
                 // Raised again here because assigning the filtered list already raised it once;
                 // both views stay in step.
@@ -134,7 +133,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
             {
                 _downloadClickCommand = _downloadClickCommand
                     ?? new MvxCommand(ExecuteDownloadClickCommand);
-                return _downloadClickCommand; ;
+                return _downloadClickCommand;
             }
         }
 
@@ -243,7 +242,7 @@ namespace Dratevik.ApontamentoColheita.Core.ViewModels
                 await Task.Run(() => { TodasOrdensServico = Service.Listar(); }, _tokenCancelamentoConexao);
 
             }
-            catch (WebException we)
+            catch (WebException)
             {
                 DialogErro.Abre(AppResource.mensagemFalhaConexaoServidor);
             }
