@@ -2,6 +2,7 @@ using Android.Bluetooth;
 using Android.Util;
 using Dratevik.ApontamentoColheita.Core.Dao;
 using Dratevik.ApontamentoColheita.Core.Modelo.Types;
+using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.ApontamentoColheita.Droid.Util;
 using Java.Util;
 using System;
@@ -206,7 +207,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public async Task BaixaListaOS()
         {
-            var lista = await BaixaArquivo(1);
+            var lista = await BaixaArquivo(ConstantesColheita.RequisicaoGetOS);
 
             if (lista != null)
             {
@@ -220,7 +221,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public async Task<byte[]> BaixaBancoSqlite()
         {
-            var sqlite = await BaixaArquivo(2);
+            var sqlite = await BaixaArquivo(ConstantesColheita.RequisicaoGetBanco);
 
             if (sqlite != null)
             {
@@ -306,7 +307,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public void EnviaApontamentos(byte[] bancoSqlite)
         {
-            EnviaRequiscao(4);
+            EnviaRequiscao(ConstantesColheita.RequisicaoEnviaBoletins);
 
             try
             {

@@ -13,6 +13,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
     using Dratevik.ApontamentoColheita.Core.Dao;
     using Dratevik.ApontamentoColheita.Core.Modelo.Types;
     using Dratevik.ApontamentoColheita.Core.Service;
+    using Dratevik.ApontamentoColheita.Core.Util;
     using Dratevik.ApontamentoColheita.Droid.Bluetooth;
     using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
     using Dratevik.MobileFramework.Core.Util;
@@ -210,19 +211,19 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
                     switch (await _bluetoothServidor.LeiaRequisicao())
                     {
-                        case 1:
+                        case ConstantesColheita.RequisicaoGetOS:
                             _carregamento.Mensagem = GetText(Resource.String.carregamentoServidorEnviandoOS);
                             await Task.Run(async () => await EnviaListaDeOS(), tokenCancelamentoConexao);
                             break;
-                        case 2:
+                        case ConstantesColheita.RequisicaoGetBanco:
                             _carregamento.Mensagem = GetText(Resource.String.carregamentoServidorEnviandoArquivo);
                             await Task.Run(async () => await EnviaBancoSqlite(), tokenCancelamentoConexao);
                             break;
-                        case 3:
+                        case ConstantesColheita.RequisicaoBaixaAtualizacao:
                             _carregamento.Mensagem = GetText(Resource.String.carregamentoServidorEnviandoApp);
                             await Task.Run(async () => await EnviaAtualizacaoApp(), tokenCancelamentoConexao);
                             break;
-                        case 4:
+                        case ConstantesColheita.RequisicaoEnviaBoletins:
                             _carregamento.Mensagem = GetText(Resource.String.carregamentoServidorBaixandoApontamentos);
                             await Task.Run(async () => await BaixaBoletins(), tokenCancelamentoConexao);
                             break;

@@ -7,6 +7,7 @@ using Dratevik.ApontamentoColheita.Core.Dao;
 using Dratevik.ApontamentoColheita.Core.Service;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Core.Modelo.Types;
+using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.ApontamentoColheita.Droid.Bluetooth;
 using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using Dratevik.ApontamentoColheita.Droid.Views.Adapters;
@@ -239,7 +240,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 
                     switch (requisicao)
                     {
-                        case 1:
+                        case ConstantesColheita.RequisicaoGetOS:
                         {
                             _carregamento.Mensagem = GetText(Resource.String.carregamento_baixando_lista_ordens_servico);
 
@@ -252,7 +253,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                             break;
                         }
 
-                        case 2:
+                        case ConstantesColheita.RequisicaoGetBanco:
                         {
                             _carregamento.Mensagem = GetText(Resource.String.carregamento_baixando_banco_dados);
 
@@ -263,7 +264,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                             break;
                         }
 
-                        case 3:
+                        case ConstantesColheita.RequisicaoBaixaAtualizacao:
                         {
                             _carregamento.Mensagem = GetText(Resource.String.carregamento_baixando_nova_versao_app);
                             await Task.Run(async () =>
@@ -274,7 +275,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                             break;
                         }
 
-                        case 4:
+                        case ConstantesColheita.RequisicaoEnviaBoletins:
                         {
                             _carregamento.Mensagem = GetText(Resource.String.carregamento_baixando_boletins);
                             await Task.Run(async () =>
