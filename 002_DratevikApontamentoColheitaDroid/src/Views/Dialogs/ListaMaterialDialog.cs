@@ -51,7 +51,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Dialogs
             var root = this.BindingInflate(Resource.Layout.dialog_list_material, null);
 
             var lvListaMaterial = root.FindViewById<MvxListView>(Resource.Id.lvListaMaterial);
-            var adapter = new ListaMaterialAdapter(_activity, ((MvvmCross.Droid.Support.V7.AppCompat.MvxAppCompatActivity)_activity).BindingContext as MvvmCross.Binding.Droid.BindingContext.IMvxAndroidBindingContext);
+            var adapter = new ListaMaterialAdapter(_activity, _activity.BindingContext as MvvmCross.Binding.Droid.BindingContext.IMvxAndroidBindingContext);
             lvListaMaterial.Adapter = adapter;
 
             // The selection is written to the activity's view model before Finish, so the chosen

@@ -63,11 +63,11 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             _view = this.BindingInflate(Resource.Layout.fragment_consulta_apontamento_manual, null);
             string titulo = this.Tag;
             var activity = (MvxCachingFragmentCompatActivity)this.Activity;
-            ((Android.Support.V7.App.AppCompatActivity)activity).SupportActionBar.Title = this.GetString(Resource.String.consulta_apontamento_manual);
+            activity.SupportActionBar.Title = this.GetString(Resource.String.consulta_apontamento_manual);
             var exView = _view.FindViewById<MvxExpandableListView>(Resource.Id.mvxelv_consulta_manual_layout);
             // The expandable list binds through the activity's binding context, not the
             // fragment's.
-            var adapter = new ConsultaManualAdapter(activity, ((MvxFragmentCompatActivity)activity).BindingContext as IMvxAndroidBindingContext);
+            var adapter = new ConsultaManualAdapter(activity, activity.BindingContext as IMvxAndroidBindingContext);
             exView.SetAdapter(adapter);
             // Gives the view model an Android loading indicator, used while PreenchePagina runs.
             this.ViewModel.Carregamento = new CarregamentoAndroid(Activity);
@@ -100,7 +100,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             TextView lblTitulo = dialogView.FindViewById<TextView>(Resource.Id.tv_dialog_lista_simples_selecao_titulo);
             var btnClickFiltro = dialogView.FindViewById<Button>(Resource.Id.btn_dialog_lista_simples_selecao_filtrar);
             var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.mvxrc_dialog_lista_simples_selecao);
-            ListaSimplesSelecaoAdapter adapter = new ListaSimplesSelecaoAdapter(((MvxFragmentCompatActivity)activity).BindingContext as IMvxAndroidBindingContext);
+            ListaSimplesSelecaoAdapter adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
             recyclerView.Adapter = adapter;
             builder.SetView(dialogView);
             Android.App.AlertDialog dialog = builder.Show();

@@ -35,7 +35,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
         public override void OnCreate(Bundle savedInstanceState) {
             base.OnCreate(savedInstanceState);
             var activity = (MvxCachingFragmentCompatActivity) this.Activity;
-            ((Android.Support.V7.App.AppCompatActivity) activity).SupportActionBar.Title = this.GetString(Resource.String.consulta_apontamento_start_stop);
+            activity.SupportActionBar.Title = this.GetString(Resource.String.consulta_apontamento_start_stop);
             // Without this flag Android never calls OnCreateOptionsMenu, and the date-filter menu
             // item would not show.
             base.HasOptionsMenu = true;

@@ -127,7 +127,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             MvxExpandableListView expandane = _view.FindViewById<MvxExpandableListView>(Resource.Id.list);
             // The adapter shares the activity's binding context, which lets its group headers bind
             // to the same data.
-            var adapter = new OperacaoProgramadaAdapter(activity, ((MvxFragmentCompatActivity)activity).BindingContext as IMvxAndroidBindingContext);
+            var adapter = new OperacaoProgramadaAdapter(activity, activity.BindingContext as IMvxAndroidBindingContext);
             expandane.SetAdapter(adapter);
 
             // eventos relacionados a agrupamento
@@ -166,7 +166,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             var dialogView = activity.LayoutInflater.Inflate(Resource.Layout.dialog_filtros_agrupamento, null);
             var txtBtnConfirmar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
             var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
-            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(((MvxFragmentCompatActivity)activity).BindingContext as IMvxAndroidBindingContext);
+            recyclerView.Adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
 
             builder.SetView(dialogView);
             // The title view is looked up on the shown dialog, so that lookup has to come after

@@ -86,7 +86,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             activity.SupportActionBar.Title = GetString(Resource.String.titulo_selecao_os);
 
             var listViewOS = _view.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.lvListaOS);
-            listViewOS.Adapter = new SelecaoOSAdapter(((MvvmCross.Droid.Support.V7.AppCompat.MvxFragmentCompatActivity)activity).BindingContext as MvvmCross.Binding.Droid.BindingContext.IMvxAndroidBindingContext, activity);
+            listViewOS.Adapter = new SelecaoOSAdapter(activity.BindingContext as MvvmCross.Binding.Droid.BindingContext.IMvxAndroidBindingContext, activity);
 
             // The client is a shared instance, so a connection made earlier survives when this
             // view is recreated.

@@ -125,13 +125,13 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
         private void ConfiguraListasDeDispositivos()
         {
             var listViewPareados = _view.FindViewById<Android.Widget.ListView>(Resource.Id.listViewDispositivosPareados);
-            listViewPareados.ItemClick += (sender, args) => DispositivoItemClick(_dispositivosPareadosAdapter, (int)args.Position);
+            listViewPareados.ItemClick += (sender, args) => DispositivoItemClick(_dispositivosPareadosAdapter, args.Position);
 
             var listViewEncontrados = _view.FindViewById<Android.Widget.ListView>(Resource.Id.listViewNovosDispositivos);
             _novosDispositivosAdapter = new DispositivoAdapter(this.Activity);
 
             listViewEncontrados.Adapter = _novosDispositivosAdapter;
-            listViewEncontrados.ItemClick += (sender, args) => DispositivoItemClick(_novosDispositivosAdapter, (int)args.Position);
+            listViewEncontrados.ItemClick += (sender, args) => DispositivoItemClick(_novosDispositivosAdapter, args.Position);
         }
 
         public async void DispositivoItemClick(DispositivoAdapter adapter, int posicao)
