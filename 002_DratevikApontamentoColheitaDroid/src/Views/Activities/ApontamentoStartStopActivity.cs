@@ -180,8 +180,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
         private void ConfiguraBotaoPausa()
         {
-            ImageButton btnStop = FindViewById<ImageButton>(Resource.Id.buttonPause);
-            btnStop.Click += (sender, args) =>
+            ImageButton btnPausa = FindViewById<ImageButton>(Resource.Id.buttonPause);
+            btnPausa.Click += (sender, args) =>
             {
                 var tempoDecorridoMinutos = TimeSpan.FromMilliseconds(CalculaTempoDecorrido()).TotalMinutes;
 
@@ -384,19 +384,19 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
         private void AbreDialogHorimetroInicioProducao()
         {
-            var alertDialogViewTrocaFuncionario = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
+            var dialogView = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
 
-            var textOk = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogOk);
-            var textCancelar = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogCancelar);
-            var numeroTrocaFuncionario = alertDialogViewTrocaFuncionario.FindViewById<EditText>(Resource.Id.editNumeroInt);
+            var textOk = dialogView.FindViewById<Button>(Resource.Id.btnDialogOk);
+            var textCancelar = dialogView.FindViewById<Button>(Resource.Id.btnDialogCancelar);
+            var editHorimetro = dialogView.FindViewById<EditText>(Resource.Id.editNumeroInt);
 
-            _alertDialogBuilder.SetView(alertDialogViewTrocaFuncionario);
+            _alertDialogBuilder.SetView(dialogView);
 
             var horimetroDialog = _alertDialogBuilder.Create();
 
             // The text field is two-way bound to Horimetro, so the checks below read what the user
             // typed through the view model.
-            var bindingSet = this.CreateBinding(numeroTrocaFuncionario);
+            var bindingSet = this.CreateBinding(editHorimetro);
             bindingSet.For("Text").To((ApontamentoStartStopViewModel vm) => vm.Horimetro).Apply();
 
             textOk.Click += (object sender, EventArgs args) =>
@@ -439,17 +439,17 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
         private void AbreDialogHorimetroInicioParada()
         {
-            var alertDialogViewTrocaFuncionario = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
+            var dialogView = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
 
-            var textOk = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogOk);
-            var textCancelar = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogCancelar);
-            var numeroTrocaFuncionario = alertDialogViewTrocaFuncionario.FindViewById<EditText>(Resource.Id.editNumeroInt);
+            var textOk = dialogView.FindViewById<Button>(Resource.Id.btnDialogOk);
+            var textCancelar = dialogView.FindViewById<Button>(Resource.Id.btnDialogCancelar);
+            var editHorimetro = dialogView.FindViewById<EditText>(Resource.Id.editNumeroInt);
 
-            _alertDialogBuilder.SetView(alertDialogViewTrocaFuncionario);
+            _alertDialogBuilder.SetView(dialogView);
 
             var horimetroDialog = _alertDialogBuilder.Create();
 
-            var bindingSet = this.CreateBinding(numeroTrocaFuncionario);
+            var bindingSet = this.CreateBinding(editHorimetro);
             bindingSet.For("Text").To((ApontamentoStartStopViewModel vm) => vm.Horimetro).Apply();
 
             textOk.Click += (object sender, EventArgs args) =>
@@ -488,17 +488,17 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
         private void AbreDialogHorimetroFinalizacao()
         {
-            var alertDialogViewTrocaFuncionario = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
+            var dialogView = this.LayoutInflater.Inflate(Resource.Layout.dialog_inputtext, null);
 
-            var textOk = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogOk);
-            var textCancelar = alertDialogViewTrocaFuncionario.FindViewById<Button>(Resource.Id.btnDialogCancelar);
-            var numeroTrocaFuncionario = alertDialogViewTrocaFuncionario.FindViewById<EditText>(Resource.Id.editNumeroInt);
+            var textOk = dialogView.FindViewById<Button>(Resource.Id.btnDialogOk);
+            var textCancelar = dialogView.FindViewById<Button>(Resource.Id.btnDialogCancelar);
+            var editHorimetro = dialogView.FindViewById<EditText>(Resource.Id.editNumeroInt);
 
-            _alertDialogBuilder.SetView(alertDialogViewTrocaFuncionario);
+            _alertDialogBuilder.SetView(dialogView);
 
             var horimetroDialog = _alertDialogBuilder.Create();
 
-            var bindingSet = this.CreateBinding(numeroTrocaFuncionario);
+            var bindingSet = this.CreateBinding(editHorimetro);
             bindingSet.For("Text").To((ApontamentoStartStopViewModel vm) => vm.Horimetro).Apply();
 
             textOk.Click += (object sender, EventArgs args) =>
