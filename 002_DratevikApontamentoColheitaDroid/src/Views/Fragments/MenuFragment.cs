@@ -23,7 +23,7 @@ using MvvmCross.Droid.Shared.Attributes;
 using Dratevik.ApontamentoColheita.Core.ViewModels;
 using Dratevik.ApontamentoColheita.Droid.Views.Activities;
 using System.IO;
-using IPlugin = Plugin.Connectivity.CrossConnectivity;
+using Plugin.Connectivity;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Binding.Droid.BindingContext;
 using System.Collections.Generic;
@@ -168,7 +168,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                     return;
                 }
 
-                if (IPlugin.Current.IsConnected)
+                if (CrossConnectivity.Current.IsConnected)
                 {
                     carregamento.Inicia(GetText(Resource.String.message_carregando), GetText(Resource.String.message_upload_boletins));
 
@@ -298,7 +298,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
 
         private void BaixaAtualizacaoApp()
         {
-            if (IPlugin.Current.IsConnected)         
+            if (CrossConnectivity.Current.IsConnected)         
                 BaixaAtualizacaoViaHub();        
             else           
                 BaixaAtualizacaoViaBluetooth();
@@ -397,11 +397,11 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                 return;
 
             _bluetoothReceiver = new BluetoothReceiver(this);
-            var acl1 = new IntentFilter(BluetoothDevice.ActionAclDisconnected);
-            Activity.RegisterReceiver(_bluetoothReceiver, acl1);
+            var filtroDesconectado = new IntentFilter(BluetoothDevice.ActionAclDisconnected);
+            Activity.RegisterReceiver(_bluetoothReceiver, filtroDesconectado);
 
-            var acl2 = new IntentFilter(BluetoothDevice.ActionAclDisconnectRequested);
-            Activity.RegisterReceiver(_bluetoothReceiver, acl2);
+            var filtroPedidoDesconexao = new IntentFilter(BluetoothDevice.ActionAclDisconnectRequested);
+            Activity.RegisterReceiver(_bluetoothReceiver, filtroPedidoDesconexao);
         }
 
         private void HabilitaVisualizacaoBluetooth()
@@ -438,7 +438,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             {
                 var atualizacaoAppService = new AtualizacaoAppAndroidService();
                 var tokenSource = new CancellationTokenSource();
-                var t = tokenSource.Token;
+                var token = tokenSource.Token;
 
                 carregamento.Inicia(GetText(Resource.String.message_carregando), GetText(Resource.String.message_baixando_atualizacao), () =>
                 {
@@ -449,7 +449,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
                     await Task.Run(() =>
                     {
                         atualizacaoAppService.BaixaAtualiza("DRATEVIK_ApontamentoColheita.apk", "com.dratevik.apontamentocolheita");
-                    }, t);
+                    }, token);
                     carregamento.Finaliza();
                 }
                 catch (Exception exception)
