@@ -124,11 +124,11 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             };
 
             // Adapter customizado para HeaderView
-            MvxExpandableListView expandane = _view.FindViewById<MvxExpandableListView>(Resource.Id.list);
+            MvxExpandableListView listaOperacoes = _view.FindViewById<MvxExpandableListView>(Resource.Id.list);
             // The adapter shares the activity's binding context, which lets its group headers bind
             // to the same data.
             var adapter = new OperacaoProgramadaAdapter(activity, activity.BindingContext as IMvxAndroidBindingContext);
-            expandane.SetAdapter(adapter);
+            listaOperacoes.SetAdapter(adapter);
 
             // eventos relacionados a agrupamento
             var fam = _view.FindViewById<FloatingActionMenu>(Resource.Id.menu_labels_right);
@@ -164,7 +164,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             var builder = new Android.App.AlertDialog.Builder(activity);
 
             var dialogView = activity.LayoutInflater.Inflate(Resource.Layout.dialog_filtros_agrupamento, null);
-            var txtBtnConfirmar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
+            var btnCancelar = dialogView.FindViewById<Button>(Resource.Id.dialog_filtro_agrup_button_cancelar);
             var recyclerView = dialogView.FindViewById<MvxRecyclerView>(Resource.Id.dialog_filtro_agrup_recycler);
             recyclerView.Adapter = new ListaSimplesSelecaoAdapter(activity.BindingContext as IMvxAndroidBindingContext);
 
@@ -183,7 +183,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             set = this.CreateBinding(recyclerView);
             set.For("ItemClick").To<OperacoesProgramadasViewModel>(vm => vm.FiltroAgrupamentoClickCommand).Apply();
 
-            txtBtnConfirmar.Click += (s, e) =>
+            btnCancelar.Click += (s, e) =>
             {
                 dialog.Dismiss();
             };
