@@ -144,7 +144,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
             var tamanhoDoArquivo = await GetTamanhoDoArquivo();
 
             byte[] databaseBytes = null;
-            byte[] literal = null;
+            byte[] bloco = null;
             byte[] tmp = null;
 
             int readBytes = 0;
@@ -179,15 +179,15 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     else 
                     {
                         tmp = new byte[databaseBytes.Length + numBytesLidosNestaIteracao];
-                        literal = new byte[numBytesLidosNestaIteracao];
+                        bloco = new byte[numBytesLidosNestaIteracao];
 
                         for (int i = 0; i < numBytesLidosNestaIteracao; i++)
                         {
-                            literal[i] = buffer[i];
+                            bloco[i] = buffer[i];
                         }
 
                         databaseBytes.CopyTo(tmp, 0);
-                        literal.CopyTo(tmp, databaseBytes.Length);
+                        bloco.CopyTo(tmp, databaseBytes.Length);
                         databaseBytes = tmp;
                     }
                 }
@@ -237,7 +237,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
         {
             byte[] apkBytes = null;
             byte[] tmp = null;
-            byte[] literal = null;
+            byte[] bloco = null;
 
             int readBytes = 0;
             byte[] buffer = new byte[1024];
@@ -272,15 +272,15 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     else
                     {
                         tmp = new byte[apkBytes.Length + numBytesLidosNestaIteracao];
-                        literal = new byte[numBytesLidosNestaIteracao];
+                        bloco = new byte[numBytesLidosNestaIteracao];
 
                         for (int i = 0; i < numBytesLidosNestaIteracao; i++)
                         {
-                            literal[i] = buffer[i];
+                            bloco[i] = buffer[i];
                         }
 
                         apkBytes.CopyTo(tmp, 0);
-                        literal.CopyTo(tmp, apkBytes.Length);
+                        bloco.CopyTo(tmp, apkBytes.Length);
                         apkBytes = tmp;
                     }
                 }

@@ -31,8 +31,8 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Adapters
             // Recycled views keep their old color, so it is set on every call: even positions use
             // colorBackgroundLista2, odd use colorBackgroundLista1. Parity restarts with each
             // group.
-            int correcao = (childPosition % 2 == 0) ? Resource.Color.colorBackgroundLista2 : Resource.Color.colorBackgroundLista1;
-            layout.SetBackgroundColor(new Android.Graphics.Color(ContextCompat.GetColor(Context, correcao)));
+            int corFundo = (childPosition % 2 == 0) ? Resource.Color.colorBackgroundLista2 : Resource.Color.colorBackgroundLista1;
+            layout.SetBackgroundColor(new Android.Graphics.Color(ContextCompat.GetColor(Context, corFundo)));
 
             return view;
         }
