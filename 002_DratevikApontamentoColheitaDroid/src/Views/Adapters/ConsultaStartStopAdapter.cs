@@ -163,8 +163,6 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Adapters
 
             View popUpView = ((Activity)_context).LayoutInflater.Inflate(Resource.Layout.pop_up_reenviar_apontamento, null);
 
-            Button btReenviar = popUpView.FindViewById<Button>(Resource.Id.bt_cancela_reenvio_apontamento);
-
             _alertDialogBuilder.SetView(popUpView);
             var dialog = _alertDialogBuilder.Create();
 
