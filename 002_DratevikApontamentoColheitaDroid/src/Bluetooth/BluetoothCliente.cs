@@ -2,6 +2,7 @@ using Android.Bluetooth;
 using Android.Util;
 using Dratevik.ApontamentoColheita.Core.Dao;
 using Dratevik.ApontamentoColheita.Core.Modelo.Types;
+using Dratevik.ApontamentoColheita.Core.Util;
 using Dratevik.ApontamentoColheita.Droid.Util;
 using Java.Util;
 using System;
@@ -143,7 +144,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
             var tamanhoDoArquivo = await GetTamanhoDoArquivo();
 
             byte[] databaseBytes = null;
-            byte[] literal = null;
+            byte[] bloco = null;
             byte[] tmp = null;
 
             int readBytes = 0;
@@ -178,15 +179,15 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     else 
                     {
                         tmp = new byte[databaseBytes.Length + numBytesLidosNestaIteracao];
-                        literal = new byte[numBytesLidosNestaIteracao];
+                        bloco = new byte[numBytesLidosNestaIteracao];
 
                         for (int i = 0; i < numBytesLidosNestaIteracao; i++)
                         {
-                            literal[i] = buffer[i];
+                            bloco[i] = buffer[i];
                         }
 
                         databaseBytes.CopyTo(tmp, 0);
-                        literal.CopyTo(tmp, databaseBytes.Length);
+                        bloco.CopyTo(tmp, databaseBytes.Length);
                         databaseBytes = tmp;
                     }
                 }
@@ -206,7 +207,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public async Task BaixaListaOS()
         {
-            var lista = await BaixaArquivo(1);
+            var lista = await BaixaArquivo(ConstantesColheita.RequisicaoGetOS);
 
             if (lista != null)
             {
@@ -220,7 +221,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public async Task<byte[]> BaixaBancoSqlite()
         {
-            var sqlite = await BaixaArquivo(2);
+            var sqlite = await BaixaArquivo(ConstantesColheita.RequisicaoGetBanco);
 
             if (sqlite != null)
             {
@@ -236,7 +237,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
         {
             byte[] apkBytes = null;
             byte[] tmp = null;
-            byte[] literal = null;
+            byte[] bloco = null;
 
             int readBytes = 0;
             byte[] buffer = new byte[1024];
@@ -271,15 +272,15 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
                     else
                     {
                         tmp = new byte[apkBytes.Length + numBytesLidosNestaIteracao];
-                        literal = new byte[numBytesLidosNestaIteracao];
+                        bloco = new byte[numBytesLidosNestaIteracao];
 
                         for (int i = 0; i < numBytesLidosNestaIteracao; i++)
                         {
-                            literal[i] = buffer[i];
+                            bloco[i] = buffer[i];
                         }
 
                         apkBytes.CopyTo(tmp, 0);
-                        literal.CopyTo(tmp, apkBytes.Length);
+                        bloco.CopyTo(tmp, apkBytes.Length);
                         apkBytes = tmp;
                     }
                 }
@@ -306,7 +307,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Bluetooth
 
         public void EnviaApontamentos(byte[] bancoSqlite)
         {
-            EnviaRequiscao(4);
+            EnviaRequiscao(ConstantesColheita.RequisicaoEnviaBoletins);
 
             try
             {
