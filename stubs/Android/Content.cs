@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Content (+ .PM, .Res), Android.OS, Android.Net, Android.Provider,
 // Android.Util, Android.Graphics (+ .Drawables), Android.Text and a few imported-only namespaces: the
-// members 002/004 call. Resources (strings, colors, layouts, menus) are read from the XML embedded in
+// members the two Android parts call. Resources (strings, colors, layouts, menus) are read from the XML embedded in
 // the app assemblies ("values/strings.xml", "layout/NAME.xml", ...); ids are named through the app's
 // Resource class (the assembly attribute ResourceDesignerAttribute(IsApplication = true)).
 // SharedPreferences persist one XML file per name under "<ApplicationData>/shared_prefs/".

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Java.* bindings and Android.Runtime (Xamarin.Android interop): the
-// members 002/004 call. Java objects are plain .NET objects here; Java exceptions are .NET exceptions.
+// members the two Android parts call. Java objects are plain .NET objects here; Java exceptions are .NET exceptions.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for the Xamarin Android Support libraries (v4 App/Content/View/Widget, v7 AppCompat/
 // RecyclerView/CardView/Helper, Design), the third-party views (Clans.Fab, Com.Github.Vipulasri.Timelineview,
-// Akamud.Numericedittext) and Plugin.CurrentActivity: the members 002/004 call. Plain behaviour as in
+// Akamud.Numericedittext) and Plugin.CurrentActivity: the members the two Android parts call. Plain behaviour as in
 // Views.cs; the support Fragment runs on the same FragmentHost as the framework one.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Views and Android.Widget: the views 002/004 use. Views keep what
+// Stand-in for Mono.Android's Android.Views and Android.Widget: the views the two Android parts use. Views keep what
 // is set on them and raise their events when a run performs them (PerformClick,
 // ListView.PerformItemClick, setting Text/Checked). FindViewById searches the view tree. LayoutInflater
 // builds the tree from the app's layout XML (see LayoutBuilder at the end of this file).

@@ -5,7 +5,7 @@
 //   1. Registrations: Mvx.RegisterType / RegisterSingleton / ConstructAndRegisterSingleton.
 //      MvxSimpleIoCContainer.Initialize() starts over with an empty container (tests, a new run).
 //   2. Plugins: new MvvmCross.Core.MvxBootstrapRunner().Run(assembly) runs every IMvxBootstrapAction
-//      of the app (e.g. 004's JsonPluginBootstrap), or call PluginLoader.Instance.EnsureLoaded()
+//      of the app (e.g. the framework's JsonPluginBootstrap), or call PluginLoader.Instance.EnsureLoaded()
 //      of MvvmCross.Plugins.Json / MvvmCross.Plugins.Messenger directly.
 //   3. Presenter: Mvx.RegisterSingleton<MvvmCross.Core.Views.IMvxViewPresenter>(presenter).
 //      MvxNavigatingObject.ShowViewModel(...) builds a MvxViewModelRequest (ViewModelType +

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Dratevik.ApontamentoColheita.Tests
 {
-    /// <summary>004's crypto, settings store, preferences and compression on a fresh data folder.</summary>
+    /// <summary>The framework Android side's crypto, settings store, preferences and compression on a fresh data folder.</summary>
     public class FrameworkDroidTests
     {
         public FrameworkDroidTests()

@@ -1,4 +1,4 @@
--- Tabelas que o app lê (as de 001/src/Dao/Entities) com as linhas de todas as ordens de serviço do hub.
+-- Tabelas que o app lê (as de Dratevik.ApontamentoColheita.Core/src/Dao/Entities) com as linhas de todas as ordens de serviço do hub.
 CREATE TABLE IF NOT EXISTS "CFG_ASSOC_FAM_EQUIP_OPER_PROG" (
 "CD_ASSOC_FAM_EQUIP_OPER_PROG" integer primary key not null ,
 "CD_OPERACAO_PROGRAMADA_COL" integer ,

@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 4 (the setup step that runs the app's bootstrap classes): creates and runs
-// every concrete IMvxBootstrapAction found in an assembly (e.g. 004's JsonPluginBootstrap).
+// every concrete IMvxBootstrapAction found in an assembly (e.g. the framework's JsonPluginBootstrap).
 using System;
 using System.Linq;
 using System.Reflection;

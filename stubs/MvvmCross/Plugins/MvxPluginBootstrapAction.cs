@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 4 (MvvmCross.Platform.Plugins): plugin loaders and the bootstrap action
-// that loads one (004's JsonPluginBootstrap derives from MvxPluginBootstrapAction<PluginLoader>).
+// that loads one (the framework's JsonPluginBootstrap derives from MvxPluginBootstrapAction<PluginLoader>).
 namespace MvvmCross.Platform.Plugins
 {
     public interface IMvxPluginLoader
