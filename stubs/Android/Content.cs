@@ -422,7 +422,7 @@ namespace Android.OS
         public object Get(string key) => _v.TryGetValue(key, out var v) ? v : null;
     }
 
-    public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28 }
+    public enum BuildVersionCodes { JellyBean = 16, Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
 
     public class Build : Java.Lang.Object
     {

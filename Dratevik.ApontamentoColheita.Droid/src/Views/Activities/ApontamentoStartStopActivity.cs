@@ -543,7 +543,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
 
             // Status-bar colour can only be set from API 21; older devices keep the default
             // colour.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 this.Window.SetStatusBarColor(new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.corAppStatusProducao30)));
             }
@@ -554,7 +554,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             var corParada = new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.corAppStatusParada));
             ColoreCabecario(corParada);
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 this.Window.SetStatusBarColor(new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.corAppStatusParada30)));
             }
@@ -565,7 +565,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Activities
             var corInativa = new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.corAppStatusInativo));
             ColoreCabecario(corInativa);
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 this.Window.SetStatusBarColor(new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.corAppStatusInativo30)));
             }

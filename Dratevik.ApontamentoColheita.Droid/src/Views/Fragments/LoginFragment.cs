@@ -91,7 +91,7 @@ namespace Dratevik.ApontamentoColheita.Droid.Views.Fragments
             }
 
             // API 16 added the Background setter; older versions need SetBackgroundDrawable.
-            if ((int) Android.OS.Build.VERSION.SdkInt >= 16) {
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.JellyBean) {
                 con_top.Background = drawable;
             } else {
                 con_top.SetBackgroundDrawable(drawable);
